@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Currently has no behaviour.
+/// </summary>
+public class ComposerInstantiator : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}

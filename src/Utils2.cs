@@ -1,0 +1,109 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+/// <summary>
+/// Looks up components of type T by transform name, either under a parent or across the whole
+/// scene.
+/// </summary>
+public class Utils2<T> where T : Component {
+    public static T[] findObject(string name, Transform parent, bool includeInactive, bool stratsWith) {
+        T[] res;
+        if (parent != null) {
+            Component[] components = parent.GetComponentsInChildren(typeof(T), includeInactive);
+            int i;
+            int c = 0;
+            if (name != null) {
+                for (i = 0; i < components.Length; i++) {
+                    if (!stratsWith) {
+                        if (components[i].transform.name == name) {
+                            c++;
+                        }
+                    }
+                    else {
+                        if (components[i].transform.name.IndexOf(name) == 0) {
+                            c++;
+                        }
+                    }
+                }
+
+                // The array is one shorter than the match count, so the first component, normally
+                // the parent's own, is dropped; with zero matches the size is negative and the
+                // allocation throws.
+                res = new T[c - 1];
+                c = 0;
+
+                // Starts at 1 to skip the parent's own component, matching the shortened array
+                // above.
+                for (i = 1; i < components.Length; i++) {
+                    if (!stratsWith) {
+                        if (components[i].transform.name != name) {
+                            continue;
+                        }
+                    }
+                    else if (components[i].transform.name.IndexOf(name) != 0) {
+                        continue;
+                    }
+                    res[c++] = (T)components[i];
+                }
+            }
+            else {
+                // An empty parent result gives a size of -1 and throws here.
+                res = new T[components.Length - 1];
+                for (i = 1; i < components.Length; i++) {
+                    res[i - 1] = (T)components[i];
+                }
+            }
+            return res;
+        }
+        // Scene-wide search only returns active objects and has no parent entry to skip, so the
+        // array is sized to the full match count.
+        UnityEngine.Object[] objs = UnityEngine.Object.FindObjectsOfType(typeof(T));
+        if (objs == null) {
+            UnityEngine.MonoBehaviour.print("no obj found " + typeof(T));
+        }
+        Component comp;
+        if (name != null) {
+            int i = 0;
+            int c = 0;
+            for (i = 0; i < objs.Length; i++) {
+                // Cast to Behaviour, so a T that is a plain Component gives null here and the name
+                // check throws.
+                comp = objs[i] as Behaviour;
+                if (comp.transform.name == name) {
+                    c++;
+                }
+            }
+            res = new T[c];
+            c = 0;
+            for (i = 0; i < objs.Length; i++) {
+                comp = objs[i] as Component;
+                if (comp.transform.name != name) {
+                    continue;
+                }
+                res[c++] = (T)(object)comp;
+            }
+        }
+        else {
+            res = new T[objs.Length];
+            for (int i = 0; i < objs.Length; i++) {
+                comp = objs[i] as Component;
+                res[i] = (T)(object)comp;
+            }
+        }
+        return res;
+    }
+}
+
+public class FillDictionaryWithComponents<A, B> where A : Component where B : Behaviour {
+    /// <summary>
+    /// Maps every A found under t, including on t itself, to the same value, overwriting earlier
+    /// entries for the same key.
+    /// </summary>
+    public static void doOp(Dictionary<A, B> d, Transform t, B objToFill) {
+        Component[] comps = t.GetComponentsInChildren(typeof(A));
+        foreach (var c in comps) {
+            A asC = (A)c;
+            d[asC] = objToFill;
+        }
+    }
+}
