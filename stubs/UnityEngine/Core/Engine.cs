@@ -353,6 +353,8 @@ namespace UnityEngine
 			PlayerPrefs.Reset();
 			GuiHost.Reset();
 			NetworkHost.Reset();
+			Physics.Reset();
+			Random.seed = 0;
 		}
 	}
 }

@@ -74,7 +74,7 @@ namespace UnityEngine
 		{
 			var go = new GameObject(type.ToString());
 			go.AddComponent<MeshFilter>().mesh = Mesh.Cube();
-			go.AddComponent<MeshRenderer>();
+			go.AddComponent<MeshRenderer>().materials = new[] { new Material { name = "Default-Diffuse" } };
 			go.AddComponent<BoxCollider>();
 			return go;
 		}
