@@ -60,7 +60,7 @@ public class BoundsGraph : MonoBehaviour
 		buildEdges();
 	}
 
-	public void refreshData(GameObject busyBoundsEl){
+	public void refreshData(GameObject busyBoundsEl = null){
 		foreach(BoundsNode n in nodes){
 			n.b.min = n.min;
 			n.b.max = n.max;
@@ -409,7 +409,7 @@ public class BoundsGraph : MonoBehaviour
 	/// reversed index. Busy boxes are grown by incrementBusyBlock so the empty space keeps that
 	/// clearance.
 	/// </summary>
-	public BoundsList buildFromString(string[] str, int dxyz, float incrementBusyBlock){
+	public BoundsList buildFromString(string[] str, int dxyz, float incrementBusyBlock = 0){
 		BoundsList bsBusy = new BoundsList();
 		BoundsList busyOriginal = new BoundsList();
 		
@@ -447,7 +447,7 @@ public class BoundsGraph : MonoBehaviour
 	/// Only objects with a renderer add obstacles. env is only ever enlarged here, so it must
 	/// already hold a sensible starting box.
 	/// </summary>
-	public BoundsList buildFromTransforms(Transform[] ts, int dxyz, float incrementBusyBlock){
+	public BoundsList buildFromTransforms(Transform[] ts, int dxyz, float incrementBusyBlock = 0){
 		BoundsList bsBusy = new BoundsList();
 		BoundsList busyOriginal = new BoundsList();
 		
@@ -738,7 +738,7 @@ public class BoundsGraph : MonoBehaviour
 	/// edges can be used as the starting prefix. Each node's scan begins at a random edge offset
 	/// and wraps around, so the walks vary.
 	/// </summary>
-	public bool randomRoute(Vector3 p, Vector3 dir, BoundsNode node, FindRoute route, int len, int seed, BoundsEdge start0, BoundsEdge start1, BoundsEdge start2){
+	public bool randomRoute(Vector3 p, Vector3 dir, BoundsNode node, FindRoute route, int len, int seed, BoundsEdge start0 = null, BoundsEdge start1 = null, BoundsEdge start2 = null){
 		node = findContainingBoundsNode(node, p);
 		if (node == null)
 			return false;

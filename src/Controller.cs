@@ -227,8 +227,8 @@ public partial class Controller : MonoBehaviour {
 		}
 		routeIndicator2.SetColor(0,new Color(0,1f,0,0.5f));
 		routeIndicator2.SetColor(1,new Color(0,0.8f,0,0.5f));
-		routeIndicator2.SetColor(1,new Color(0,0.5f,0,0.5f));
-		routeIndicator2.SetColor(1,new Color(0,0.2f,0,0.5f));
+		routeIndicator2.SetColor(2,new Color(0,0.5f,0,0.5f));
+		routeIndicator2.SetColor(3,new Color(0,0.2f,0,0.5f));
 		
 	}
 	
@@ -510,22 +510,22 @@ public partial class Controller : MonoBehaviour {
 		}
 		if (NetworkBase.instance.connectionType!= NetworkBase.ConnectionType.Client){
 			
-			for (int i=0;i<NetworkPlayerController.instance.players.Length;i++){
-				if (NetworkPlayerController.instance.players[i]==null){
+			for (int i=0;i<NetworkController.instance.players.Length;i++){
+				if (NetworkController.instance.players[i]==null){
 					continue;
 				}
 				if (NetworkBase.instance.connectionType== NetworkBase.ConnectionType.Server){
 					// A buffered RPC is also delivered to clients that connect later. Without a
 					// network connection, input is assigned directly.
-					NetworkPlayerController.instance.networkView.RPC("assignInput", RPCMode.AllBuffered, i ,aircrafts[i].networkView.viewID);
+					NetworkController.instance.networkView.RPC("assignInput", RPCMode.AllBuffered, i ,aircrafts[i].networkView.viewID);
 				} else {
 					
-					NetworkPlayerController.instance.assignInput(i ,aircrafts[i].networkView.viewID);
+					NetworkController.instance.assignInput(i ,aircrafts[i].networkView.viewID);
 				}
 			}
 		}
 		
-		currentPlayerIndex=NetworkPlayerController.instance.currentPlayerIndex;
+		currentPlayerIndex=NetworkController.instance.currentPlayerIndex;
 		Renderer r=aircrafts[currentPlayerIndex].GetComponentInChildren <Renderer>();
 		r.material=trasparentAircraftMat;
 								

@@ -23,4 +23,14 @@ public class EnemyCreationData  {
 	public int timeToWait;
 	public IEnumerable op;
 	public SpotOperation opSpot;
+
+	public EnemyCreationData() {
+	}
+
+	public EnemyCreationData(string message, ObjectToCreateType obj, int quantity, int timeToWait) {
+		this.message=message;
+		toCreate.obj=obj;
+		this.quantity=quantity;
+		this.timeToWait=timeToWait;
+	}
 }

@@ -21,42 +21,61 @@ public class EnemyCreationDataSeq  {
 	}
 	static public int currentLevel=0;
 
-	public EnemyCreationData add(string m, ObjectToCreateType o,int q,int t) {
+	public EnemyCreationDataSeq add(string m, ObjectToCreateType o,int q,int t) {
 		EnemyCreationData ne=new EnemyCreationData();
 		ne.message=m;ne.toCreate.obj=o;ne.quantity=q;ne.timeToWait=t;
 		seq.Add(ne);
-		return ne;
+		return this;
 	}
-	public EnemyCreationData add(string m, ObjectToCreateData o,int q,int t) {
+	public EnemyCreationDataSeq add(string m, ObjectToCreateData o,int q,int t) {
 		EnemyCreationData ne=new EnemyCreationData();
 		ne.message=m;ne.toCreate=o;ne.quantity=q;ne.timeToWait=t;
 		seq.Add(ne);
-		return ne;
+		return this;
 	}
 	/// <summary>
 	/// A message-only step that spawns nothing and then waits t seconds.
 	/// </summary>
-	public EnemyCreationData add(string m,int t) {
+	public EnemyCreationDataSeq add(string m,int t) {
 		return add(m,ObjectToCreateType.NoEnemy,0,t);
 	}
-	public EnemyCreationData add(ObjectToCreateData o,int q,int t) {
+	/// <summary>
+	/// A message-only step that spawns nothing and then waits 20 seconds.
+	/// </summary>
+	public EnemyCreationDataSeq add(string m) {
+		return add(m,20);
+	}
+	/// <summary>
+	/// One object with its message, and no wait after it.
+	/// </summary>
+	public EnemyCreationDataSeq add(string m, ObjectToCreateType o) {
+		return add(m,o,1,0);
+	}
+	public EnemyCreationDataSeq add(string m, ObjectToCreateType o,int q) {
+		return add(m,o,q,0);
+	}
+	public EnemyCreationDataSeq add(EnemyCreationData data) {
+		seq.Add(data);
+		return this;
+	}
+	public EnemyCreationDataSeq add(ObjectToCreateData o,int q,int t) {
 		return add(string.Empty,o,q,t);
 	}
-	public EnemyCreationData add(ObjectToCreateType o,int q,int t) {
+	public EnemyCreationDataSeq add(ObjectToCreateType o,int q,int t) {
 		return add(string.Empty,o,q,t);
 	}
 
-	public EnemyCreationData add(EnemyCreationData.SpotOperation op) {
+	public EnemyCreationDataSeq add(EnemyCreationData.SpotOperation op) {
 		EnemyCreationData ne=new EnemyCreationData();
 		ne.opSpot=op;
 		seq.Add(ne);
-		return ne;
+		return this;
 	}
-	public EnemyCreationData add(IEnumerable op) {
+	public EnemyCreationDataSeq add(IEnumerable op) {
 		EnemyCreationData ne=new EnemyCreationData();
 		ne.op=op;
 		seq.Add(ne);
-		return ne;
+		return this;
 	}
 	public delegate void CreateElement(EnemyCreationData data);
 	/// <summary>

@@ -74,7 +74,7 @@ public class InPlayMovingUpInfo : MonoBehaviour
 		if (NetworkBase.instance.connectionType == NetworkBase.ConnectionType.StandAlone || !toAll)
 			showMovingUpInfoLocal(msg);
 		else
-			NetworkPlayerController.instance.networkView.RPC("showMovingUpInfo", RPCMode.All, msg);
+			NetworkController.instance.networkView.RPC("showMovingUpInfo", RPCMode.All, msg);
 	}
 
 	public static void showMovingUpInfoDelayed(string msg, bool toAll, float _timeToWait)

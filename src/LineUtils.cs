@@ -120,7 +120,7 @@ public class LineUtils{
 	}
 	
 	// находит минимальное столкновение луча и объектов с заданным маской
-	public static bool findMinLinearContactGlobalGlobalExcept(ref RaycastHit hit, Ray ray, float maxDistance, int flag, Transform except1, Transform except2){
+	public static bool findMinLinearContactGlobalGlobalExcept(ref RaycastHit hit, Ray ray, float maxDistance, int flag, Transform except1 = null, Transform except2 = null){
 		// Marks hit as unset before the search; the value stays when nothing qualifies.
 		hit.distance = -10;
 		

@@ -54,7 +54,7 @@ public class MsgBox : MonoBehaviour
 		if (NetworkBase.instance.connectionType == NetworkBase.ConnectionType.StandAlone || !toAll)
 			instance.show(t, doWritingEffect, timeToWait);
 		else
-			NetworkPlayerController.instance.networkView.RPC("showMsgBox", RPCMode.All, t, doWritingEffect, timeToWait);
+			NetworkController.instance.networkView.RPC("showMsgBox", RPCMode.All, t, doWritingEffect, timeToWait);
 	}
 
 	public void show(string t, bool doWritingEffect, float timeToWait)

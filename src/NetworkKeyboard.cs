@@ -35,7 +35,7 @@ public class NetworkKeyboard : MonoBehaviour
 
 	void OnGUI ()
 	{
-		if (NetworkBase.instance.connectionType != NetworkBase.ConnectionType.Editor && !networkView.isMine) {
+		if (NetworkBase.instance.connectionType != NetworkBase.ConnectionType.StandAlone && !networkView.isMine) {
 
 			return;
 		}
@@ -91,7 +91,7 @@ public class NetworkKeyboard : MonoBehaviour
 
 	public bool keyDown (KeyCode c)
 	{
-		if (NetworkBase.instance.connectionType == NetworkBase.ConnectionType.Editor || networkView.isMine) {
+		if (NetworkBase.instance.connectionType == NetworkBase.ConnectionType.StandAlone || networkView.isMine) {
 
 			if (localInput.ContainsKey (c) == false) {
 				return false;
@@ -120,7 +120,7 @@ public class NetworkKeyboard : MonoBehaviour
 
 	public Vector3 mousePosition {
 		get {
-			if (NetworkBase.instance.connectionType == NetworkBase.ConnectionType.Editor || networkView.isMine) { 
+			if (NetworkBase.instance.connectionType == NetworkBase.ConnectionType.StandAlone || networkView.isMine) { 
 				return localMousePosition;
 			} else {
 				return fromServerMousePosition;

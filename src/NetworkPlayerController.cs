@@ -32,11 +32,11 @@ public class NetworkPlayerController : MonoBehaviour
 		}
 		int i = findPlayer (Network.player);
 		Transform playerKeyb = NetworkBase.instance.playerKeyboard [i];
-		if (NetworkBase.instance.connectionType != NetworkBase.ConnectionType.Editor) {
+		if (NetworkBase.instance.connectionType != NetworkBase.ConnectionType.StandAlone) {
 			NetworkKeyboard nk = playerKeyb.GetComponent<NetworkKeyboard> ();
 			networkView.RPC ("bindKeyboardToPlayer", RPCMode.AllBuffered, nk.networkView.viewID, Network.player, NetworkBase.instance.playerName);
 		}
-		if (NetworkBase.instance.connectionType == NetworkBase.ConnectionType.Editor) {
+		if (NetworkBase.instance.connectionType == NetworkBase.ConnectionType.StandAlone) {
 		NetworkKeyboard nk = playerKeyb.GetComponent<NetworkKeyboard> ();
 		bindKeyboardToPlayer (nk.networkView.viewID, Network.player, NetworkBase.instance.playerName);
 		}
@@ -64,7 +64,7 @@ public class NetworkPlayerController : MonoBehaviour
 			print ("New Connection from " + player.ipAddress);
 		}
 
-		if (BaseController.c.status!=GameStatusEnum.gameConfiguration && BaseController.c.status!=GameStatusEnum.gameStart) {
+		if (BaseController.c.status!=GameStatusEnum.gameConfiguration && BaseController.c.status!=GameStatusEnum.gameBeforeStart) {
 			print("Connection allowed only during configuration");
 			Network.CloseConnection(player,true);
 			return;
@@ -86,7 +86,7 @@ public class NetworkPlayerController : MonoBehaviour
 		
 		if (NetworkBase.instance.connectionType == NetworkBase.ConnectionType.Server) {
 			networkView.RPC ("registerUser", RPCMode.OthersBuffered, player, i);
-		} else if (NetworkBase.instance.connectionType == NetworkBase.ConnectionType.Editor) {
+		} else if (NetworkBase.instance.connectionType == NetworkBase.ConnectionType.StandAlone) {
 
 		}
 	}
@@ -213,7 +213,7 @@ public class NetworkPlayerController : MonoBehaviour
 			players [i].objectToDestroy [k.networkView] = true;
 			players [i].playerName = playerName;
 		}
-		if (BaseController.c.status == GameStatusEnum.gameStart) {
+		if (BaseController.c.status == GameStatusEnum.gameBeforeStart) {
 			BaseController.c.status = GameStatusEnum.gameConfiguration;
 		}
 	}

@@ -80,7 +80,7 @@ public class RouteTurnData {
 		Vector3 dest, Vector3 destDir,
 		float rotationSpeedPerSec,
 		float speed,
-		bool careDestDir
+		bool careDestDir = false
 	) {
 		startPoint = start;
 		startDir = dir;

@@ -31,7 +31,7 @@ public class ShootAreaController : MonoBehaviour
         
         while (BaseController.c.status == GameStatusEnum.loadingData) yield return 0;
      
-        while (NetworkPlayerController.instance.players[0].keyboard == null)
+        while (NetworkController.instance.players[0].keyboard == null)
         {  yield return null; }
         if (player != null)
         {           

@@ -118,7 +118,7 @@ public class VisibilityHelp {
     /// <summary>
     /// returns a valid collider if not visible, null otherwise
     /// </summary>
-    public static Collider isVisibile(Vector3 positionForTest, Vector3 dest, ObjGameBase startObj, ObjGameBase endObj, float radius, int layer, bool toDebug) {
+    public static Collider isVisibile(Vector3 positionForTest, Vector3 dest, ObjGameBase startObj, ObjGameBase endObj, float radius = 0, int layer = ObjGameBase.BulletVisbilityLayerMask, bool toDebug = false) {
         Vector3 dir = dest - positionForTest;
         RaycastHit[] hits;
         if (radius > 0) {

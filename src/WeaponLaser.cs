@@ -89,7 +89,7 @@ public class WeaponLaser : WeaponBasStartPosition
 		RaycastHit hitInfo;
 		// Casts from the muzzle up to maxLen, ignoring the owner and the bullet-related layers of
 		// the mask.
-		bool res = VisibilityHelp.Raycast_ObjGameBase(out gb,  out c, out hitInfo, pos, endPoint, this.owner, GameFacility.BulletVisbilityLayerMask, true);
+		bool res = VisibilityHelp.Raycast_ObjGameBase(out gb,  out c, out hitInfo, pos, endPoint, this.owner, ObjGameBase.BulletVisbilityLayerMask, true);
 
 		// if sucessfull
 		if(res == false)

@@ -48,7 +48,7 @@ namespace UnityEngine
 			t.localScl = st.localScl;
 			foreach (Component c in source.components.Skip(1).Where(c => !c.destroyed).ToList())
 			{
-				var copy = g.Attach((Component)Activator.CreateInstance(c.GetType(), true));
+				var copy = g.Attach(Engine.Create(c.GetType()));
 				map[c] = copy;
 				if (copy is MonoBehaviour) Engine.RegisterBehaviour((MonoBehaviour)copy);
 			}

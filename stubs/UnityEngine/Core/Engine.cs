@@ -23,6 +23,8 @@ namespace UnityEngine
 		static readonly Dictionary<string, MethodInfo> messageCache = new Dictionary<string, MethodInfo>();
 		static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
 		static readonly Dictionary<Coroutine, int> steppedAt = new Dictionary<Coroutine, int>();
+		// The project's script execution order (Unity's project setting): lower runs first, 0 by default.
+		internal static readonly Dictionary<string, int> executionOrder = new Dictionary<string, int>();
 		static string pendingLoad;
 		static float fixedTime;
 
@@ -74,7 +76,13 @@ namespace UnityEngine
 		static List<MonoBehaviour> Live()
 		{
 			behaviours.RemoveAll(b => b.destroyed);
-			return behaviours.Where(b => b.go.active && !b.go.isPrefab && b.awoken).ToList();
+			return behaviours.Where(b => b.go.active && !b.go.isPrefab && b.awoken).OrderBy(Order).ToList();
+		}
+
+		static int Order(MonoBehaviour b)
+		{
+			int order;
+			return executionOrder.TryGetValue(b.GetType().Name, out order) ? order : 0;
 		}
 
 		internal static Type FindType(string name)
@@ -86,6 +94,14 @@ namespace UnityEngine
 				.SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null).ToArray(); } })
 				.FirstOrDefault(x => x.Name == name && typeof(Component).IsAssignableFrom(x));
 			return typeCache[name] = t;
+		}
+
+		// A component as Unity makes one: its parameterless constructor, or none when the class has none.
+		internal static Component Create(Type type)
+		{
+			if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+				return (Component)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+			return (Component)Activator.CreateInstance(type, true);
 		}
 
 		internal static IDisposable PrefabScope()

@@ -48,7 +48,7 @@ namespace UnityEngine
 
 		public Component AddComponent(Type componentType)
 		{
-			Component c = Attach((Component)Activator.CreateInstance(componentType, true));
+			Component c = Attach(Engine.Create(componentType));
 			Engine.Added(c);
 			return c;
 		}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Called when a message box button is pressed.
+/// </summary>
+public delegate void CallbackEvent();
