@@ -1,0 +1,109 @@
+// fightTest, fightTest2, fightTest3: the shooting levels (medium, low and high difficulty). An arena
+// of obstacle boxes with its graph and next-hop table, the player aircraft under the
+// ShootAreaController with the HUD, the mouse control, a camera that follows the player, the
+// GameFacility with every prefab it names, and the AntiCopy check.
+using UnityEngine;
+
+namespace Play
+{
+	public static class FightScene
+	{
+		/// <summary>fightTest2 is the low difficulty, fightTest the medium, fightTest3 the high.</summary>
+		public static void Build(string scene)
+		{
+			int difficulty = scene == "fightTest2" ? 0 : scene == "fightTest3" ? 2 : 1;
+			Common common = CommonScene.Build();
+
+			UnityEngine.Random.seed = 11 + difficulty;
+			Arena arena = LevelToolsScene.CreateArena("Arena", Vector3.zero, new Vector3(160, 80, 160), 25f + 5 * difficulty);
+			LevelToolsScene.GenerateQuietly(arena, true);
+
+			FightPrefabs p = Prefabs.Fight();
+			Facility(p);
+
+			AntiCopy anti = Make.Add<AntiCopy>(Make.Obj("AntiCopy"));
+			anti.legalURL = "example.com";
+			anti.redirectURL = "http://www.example.com/aircraft/";
+
+			CommonScene.Mouse();
+
+			GameObject area = Make.Obj("ShootAreaController");
+			ShootAreaController sac = Make.Add<ShootAreaController>(area);
+			sac.bg = arena.Graph;
+			GameObject player = Player(common, p, arena.Graph.nodes[0].b.center, 200 - 50 * difficulty);
+			sac.player = player.transform;
+			sac.info = Make.Label("info", area.transform, "Energy:", 10, 10, common.Skin);
+
+			CommonScene.Follow(common, player.transform.Find("aircraft"));
+		}
+
+		static void Facility(FightPrefabs p)
+		{
+			GameFacility f = Make.Add<GameFacility>(Make.Obj("GameFacility"));
+			f.normaleExplosion = p.Explosion;
+			f.contactSparcle = p.ContactSparcle;
+			f.damageSparcle = p.DamageSparcle;
+			f.noDamageSparcle = p.NoDamageSparcle;
+			f.weapon_baseBulletGun = p.Gun;
+			f.weapon_baseMissilGun = p.MissileGun;
+			f.weaponHoder5 = p.WeaponHolder5;
+			f.triggerSelector_slowTrigger = p.SlowSelector;
+			f.targetIndicator = p.TargetMarker;
+			f.aircraft = p.Aircraft;
+			f.heavyAircraft = p.HeavyAircraft;
+			f.magneticParticleEffect = p.MagneticEffect;
+			f.missileAmmo = p.MissileAmmo;
+			f.hSpeedAmmo = p.FastAmmo;
+			f.laserAmmo = p.LaserAmmo;
+			f.heavyGunAmmo = p.HeavyGunAmmo;
+			f.eneryRecharge = p.EnergyRecharge;
+			f.friendPointIndicator = p.FriendIndicator;
+			f.enemyPointIndicator = p.EnemyIndicator;
+			f.normaleResistenceMetal = Make.Tex("normalMetal");
+			f.highResistenceMetal = Make.Tex("highMetal");
+			f.veryHighResistenceMetal = Make.Tex("veryHighMetal");
+		}
+
+		/// <summary>
+		/// The player's aircraft: customized with the player's keyboard, a weapon holder with five
+		/// slots (gun, heavy gun, missiles, high speed gun, laser) and a target selector with its
+		/// trigger.
+		/// </summary>
+		public static GameObject Player(Common common, FightPrefabs p, Vector3 pos, float energy)
+		{
+			GameObject root = Prefabs.Aircraft("Player", false, p, pos, false);
+			AircraftCustomization ac = root.GetComponent<AircraftCustomization>();
+			ac.keyboard = common.Keyboard;
+			ac.isEnemy = false;
+			Transform air = root.transform.Find("aircraft");
+			ObjGameBase gb = air.GetComponent<ObjGameBase>();
+			gb.teamID = 0;
+			gb.energy = energy;
+			AirCraftController2 ctl = air.GetComponent<AirCraftController2>();
+			ctl.maxCartSpeed = 25;
+			ctl.cartAcceleration = 0.5f;
+			ctl.angSpeed = 2.5f;
+
+			TargetSelector ts = Prefabs.Selector(Make.Obj("TargetSelector", air), 60, 1);
+			ts.owner = gb;
+			ts.source.mainTransform = air;
+
+			GameObject weapons = Make.Obj("weapons", root.transform);
+			WeaponHolder wh = Make.Add<WeaponHolder>(weapons);
+			wh.weaponeName = "weapons";
+			wh.ctransform = weapons.transform;
+			wh.owner = gb;
+			wh.attachedTo = air;
+			wh.targetSelector = ts;
+			// The laser is already on board with its beam in the scene: LaserBeam sets its line up in
+			// Start, which must come before the laser's first use of it.
+			LaserBeam beam = Prefabs.LaserBeamObject("PlayerLaserBeam");
+			WeaponLaser laser = Prefabs.LaserObject(Make.Obj("Laser", weapons.transform), p.LaserBeam, p.LaserBullet, beam);
+			wh.weaponsPrefabr = new Transform[] { p.Gun, p.HeavyGun, p.MissileGun, p.FastGun, laser.transform };
+			Vector3[] slots = { new Vector3(0, -0.3f, 1), new Vector3(0.8f, -0.3f, 0.5f), new Vector3(-0.8f, -0.3f, 0.5f), new Vector3(0.4f, 0.3f, 0.8f), new Vector3(-0.4f, 0.3f, 0.8f) };
+			for (int i = 0; i < slots.Length; i++)
+				Make.Obj("w" + i, weapons.transform, slots[i]);
+			return root;
+		}
+	}
+}
