@@ -8,7 +8,6 @@ namespace Play
 	{
 		public NetworkBase Base;
 		public GUISkin Skin;
-		public NetworkKeyboard Keyboard;
 		public Camera Camera;
 	}
 
@@ -23,9 +22,6 @@ namespace Play
 			GameObject baseGo = Make.Obj("BaseController");
 			NetworkBase nb = Make.Add<NetworkBase>(baseGo);
 			Make.Add<AudioSource>(baseGo);
-			GameObject keyboardGo = Make.Obj("PlayerKeyb0");
-			c.Keyboard = Make.Add<NetworkKeyboard>(keyboardGo);
-			Make.Add<NetworkView>(keyboardGo);
 			nb.status = GameStatusEnum.gameConfiguration;
 			nb.soundActive = true;
 			nb.toLockCursor = true;
@@ -34,14 +30,15 @@ namespace Play
 			nb.listenPort = PlaySettings.Port;
 			nb.maxConnections = 4;
 			nb.playerName = "Player";
-			nb.playerKeyboard = new Transform[] { keyboardGo.transform };
+			Transform keyboard = Prefabs.Keyboard();
+			nb.playerKeyboard = new Transform[] { keyboard };
 			nb.writingSound = Make.Sound("writing");
 			nb.newButtonSound = Make.Sound("newButton");
 			nb.soundOperation1 = Make.Sound("operation1");
 			nb.soundOperation2 = Make.Sound("operation2");
 			nb.soundOperation3 = Make.Sound("operation3");
 			nb.font = new Font { name = "GameFont" };
-			nb.gameControl = Prefabs.GameControl();
+			nb.gameControl = Prefabs.GameControl(keyboard);
 			nb.movingUpInfoPrefabr = Prefabs.MovingUpInfo(c.Skin);
 			c.Base = nb;
 

@@ -65,15 +65,16 @@ namespace Play
 		}
 
 		/// <summary>
-		/// The player's aircraft: customized with the player's keyboard, a weapon holder with five
-		/// slots (gun, heavy gun, missiles, high speed gun, laser) and a target selector with its
-		/// trigger.
+		/// The player's aircraft: customized with the player's keyboard (in the scene), a weapon
+		/// holder with five slots (gun, heavy gun, missiles, high speed gun, laser) and a target
+		/// selector with its trigger.
 		/// </summary>
 		public static GameObject Player(Common common, FightPrefabs p, Vector3 pos, float energy)
 		{
 			GameObject root = Prefabs.Aircraft("Player", false, p, pos, false);
 			AircraftCustomization ac = root.GetComponent<AircraftCustomization>();
-			ac.keyboard = common.Keyboard;
+			// The keyboard on board is the scene's own: the one NetworkController makes gives way to it.
+			ac.keyboard = Prefabs.KeyboardObject("PlayerKeyboard");
 			ac.isEnemy = false;
 			Transform air = root.transform.Find("aircraft");
 			ObjGameBase gb = air.GetComponent<ObjGameBase>();

@@ -25,31 +25,31 @@ namespace Play
 	{
 		// ---- every scene ----
 
-		/// <summary>What NetworkBase instantiates: the network player controller, and the network
-		/// controller that GUI buttons send their clicks through, each with its NetworkView.</summary>
-		public static Transform GameControl()
+		/// <summary>What NetworkBase instantiates (the server's or a stand-alone game's): the network
+		/// controller with its NetworkView, which instantiates the player's keyboard.</summary>
+		public static Transform GameControl(Transform keyboard)
 		{
 			using (Engine.PrefabScope())
 			{
-				GameObject root = Make.Obj("GameControl");
-				Make.Add<NetworkPlayerController>(root);
-				Make.Add<NetworkView>(root);
-				GameObject nc = Make.Obj("NetworkController", root.transform);
-				Make.Add<NetworkController>(nc).playerKeyboard = Keyboard();
-				Make.Add<NetworkView>(nc);
-				return root.transform;
+				GameObject go = Make.Obj("GameControl");
+				Make.Add<NetworkController>(go).playerKeyboard = keyboard;
+				Make.Add<NetworkView>(go);
+				return go.transform;
 			}
+		}
+
+		/// <summary>A player's keyboard: the input a network player sends, with its NetworkView.</summary>
+		public static NetworkKeyboard KeyboardObject(string name)
+		{
+			GameObject go = Make.Obj(name);
+			Make.Add<NetworkView>(go);
+			return Make.Add<NetworkKeyboard>(go);
 		}
 
 		public static Transform Keyboard()
 		{
 			using (Engine.PrefabScope())
-			{
-				GameObject go = Make.Obj("PlayerKeyboard");
-				Make.Add<NetworkKeyboard>(go);
-				Make.Add<NetworkView>(go);
-				return go.transform;
-			}
+				return KeyboardObject("PlayerKeyboard").transform;
 		}
 
 		public static Transform MovingUpInfo(GUISkin skin)
