@@ -8,13 +8,10 @@ namespace Play
 		public static readonly string[] Names = { "Intro", "fightTest", "fightTest2", "fightTest3", "race", "levelTools" };
 
 		/// <summary>
-		/// Registers the scenes (AntiCopy loads the intro as "intro", so that name is registered too)
-		/// and the project's script execution order: the network controller starts before the
-		/// scripts that wait for its players.
+		/// Registers the scenes (AntiCopy loads the intro as "intro", so that name is registered too).
 		/// </summary>
 		public static void Register()
 		{
-			Engine.executionOrder["NetworkController"] = -100;
 			Engine.RegisterScene("Intro", IntroScene.Build);
 			Engine.RegisterScene("fightTest", () => FightScene.Build("fightTest"));
 			Engine.RegisterScene("fightTest2", () => FightScene.Build("fightTest2"));

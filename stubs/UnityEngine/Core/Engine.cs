@@ -23,12 +23,14 @@ namespace UnityEngine
 		static readonly Dictionary<string, MethodInfo> messageCache = new Dictionary<string, MethodInfo>();
 		static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
 		static readonly Dictionary<Coroutine, int> steppedAt = new Dictionary<Coroutine, int>();
-		// The project's script execution order (Unity's project setting): lower runs first, 0 by default.
-		internal static readonly Dictionary<string, int> executionOrder = new Dictionary<string, int>();
 		static string pendingLoad;
 		static float fixedTime;
 
-		internal static void Log(string kind, string text) { Out.WriteLine(frame + " " + kind + ": " + text); }
+		// One line an entry: line breaks inside the text show as \n.
+		internal static void Log(string kind, string text)
+		{
+			Out.WriteLine(frame + " " + kind + ": " + (text ?? "").Replace("\r", "").Replace("\n", "\\n"));
+		}
 
 		static void LogException(Exception e)
 		{
@@ -60,6 +62,9 @@ namespace UnityEngine
 		{
 			if (mb.awoken || mb.destroyed) return;
 			mb.awoken = true;
+			// Start and the updates follow the order in which behaviours woke.
+			behaviours.Remove(mb);
+			behaviours.Add(mb);
 			Call(mb, "Awake");
 		}
 
@@ -76,13 +81,7 @@ namespace UnityEngine
 		static List<MonoBehaviour> Live()
 		{
 			behaviours.RemoveAll(b => b.destroyed);
-			return behaviours.Where(b => b.go.active && !b.go.isPrefab && b.awoken).OrderBy(Order).ToList();
-		}
-
-		static int Order(MonoBehaviour b)
-		{
-			int order;
-			return executionOrder.TryGetValue(b.GetType().Name, out order) ? order : 0;
+			return behaviours.Where(b => b.go.active && !b.go.isPrefab && b.awoken).ToList();
 		}
 
 		internal static Type FindType(string name)
@@ -352,7 +351,8 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			foreach (GameObject g in objects) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
+			foreach (GameObject g in objects.ToList())
+				if (!g.destroyed && g.transform.parentTransform == null) DoDestroy(g);
 			objects.Clear();
 			behaviours.Clear();
 			coroutines.Clear();

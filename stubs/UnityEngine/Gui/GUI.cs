@@ -26,8 +26,11 @@ namespace UnityEngine
 		public static void Label(Rect position, string text) => Draw(position, text);
 		public static void Label(Rect position, string text, GUIStyle style) => Draw(position, text);
 		public static void Label(Rect position, GUIContent content, GUIStyle style) => Draw(position, content == null ? null : content.text);
-		public static void Label(Rect position, Texture image) => Draw(position, null);
-		public static void DrawTexture(Rect position, Texture image) => Draw(position, null);
+		public static void Label(Rect position, Texture image) => Draw(position, Image(image));
+		public static void DrawTexture(Rect position, Texture image) => Draw(position, Image(image));
+
+		// An image shows on the screen line by its name, in brackets.
+		static string Image(Texture image) => image == null || string.IsNullOrEmpty(image.name) ? null : "[" + image.name + "]";
 
 		// Typing is not scripted: the text comes back unchanged.
 		public static string TextField(Rect position, string text, GUIStyle style)
