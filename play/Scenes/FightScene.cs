@@ -30,7 +30,7 @@ namespace Play
 			GameObject area = Make.Obj("ShootAreaController");
 			ShootAreaController sac = Make.Add<ShootAreaController>(area);
 			sac.bg = arena.Graph;
-			GameObject player = Player(common, p, arena.Graph.nodes[0].b.center, 200 - 50 * difficulty);
+			GameObject player = Player(p, arena.Graph.nodes[0].b.center, 200 - 50 * difficulty);
 			sac.player = player.transform;
 			sac.info = Make.Label("info", area.transform, "Energy:", 10, 10, common.Skin);
 
@@ -69,7 +69,7 @@ namespace Play
 		/// holder with five slots (gun, heavy gun, missiles, high speed gun, laser) and a target
 		/// selector with its trigger.
 		/// </summary>
-		public static GameObject Player(Common common, FightPrefabs p, Vector3 pos, float energy)
+		public static GameObject Player(FightPrefabs p, Vector3 pos, float energy)
 		{
 			GameObject root = Prefabs.Aircraft("Player", false, p, pos, false);
 			AircraftCustomization ac = root.GetComponent<AircraftCustomization>();

@@ -6,10 +6,11 @@ namespace Game.Tests
 {
 	public static class Scene
 	{
-		public static StringWriter Load(string name)
+		public static StringWriter Load(string name, NetworkBase.ConnectionType connection = NetworkBase.ConnectionType.StandAlone)
 		{
 			Engine.Reset();
 			Play.PlaySettings.Reset();
+			Play.PlaySettings.Connection = connection;
 			var log = new StringWriter();
 			Engine.Out = log;
 			PlayerPrefs.filePath = Path.Combine(Path.GetTempPath(), "prefs-" + System.Guid.NewGuid().ToString("N") + ".txt");

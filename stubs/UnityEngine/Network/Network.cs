@@ -63,6 +63,10 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object prefab, Vector3 position, Quaternion rotation, int group)
 		{
+			if (peerType == NetworkPeerType.Disconnected) {
+				Engine.Log("error", $"Network.Instantiate of {prefab.name} failed: not connected");
+				return null;
+			}
 			Object clone = Object.Instantiate(prefab, position, rotation);
 			GameObject go = clone as GameObject;
 			if (go == null && clone is Component c)

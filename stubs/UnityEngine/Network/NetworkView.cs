@@ -44,6 +44,10 @@ namespace UnityEngine
 		public void RPC(string name, RPCMode mode, params object[] args)
 		{
 			args = args ?? new object[] { null };
+			if (Network.peerType == NetworkPeerType.Disconnected) {
+				Engine.Log("error", $"RPC {name} not sent: no connection was started");
+				return;
+			}
 			bool server = (int)mode == 0;
 			bool local = mode == RPCMode.All || mode == RPCMode.AllBuffered || (server && Network.peerType != NetworkPeerType.Client);
 			bool remote = server ? Network.peerType == NetworkPeerType.Client : Network.hasRemote;
@@ -55,22 +59,20 @@ namespace UnityEngine
 				CallHere(name, args);
 		}
 
-		// Every [RPC] method of that name on the MonoBehaviours of this object.
+		// The first [RPC] method of that name on the MonoBehaviours of this object (only one is called).
 		void CallHere(string name, object[] args)
 		{
 			var info = new NetworkMessageInfo { sender = Network.player, networkView = this };
-			bool found = false;
 			foreach (MonoBehaviour b in gameObject.components.OfType<MonoBehaviour>().ToList()) {
 				if (b.destroyed)
 					continue;
 				var m = Network.FindMethod(b.GetType(), name, true);
 				if (m == null)
 					continue;
-				found = true;
 				Network.Call(b, m, args, info);
+				return;
 			}
-			if (!found)
-				Engine.Log("error", $"RPC call failed because the function '{name}' does not exist in any script attached to '{gameObject.name}'");
+			Engine.Log("error", $"RPC call failed because the function '{name}' does not exist in any script attached to '{gameObject.name}'");
 		}
 	}
 }
