@@ -141,11 +141,13 @@ public class AirCraftRouteToDest : AircraftRouteDataBase
 		
 		
 		
-		// no target, no move
+		// no target: while not wandering, it flies the route it was handed (the race's course)
 		if(this._target==null)
 		{
 			if(wasTarget)
 				this.target=null;
+			else if(!randomRoute.enabled)
+				base.Update();
 			return;
 		}
 		

@@ -120,6 +120,7 @@ public partial class Controller : MonoBehaviour {
 			aircrafts[i].routeToDestActual.addNoise(aircrafts[i].noise);
 			if (aircrafts[i].aircraft!=null){
 				aircrafts[i].routeToDestActual=aircrafts[i].routeToDestActual;
+				aircrafts[i].GetComponentInChildren<AircraftRandomRoute>().enabled=false;
 				aircrafts[i].dest=aircraftMain.routeToDestActual.e;
 				aircrafts[i].indexInRoutePath=idxPosition;
 			}
@@ -664,7 +665,7 @@ public partial class Controller : MonoBehaviour {
 			// The next gate, the one after it, and the one two ahead are tested. Passing a later
 			// gate means one or two gates were skipped, and the index jumps past the gate crossed.
 			if (old_indexInRoutePath[i]<routeToDestActual.nPathElements){
-				if (checkDoorIntersection(0,old_indexInRoutePath[i])){
+				if (checkDoorIntersection(i,old_indexInRoutePath[i])){
 					passedDoors[i,old_indexInRoutePath[i]]=true;
 					old_indexInRoutePath[i]++;
 					
@@ -672,7 +673,7 @@ public partial class Controller : MonoBehaviour {
 				}
 			}
 			if (old_indexInRoutePath[i]<routeToDestActual.nPathElements-1){
-				if (checkDoorIntersection(0,old_indexInRoutePath[i]+1)){
+				if (checkDoorIntersection(i,old_indexInRoutePath[i]+1)){
 					passedDoors[i,old_indexInRoutePath[i]+1]=true;
 					old_indexInRoutePath[i]+=2;
 					t=(Transform)Instantiate( BaseController.c.movingUpInfoPrefabr,old_positions[i],Quaternion.identity);
@@ -680,7 +681,7 @@ public partial class Controller : MonoBehaviour {
 				}
 			}
 			if (old_indexInRoutePath[i]<routeToDestActual.nPathElements-2){
-				if (checkDoorIntersection(0,old_indexInRoutePath[i]+2)){
+				if (checkDoorIntersection(i,old_indexInRoutePath[i]+2)){
 					passedDoors[i,old_indexInRoutePath[i]+2]=true;
 					old_indexInRoutePath[i]+=3;
 					t=(Transform)Instantiate( BaseController.c.movingUpInfoPrefabr,old_positions[i],Quaternion.identity);
