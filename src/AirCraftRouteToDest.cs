@@ -141,12 +141,12 @@ public class AirCraftRouteToDest : AircraftRouteDataBase
 		
 		
 		
-		// no target: while not wandering, it flies the route it was handed (the race's course)
+		// no target: while not wandering, an AI plane flies the route it was handed (the race's course)
 		if(this._target==null)
 		{
 			if(wasTarget)
 				this.target=null;
-			else if(!randomRoute.enabled)
+			else if(!randomRoute.enabled && aircraft.aircraftController.input==null)
 				base.Update();
 			return;
 		}

@@ -83,9 +83,10 @@ public class EscScreen : MonoBehaviour {
 		
 		// if MSGBOX was disabled on the step just below, it will be enabled.
 		// I don't want it, so I use a timeToAvoid...
-		if(Input.GetKeyDown(KeyCode.Escape) && Time.time > timeToAvoidEsc) {
-			// 0.3 s guard so one Escape press cannot both close and reopen the menu.
-			timeToAvoidEsc = Time.time + 0.3f;
+		if(Input.GetKeyDown(KeyCode.Escape) && StartStopTime.time2() > timeToAvoidEsc) {
+			// 0.3 s guard on the wall clock (game time stops while paused) so one Escape press
+			// cannot both close and reopen the menu.
+			timeToAvoidEsc = StartStopTime.time2() + 0.3f;
 			if(showing) {
 				// same as pressing "Continue"
 				GUIAElement.pressedButton = "ContinueButton";

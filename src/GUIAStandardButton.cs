@@ -30,8 +30,8 @@ public class GUIAStandardButton : MonoBehaviour {
 		
 		if(behaviour == GUIAStandardButton_behaviour.boolOption) {
 			// Toggles a "1" or "0" PlayerPrefs value keyed by the object name; a missing key reads
-			// as Off.
-			string s = PlayerPrefs.GetString(transform.name);
+			// as On, as the option's readers take it.
+			string s = PlayerPrefs.GetString(transform.name, "1");
 			
 			if(GUIAElement.temp_pressedButton == transform.name) {
 				if(s == "1")

@@ -24,7 +24,7 @@ public class MsgBox : MonoBehaviour
 		if (NetworkBase.instance.connectionType == NetworkBase.ConnectionType.StandAlone) {
 			if (Input.GetKeyUp(KeyCode.Escape)) {
 				GUIAElement.pressedButton = "okMessageBoxButton";
-				EscScreen.instance.timeToAvoidEsc = Time.time + 1;
+				EscScreen.instance.timeToAvoidEsc = StartStopTime.time2() + 1;
 			}
 			if (GUIAElement.pressedButton == "okMessageBoxButton") {
 				StartStopTime.startTime(true, this);

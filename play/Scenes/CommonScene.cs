@@ -44,6 +44,7 @@ namespace Play
 
 			Make.Add<GUIAlementSK>(Make.Obj("GUIAlementSK"));
 			MessageBox(c.Skin);
+			ConfirmBox(c.Skin);
 			PauseMenu(c.Skin);
 
 			GameObject cam = Make.Obj("Main Camera", null, new Vector3(0, 10, -20));
@@ -84,6 +85,16 @@ namespace Play
 			Make.Add<AudioSource>(box);
 			Make.Label("Message", box.transform, "", 250, 200, skin).gameObject.active = false;
 			Make.Button("okMessageBoxButton", box.transform, "Ok", 380, 260, skin).gameObject.active = false;
+		}
+
+		// The confirm dialog: its text and Ok / No buttons show only while a question is up.
+		static void ConfirmBox(GUISkin skin)
+		{
+			GameObject box = Make.Obj("Confirm");
+			Make.Add<Confirm>(box);
+			Make.Label("Message", box.transform, "", 250, 200, skin).gameObject.active = false;
+			Make.Button("okMessageBoxButton", box.transform, "Ok", 340, 260, skin).gameObject.active = false;
+			Make.Button("noMessageBoxButton", box.transform, "No", 420, 260, skin).gameObject.active = false;
 		}
 
 		// The pause menu (Escape) and the options menu it opens.

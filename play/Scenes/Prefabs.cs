@@ -376,6 +376,10 @@ namespace Play
 			ColliderGameBase cgb = Damage(air, 10, heavy ? 1 : 0);
 			cgb.collisionDestructPower = 5;
 			Make.Add<NetworkView>(air);
+			// The engine: its pitch follows the speed, and it is muted while sound is off.
+			Make.Add<AudioSource>(air).clip = Make.Sound("engine");
+			Make.Add<SpeedSound>(air).maxSpeed = speed;
+			Make.Add<SimpleSoundController>(air);
 
 			GameObject body = Make.Box("body", air.transform, Vector3.zero, heavy ? new Vector3(3, 1.2f, 4.5f) : new Vector3(2, 0.8f, 3), p.EnemyMat);
 			GameObject trail = Make.Obj("Smoke Trail", body.transform, new Vector3(0, 0, -0.6f));
