@@ -73,8 +73,8 @@ namespace Play
 		/// <summary>A scripted event at the start of a frame: a remote player, or input for the GUI host.</summary>
 		public static void Schedule(int frame, string evt)
 		{
-			if (evt == "peer-connect") Engine.At(frame, NetworkHost.PeerConnect);
-			else if (evt == "peer-disconnect") Engine.At(frame, NetworkHost.PeerDisconnect);
+			if (evt == "peer-connect") Engine.At(frame, () => NetworkHost.Arrive(NetworkHost.PeerConnect));
+			else if (evt == "peer-disconnect") Engine.At(frame, () => NetworkHost.Arrive(NetworkHost.PeerDisconnect));
 			else Engine.At(frame, () => GuiHost.Apply(evt));
 		}
 

@@ -971,11 +971,11 @@ public class BoundsGraph : MonoBehaviour
 			int next = BoundsGraphPathArc.c.getDirection(current.id, nodeDest.id);
 			BoundsNode dirN = c.nodes[next];
 			// Following the table would go back to the previous node. To avoid that, a detour is
-			// taken through an unvisited neighbour of nodeStart.
+			// taken through an unvisited neighbour of the current node.
 			if (cameFrom == dirN){
 				// Must explore another node;
 				fFound = false;
-				foreach(BoundsEdge e in nodeStart.e){
+				foreach(BoundsEdge e in current.e){
 					if (e.dest == dirN) 
 						continue;
 					if (vb.ContainsKey(e.dest))	continue;

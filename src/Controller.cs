@@ -201,6 +201,8 @@ public partial class Controller : MonoBehaviour {
 		
 		int nEl2=5;
 		if (idx+5>=doors.Length){
+			// Near the end the mini map shows only the gates that are left.
+			nEl2=doors.Length-idx;
 			routeIndicator2.SetVertexCount(nEl2);
 		}
 		

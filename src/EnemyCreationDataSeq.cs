@@ -51,8 +51,11 @@ public class EnemyCreationDataSeq  {
 	public EnemyCreationDataSeq add(string m, ObjectToCreateType o) {
 		return add(m,o,1,0);
 	}
-	public EnemyCreationDataSeq add(string m, ObjectToCreateType o,int q) {
-		return add(m,o,q,0);
+	/// <summary>
+	/// One object with its message, then a wait of t seconds (level 7 opens with a 2 s pause).
+	/// </summary>
+	public EnemyCreationDataSeq add(string m, ObjectToCreateType o,int t) {
+		return add(m,o,1,t);
 	}
 	public EnemyCreationDataSeq add(EnemyCreationData data) {
 		seq.Add(data);

@@ -56,7 +56,7 @@ public class LaserBeam : MonoBehaviour
 	/// The position.
 	/// </summary>
 	private Vector3[] position = new Vector3[1];
-	void Start () 
+	void Awake () 
 	{
 		lineRenderer = GetComponent<LineRenderer> ();
 		// Width is applied once here, so changing laserWidth later has no effect on the renderer.

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Hooks for ships on reactivation and destruction. Overriding OnDestroy removes the base team-list
-/// removal.
+/// Hooks for ships on reactivation and destruction.
 /// </summary>
 public class ObjGameBaseFeedback : ObjGameBase, DeactivationUtilsInterface
 {
@@ -16,6 +15,7 @@ public class ObjGameBaseFeedback : ObjGameBase, DeactivationUtilsInterface
 
 	public override void OnDestroy()
 	{
+		base.OnDestroy();
 		if(type == ObjGameBaseType.ship)
 		{
 

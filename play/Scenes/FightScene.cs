@@ -31,10 +31,42 @@ namespace Play
 			ShootAreaController sac = Make.Add<ShootAreaController>(area);
 			sac.bg = arena.Graph;
 			GameObject player = Player(p, arena.Graph.nodes[0].b.center, 200 - 50 * difficulty);
-			sac.player = player.transform;
+			// The HUD follows the aircraft that flies: once it is shot down the player is gone.
+			sac.player = player.transform.Find("aircraft");
 			sac.info = Make.Label("info", area.transform, "Energy:", 10, 10, common.Skin);
+			Hud(common, player);
 
 			CommonScene.Follow(common, player.transform.Find("aircraft"));
+		}
+
+		/// <summary>
+		/// The HUD of the player's target: the selection marker with its "distance - energy" text,
+		/// the lead marker (where to aim with the active weapon), which the selector hands its
+		/// target, and the player's energy, shown for a while after each hit.
+		/// </summary>
+		static void Hud(Common common, GameObject player)
+		{
+			TargetSelector ts = player.GetComponentInChildren<TargetSelector>();
+			Prefabs.TargetMarkerObject("TargetIndicator", common.Skin).selector = ts;
+
+			TargetAimingHelper lead = Make.Add<TargetAimingHelper>(Make.Obj("TargetAimingHelper"));
+			lead.weapon = player.GetComponentInChildren<WeaponHolder>();
+			lead.targetIndicator = Make.Tex("lead", 16, 16);
+			ts._targetController.controlledForTarget = new TargetMachine[] { lead };
+
+			// Its Start does not run the base one, so the scene sets what that would have found.
+			Transform air = player.transform.Find("aircraft");
+			SceenObjInfo2d_2 energy = Make.Add<SceenObjInfo2d_2>(Make.Obj("EnergyInfo"));
+			energy.obj = air.GetComponent<ObjGameBaseFeedback>();
+			energy.positionSource = ObjBoundSceenInfo2d.PositionSource.PositionFromTransform;
+			energy.targetTransform = air;
+			energy.cameraScreenCalc = common.Camera;
+			energy.transformForAngle = common.Camera.transform;
+			energy.gui = Make.Add<GUIAElement0>(energy.gameObject);
+			energy.gui.skin = common.Skin;
+			energy.gui.width = 120;
+			energy.gui.height = 30;
+			energy.guiDisplacement = new Vector2(0, 40);
 		}
 
 		static void Facility(FightPrefabs p)
@@ -89,18 +121,14 @@ namespace Play
 			ts.owner = gb;
 			ts.source.mainTransform = air;
 
-			GameObject weapons = Make.Obj("weapons", root.transform);
+			GameObject weapons = Make.Obj("weapons", air);
 			WeaponHolder wh = Make.Add<WeaponHolder>(weapons);
 			wh.weaponeName = "weapons";
 			wh.ctransform = weapons.transform;
 			wh.owner = gb;
 			wh.attachedTo = air;
 			wh.targetSelector = ts;
-			// The laser is already on board with its beam in the scene: LaserBeam sets its line up in
-			// Start, which must come before the laser's first use of it.
-			LaserBeam beam = Prefabs.LaserBeamObject("PlayerLaserBeam");
-			WeaponLaser laser = Prefabs.LaserObject(Make.Obj("Laser", weapons.transform), p.LaserBeam, p.LaserBullet, beam);
-			wh.weaponsPrefabr = new Transform[] { p.Gun, p.HeavyGun, p.MissileGun, p.FastGun, laser.transform };
+			wh.weaponsPrefabr = new Transform[] { p.Gun, p.HeavyGun, p.MissileGun, p.FastGun, p.Laser };
 			Vector3[] slots = { new Vector3(0, -0.3f, 1), new Vector3(0.8f, -0.3f, 0.5f), new Vector3(-0.8f, -0.3f, 0.5f), new Vector3(0.4f, 0.3f, 0.8f), new Vector3(-0.4f, 0.3f, 0.8f) };
 			for (int i = 0; i < slots.Length; i++)
 				Make.Obj("w" + i, weapons.transform, slots[i]);

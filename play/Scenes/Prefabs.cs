@@ -12,7 +12,7 @@ namespace Play
 	/// <summary>The prefabs a fight scene's GameFacility and player weapons refer to.</summary>
 	public class FightPrefabs
 	{
-		public Transform Aircraft, HeavyAircraft, Bullet, HeavyBullet, FastBullet, Missile, LaserBeam, LaserBullet;
+		public Transform Aircraft, HeavyAircraft, Bullet, HeavyBullet, Missile, LaserBeam, LaserBullet;
 		public Transform Gun, HeavyGun, MissileGun, FastGun, Laser;
 		public Transform Explosion, ContactSparcle, DamageSparcle, NoDamageSparcle, MagneticEffect;
 		public Transform MissileAmmo, FastAmmo, LaserAmmo, HeavyGunAmmo, EnergyRecharge;
@@ -66,7 +66,7 @@ namespace Play
 
 		// ---- effects ----
 
-		/// <summary>A particle effect with its sound.</summary>
+		/// <summary>A particle effect with its sound, muted while sound is off.</summary>
 		public static Transform Effect(string name)
 		{
 			using (Engine.PrefabScope())
@@ -74,6 +74,7 @@ namespace Play
 				GameObject go = Make.Obj(name);
 				Make.Particles(go);
 				Make.Add<AudioSource>(go).clip = Make.Sound(name);
+				Make.Add<SimpleSoundController>(go);
 				return go.transform;
 			}
 		}
@@ -153,9 +154,20 @@ namespace Play
 				m.pushPower = 5;
 				m.explosion = explosion;
 				Make.Add<Rigidbody>(go);
+				Make.Add<ConfigurableJoint>(go);
 				Make.Collider(go, new Vector3(0.5f, 0.5f, 1.5f));
 				Damage(go, 40, 2);
-				Make.Add<MissileGuideSimple>(go).speedRotation = 3;
+				// It flies as an aircraft does, along a route through the free space to its target.
+				AirCraftController2 ctl = Make.Add<AirCraftController2>(go);
+				ctl.cartDump = 40;
+				ctl.cartForce = 200;
+				ctl.angDump = 10;
+				ctl.angForce = 100;
+				ctl.maxCartSpeed = 30;
+				ctl.cartAcceleration = 2;
+				ctl.angSpeed = 4;
+				Make.Add<AirCraftRoute>(go).toDrawRoute = false;
+				Make.Add<MissileGuide>(go);
 				Make.Box("body", go.transform, Vector3.zero, new Vector3(0.3f, 0.3f, 1.2f));
 				Transform smoke = Make.Obj("Smoke", go.transform, new Vector3(0, 0, -0.8f)).transform;
 				Make.Particles(smoke.gameObject);
@@ -230,8 +242,8 @@ namespace Play
 			}
 		}
 
-		/// <summary>The laser weapon; with a beam already in the scene it uses that one.</summary>
-		public static WeaponLaser LaserObject(GameObject go, Transform beam, Transform bullet, LaserBeam sceneBeam)
+		/// <summary>The laser weapon, which instantiates its beam.</summary>
+		public static WeaponLaser LaserObject(GameObject go, Transform beam, Transform bullet)
 		{
 			WeaponLaser w = Make.Add<WeaponLaser>(go);
 			w.weaponeName = "Laser";
@@ -239,7 +251,6 @@ namespace Play
 			w.eneryConsumptionPerSecond = 10;
 			w.maxLen = 60;
 			w.laserBeam = beam.GetComponent<LaserBeam>();
-			w.laserBeam_instance = sceneBeam;
 			w.laserBullet = bullet.GetComponent<BulletGeneralForPrefabr>();
 			w.isActive = false;
 			w.targetMode = WeaponBase.TargetMode.NoNeedOfTarget;
@@ -251,7 +262,7 @@ namespace Play
 		public static Transform Laser(Transform beam, Transform bullet)
 		{
 			using (Engine.PrefabScope())
-				return LaserObject(Make.Obj("Laser"), beam, bullet, null).transform;
+				return LaserObject(Make.Obj("Laser"), beam, bullet).transform;
 		}
 
 		/// <summary>A pickup: its trigger hands the aircraft that enters it to the Recharge, which
@@ -314,26 +325,30 @@ namespace Play
 		}
 
 		/// <summary>The marker of the selected target, with the text that follows it.</summary>
+		public static TargetSelectionIndicator TargetMarkerObject(string name, GUISkin skin)
+		{
+			GameObject go = Make.Obj(name);
+			TargetSelectionIndicator m = Make.Add<TargetSelectionIndicator>(go);
+			m.lockedIndicator = Make.Tex("locked", 24, 24);
+			m.targettingIndicator = Make.Tex("targetting", 24, 24);
+			m.unlockedIndicator = Make.Tex("unlocked", 24, 24);
+			m.targetIndicator = m.unlockedIndicator;
+			GameObject text = Make.Obj("info", go.transform);
+			Make.Add<GetObjBound>(text);
+			ObjBoundSceenInfo2d info = Make.Add<ObjBoundSceenInfo2d>(text);
+			info.gui = Make.Add<GUIAElement0>(text);
+			info.gui.skin = skin;
+			info.gui.width = 120;
+			info.gui.height = 40;
+			info.posRespectBound = ObjBoundSceenInfo2d.InfoPositionRespectBound.CenterDown;
+			m.textInfo = info;
+			return m;
+		}
+
 		public static Transform TargetMarker()
 		{
 			using (Engine.PrefabScope())
-			{
-				GameObject go = Make.Obj("TargetIndicator");
-				TargetSelectionIndicator m = Make.Add<TargetSelectionIndicator>(go);
-				m.lockedIndicator = Make.Tex("locked", 24, 24);
-				m.targettingIndicator = Make.Tex("targetting", 24, 24);
-				m.unlockedIndicator = Make.Tex("unlocked", 24, 24);
-				m.targetIndicator = m.unlockedIndicator;
-				GameObject text = Make.Obj("info", go.transform);
-				Make.Add<GetObjBound>(text);
-				ObjBoundSceenInfo2d info = Make.Add<ObjBoundSceenInfo2d>(text);
-				info.gui = Make.Add<GUIAElement0>(text);
-				info.gui.width = 120;
-				info.gui.height = 40;
-				info.posRespectBound = ObjBoundSceenInfo2d.InfoPositionRespectBound.CenterDown;
-				m.textInfo = info;
-				return go.transform;
-			}
+				return TargetMarkerObject("TargetIndicator", null).transform;
 		}
 
 		// ---- aircraft ----
@@ -368,7 +383,7 @@ namespace Play
 			AircraftRandomRoute random = Make.Add<AircraftRandomRoute>(air);
 			random.noise = 0.11f;
 			random.seed = 5;
-			ObjGameBase gb = Make.Add<ObjGameBase>(air);
+			ObjGameBase gb = Make.Add<ObjGameBaseFeedback>(air);
 			gb.type = ObjGameBaseType.ship;
 			gb.teamID = 1;
 			gb.energy = heavy ? 120 : 40;
@@ -397,6 +412,7 @@ namespace Play
 				slot.maxNumberOfShots = 3;
 				slot.timeToWaitForNextShootShort = 0.3f;
 				slot.timeToWaitForNextShootLong = 2.5f;
+				slot.randomStartAngle = 2;
 
 				GameObject radar = Make.Obj("radar", air.transform);
 				radar.layer = Layers.Trigger;
@@ -460,14 +476,17 @@ namespace Play
 			p.MagneticEffect = MagneticEffect();
 			p.Bullet = Bullet("Bullet", 60, 2, 5, 1, p.NoDamageSparcle);
 			p.HeavyBullet = Bullet("HeavyBullet", 45, 2.5f, 20, 2, p.NoDamageSparcle);
-			p.FastBullet = Bullet("FastBullet", 120, 1.5f, 8, 1, p.NoDamageSparcle);
 			p.Missile = Missile(p.Explosion);
 			p.LaserBeam = LaserBeam();
 			p.LaserBullet = LaserBullet();
 			p.Gun = Gun("Gun", p.Bullet, 0.15f, -1, 30, true, WeaponBase.TargetMode.NoNeedOfTarget);
 			p.HeavyGun = Gun("Heavy Gun", p.HeavyBullet, 0.5f, 0, 10, false, WeaponBase.TargetMode.NoNeedOfTarget);
 			p.MissileGun = Gun("Missiles", p.Missile, 1f, 0, 4, false, WeaponBase.TargetMode.NeedLockedTarget);
-			p.FastGun = Gun("High Speed Gun", p.FastBullet, 0.05f, 0, 50, false, WeaponBase.TargetMode.NoNeedOfTarget);
+			p.FastGun = Gun("High Speed Gun", p.Bullet, 0.05f, 0, 50, false, WeaponBase.TargetMode.NoNeedOfTarget);
+			// It fires the gun's bullet, made faster and harder by its customization.
+			WeaponCustomization wc = Make.Add<WeaponCustomization>(p.FastGun.gameObject);
+			wc.b_increaseSpeed = 60;
+			wc.b_increaseDestructivePower = 3;
 			p.Laser = Laser(p.LaserBeam, p.LaserBullet);
 			p.MissileAmmo = Pickup("MissileAmmo", p.MissileGun, 10);
 			p.FastAmmo = Pickup("HighSpeedAmmo", p.FastGun, 100);

@@ -31,6 +31,8 @@ namespace Play
 			{
 				GameObject go = Make.Obj(i == 0 ? "Player" : "Rival" + i, null, wait + new Vector3(0, 0, 2 * i));
 				racers[i] = Prefabs.Flyer(go, false, p, 38, false);
+				// A racer is a player's aircraft on the network: its view sends its position and speed.
+				Make.Add<NetworkAllignPos>(go);
 				ObjGameBase gb = go.GetComponent<ObjGameBase>();
 				gb.teamID = 0;
 				gb.energy = 100;

@@ -205,7 +205,7 @@ namespace UnityEngine
 				if (co.done) { coroutines.Remove(co); steppedAt.Remove(co); continue; }
 				if (co.atEndOfFrame != endOfFrame) continue;
 				if (!endOfFrame && steppedAt[co] == frame) continue;
-				if (co.resumeAt >= 0 && Time.now < co.resumeAt) continue;
+				if (co.resumeAt >= 0 && Time.now + 1e-4f < co.resumeAt) continue;
 				if (co.waitingFor != null && !co.waitingFor.done) continue;
 				co.resumeAt = -1;
 				co.waitingFor = null;
@@ -301,16 +301,18 @@ namespace UnityEngine
 					mb.started = true;
 					Call(mb, "Start");
 				}
+			Time.inFixedStep = true;
 			while (fixedTime + Time.fixedDeltaTime <= Time.now + 1e-4f)
 			{
 				fixedTime += Time.fixedDeltaTime;
 				Each("FixedUpdate");
 				Physics.Step(Time.fixedDeltaTime);
 			}
+			Time.inFixedStep = false;
 			Each("Update");
 			RunCoroutines(false);
-			Each("LateUpdate");
 			Network.Tick();
+			Each("LateUpdate");
 			foreach (Event e in GuiHost.Events())
 			{
 				GuiHost.BeginEvent(e);

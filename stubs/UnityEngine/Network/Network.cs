@@ -45,6 +45,7 @@ namespace UnityEngine
 			}
 			remotes.Clear();
 			peerType = NetworkPeerType.Client;
+			Engine.Log("log", $"connected to the server at {ip}:{remotePort}");
 			Engine.Broadcast("OnConnectedToServer");
 			return NetworkConnectionError.NoError;
 		}
@@ -99,9 +100,11 @@ namespace UnityEngine
 
 		public static void RemoveRPCsInGroup(int group) { buffered.RemoveAll(b => b.group == group); }
 
+		// The network update, after Update and before LateUpdate: messages that arrived, then
 		// OnSerializeNetworkView on the observed component of every view owned here, writing.
 		internal static void Tick()
 		{
+			NetworkHost.Deliver();
 			if (sendRate <= 0f || peerType == NetworkPeerType.Disconnected)
 				return;
 			foreach (NetworkView v in Engine.SceneComponents<NetworkView>()) {

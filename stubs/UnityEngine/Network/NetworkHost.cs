@@ -1,10 +1,26 @@
 // Stand-in for the Unity engine: NetworkHost, the host's side of the network (scripted remote players join and leave).
+using System;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
 	internal static class NetworkHost
 	{
+		// What the host scripts for a frame (a player joining or leaving) arrives in that frame's network
+		// update (Network.Tick), after Start and Update, as Unity handles network messages.
+		internal static readonly List<Action> arriving = new List<Action>();
+
+		internal static void Arrive(Action message) { arriving.Add(message); }
+
+		internal static void Deliver()
+		{
+			Action[] now = arriving.ToArray();
+			arriving.Clear();
+			foreach (Action a in now)
+				a();
+		}
+
 		// A remote player connects to this server: buffered calls would be sent to it, then OnPlayerConnected.
 		internal static void PeerConnect()
 		{
@@ -35,6 +51,10 @@ namespace UnityEngine
 			Engine.Broadcast("OnPlayerDisconnected", p);
 		}
 
-		internal static void Reset() { Network.ResetState(); }
+		internal static void Reset()
+		{
+			arriving.Clear();
+			Network.ResetState();
+		}
 	}
 }

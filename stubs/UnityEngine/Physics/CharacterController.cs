@@ -5,7 +5,8 @@ namespace UnityEngine
     {
         public bool SimpleMove(Vector3 speed)
         {
-            transform.position = transform.position + speed * Time.deltaTime;
+            // As in Unity, the speed along y is ignored (and this stand-in has no gravity).
+            transform.position = transform.position + new Vector3(speed.x, 0f, speed.z) * Time.deltaTime;
             return true;
         }
     }

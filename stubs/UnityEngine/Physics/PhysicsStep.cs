@@ -90,15 +90,23 @@ namespace UnityEngine
                     Send(e.a, "OnTriggerEnter", e.b);
                     if (e.a != null && e.b != null) Send(e.b, "OnTriggerEnter", e.a);
                 }
-                else
+                else if (Solid(e.a, e.b))
                 {
                     Send(e.a, "OnCollisionEnter", new Collision(e.b, new[] { new ContactPoint(e.point, e.normal) }));
-                    if (e.a != null && e.b != null)
+                    // A handler that made either collider a trigger (or disabled it) ends the
+                    // collision: the other side hears nothing of it.
+                    if (Solid(e.a, e.b))
                         Send(e.b, "OnCollisionEnter", new Collision(e.a, new[] { new ContactPoint(e.point, -e.normal) }));
                 }
             }
             foreach (var (a, b) in exits)
                 if (a != null && b != null) Send(a, "OnTriggerExit", b);
+        }
+
+        // Both colliders still there, enabled and not triggers.
+        static bool Solid(Collider a, Collider b)
+        {
+            return a != null && b != null && a.m_enabled && b.m_enabled && !a.m_isTrigger && !b.m_isTrigger;
         }
 
         // To the collider's object, and to its rigidbody's object when that is another one.
