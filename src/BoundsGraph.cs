@@ -902,7 +902,7 @@ public class BoundsGraph : MonoBehaviour
 					p2 = n;
 				}
 			}
-			route.pathPoints[route.nPathElements] = posExit;
+			route.pathPoints[route.nPathElements] = BoundUtils.closestPointOnBound(excludeNode.e[p2].intersection, posExit);
 			route.path[route.nPathElements] = excludeNode.e[p2];
 			excludeNode = excludeNode.e[p2].dest;
 			route.nPathElements++;

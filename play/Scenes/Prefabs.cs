@@ -474,7 +474,8 @@ namespace Play
 			p.DamageSparcle = Effect("DamageSparcle");
 			p.NoDamageSparcle = Effect("NoDamageSparcle");
 			p.MagneticEffect = MagneticEffect();
-			p.Bullet = Bullet("Bullet", 60, 2, 5, 1, p.NoDamageSparcle);
+			// The gun's bullet is the softest: the heavy aircraft's hull (resistence 1) stops it unharmed.
+			p.Bullet = Bullet("Bullet", 60, 2, 5, 0, p.NoDamageSparcle);
 			p.HeavyBullet = Bullet("HeavyBullet", 45, 2.5f, 20, 2, p.NoDamageSparcle);
 			p.Missile = Missile(p.Explosion);
 			p.LaserBeam = LaserBeam();
@@ -483,10 +484,11 @@ namespace Play
 			p.HeavyGun = Gun("Heavy Gun", p.HeavyBullet, 0.5f, 0, 10, false, WeaponBase.TargetMode.NoNeedOfTarget);
 			p.MissileGun = Gun("Missiles", p.Missile, 1f, 0, 4, false, WeaponBase.TargetMode.NeedLockedTarget);
 			p.FastGun = Gun("High Speed Gun", p.Bullet, 0.05f, 0, 50, false, WeaponBase.TargetMode.NoNeedOfTarget);
-			// It fires the gun's bullet, made faster and harder by its customization.
+			// It fires the gun's bullet, made faster, stronger and harder by its customization.
 			WeaponCustomization wc = Make.Add<WeaponCustomization>(p.FastGun.gameObject);
 			wc.b_increaseSpeed = 60;
 			wc.b_increaseDestructivePower = 3;
+			wc.b_increaseResistence = 1;
 			p.Laser = Laser(p.LaserBeam, p.LaserBullet);
 			p.MissileAmmo = Pickup("MissileAmmo", p.MissileGun, 10);
 			p.FastAmmo = Pickup("HighSpeedAmmo", p.FastGun, 100);

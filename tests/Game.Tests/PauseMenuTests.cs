@@ -205,11 +205,11 @@ namespace Game.Tests
 			Frames(40);
 			InPlayMovingUpInfo.showMovingUpInfo("Weapon not active", false);
 			Assert.Single(Messages("Weapon not active"));
-			InPlayMovingUpInfo.showMovingUpInfo("Laser active", false);
-			Assert.Single(Messages("Laser active"));
 			Frames(60);
 			InPlayMovingUpInfo.showMovingUpInfo("Weapon not active", false);
 			Assert.Equal(2, Messages("Weapon not active").Count());
+			InPlayMovingUpInfo.showMovingUpInfo("Laser active", false);
+			Assert.Single(Messages("Laser active"));
 
 			Frames(700);
 			Assert.Empty(Messages("Weapon not active"));

@@ -48,7 +48,9 @@ namespace Game.Tests
 					aimed = true;
 					Transform arrow = c.arrowInd.transform;
 					Vector3 aim = c.arrowInd.targetPosition;
-					Assert.True(Vector3.Distance(aim, course[10]) <= c.doors[10].renderer.bounds.extents.magnitude + 0.01f, "the arrow's target is not on the next gate");
+					Bounds gate = c.aircrafts[0].routeToDestActual.path[10].intersection;
+					gate.Expand(0.01f);
+					Assert.True(gate.Contains(aim), "the arrow's target is not in the opening of the next gate");
 					Assert.True(Vector3.Angle(arrow.forward, aim - arrow.position) < 20, "the arrow does not point at the next gate: " + Vector3.Angle(arrow.forward, aim - arrow.position) + " at " + f);
 				}
 				if (!sampled && next == 10 && c.incomingDoorIdx == 10)

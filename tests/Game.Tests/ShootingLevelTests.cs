@@ -6,10 +6,13 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class ShootingLevelTests
+	public class ShootingLevelTests : IDisposable
 	{
+		// The intro sets the starting level for the fight scene that follows; other tests start at the first.
+		public void Dispose() { ShootAreaController.startingLevel = 0; }
+
 		[Fact]
-		public void FightTest2PlacesThePlayerThenShowsLevelOneStepsAndItsFirstEnemy()
+		public void FightTest2ShowsTheHudThenLevelOnesNameStepsAndFirstEnemy()
 		{
 			var run = PlayRun.Start("fightTest2", 260, null, PlayRun.At("100:button-down:0"));
 			Assert.True(run.Has("screen: Energy: 200\\nWeapon: Gun\\nAmmo: unlimited |"), run.ToString());
@@ -23,7 +26,8 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// What a spawn step makes at each starting level (the intro sets it): the magnetic effect first,
+		/// The player at an empty place of the graph; then what a spawn step makes at each starting level
+		/// (the intro sets it): the magnetic effect first,
 		/// the aircraft 2.5 s later with the effect on it, heavy when shielded, team 0 for a friend, and
 		/// its speed by level; from the fourth level on the site lock is checked.
 		/// </summary>
