@@ -202,7 +202,7 @@ public partial class Controller : MonoBehaviour {
 		int nEl2=5;
 		if (idx+5>=doors.Length){
 			// Near the end the mini map shows only the gates that are left.
-			//MUT
+			nEl2=doors.Length-idx;
 			routeIndicator2.SetVertexCount(nEl2);
 		}
 		
@@ -667,7 +667,7 @@ public partial class Controller : MonoBehaviour {
 			// The next gate, the one after it, and the one two ahead are tested. Passing a later
 			// gate means one or two gates were skipped, and the index jumps past the gate crossed.
 			if (old_indexInRoutePath[i]<routeToDestActual.nPathElements){
-				if (checkDoorIntersection(0,old_indexInRoutePath[i])){
+				if (checkDoorIntersection(i,old_indexInRoutePath[i])){
 					passedDoors[i,old_indexInRoutePath[i]]=true;
 					old_indexInRoutePath[i]++;
 					
@@ -675,7 +675,7 @@ public partial class Controller : MonoBehaviour {
 				}
 			}
 			if (old_indexInRoutePath[i]<routeToDestActual.nPathElements-1){
-				if (checkDoorIntersection(0,old_indexInRoutePath[i]+1)){
+				if (checkDoorIntersection(i,old_indexInRoutePath[i]+1)){
 					passedDoors[i,old_indexInRoutePath[i]+1]=true;
 					old_indexInRoutePath[i]+=2;
 					t=(Transform)Instantiate( BaseController.c.movingUpInfoPrefabr,old_positions[i],Quaternion.identity);
@@ -683,7 +683,7 @@ public partial class Controller : MonoBehaviour {
 				}
 			}
 			if (old_indexInRoutePath[i]<routeToDestActual.nPathElements-2){
-				if (checkDoorIntersection(0,old_indexInRoutePath[i]+2)){
+				if (checkDoorIntersection(i,old_indexInRoutePath[i]+2)){
 					passedDoors[i,old_indexInRoutePath[i]+2]=true;
 					old_indexInRoutePath[i]+=3;
 					t=(Transform)Instantiate( BaseController.c.movingUpInfoPrefabr,old_positions[i],Quaternion.identity);

@@ -26,7 +26,7 @@ namespace Game.Tests
 				Assert.True(Vector3.Angle(a.transform.forward, player.forward) < 1, a.name + " does not face the first gate");
 
 			bool throttle = false, released = false, sampled = false, aimed = false, ok = false;
-			int lastDoor = 0, at10 = 0;
+			int at10 = 0;
 			for (int f = 0; f < 9000 && !(ok && f % 20 == 0 && log.ToString().Contains("scene: Intro")); f++)
 			{
 				int next = c.old_indexInRoutePath == null || c.distanceIndicator == null ? -1 : c.old_indexInRoutePath[0];
@@ -37,7 +37,7 @@ namespace Game.Tests
 					if (next < c.endIdx) player.LookAt(course[next]);
 					else if (!released) { Input("key-up:UpArrow"); released = true; }
 				}
-				if (next >= c.endIdx && !ok && f % 20 == 0 && log.ToString().Split('\n').Any(l => l.Contains("| " + Won + " |") || l.Contains("| " + Lost + " |")))
+				if (next >= c.endIdx && !ok && f % 20 == 0 && (log.ToString().Contains("| " + Won + " |") || log.ToString().Contains("| " + Lost + " |")))
 				{
 					Input("click:Ok");
 					ok = true;
@@ -51,7 +51,7 @@ namespace Game.Tests
 					Bounds gate = c.aircrafts[0].routeToDestActual.path[10].intersection;
 					gate.Expand(0.01f);
 					Assert.True(gate.Contains(aim), "the arrow's target is not in the opening of the next gate");
-					Assert.True(Vector3.Angle(arrow.forward, aim - arrow.position) < 20, "the arrow does not point at the next gate: " + Vector3.Angle(arrow.forward, aim - arrow.position) + " at " + f);
+					Assert.True(Vector3.Angle(arrow.forward, aim - arrow.position) < 20, "the arrow does not point at the next gate");
 				}
 				if (!sampled && next == 10 && c.incomingDoorIdx == 10)
 				{
@@ -69,11 +69,10 @@ namespace Game.Tests
 					for (int i = 0; i < 5; i++)
 						Assert.Equal((course[10 + i] - course[10]) * 0.05f, c.routeIndicator2.m_Points[i].position);
 				}
-				lastDoor = Math.Max(lastDoor, next);
 				Engine.RunFrame();
 			}
 			string text = log.ToString();
-			Assert.True(sampled, "the player never reached gate 10: " + lastDoor + " " + Tail(text));
+			Assert.True(sampled, "the player never reached gate 10: " + Tail(text));
 			Assert.True(aimed, "the player passed gate 10 too soon");
 			Assert.True(ok, "no result message: " + Tail(text));
 			Assert.Contains("scene: Intro", text);

@@ -27,9 +27,9 @@ namespace Game.Tests
 
 		/// <summary>
 		/// The player at an empty place of the graph; then what a spawn step makes at each starting level
-		/// (the intro sets it): the magnetic effect first,
-		/// the aircraft 2.5 s later with the effect on it, heavy when shielded, team 0 for a friend, and
-		/// its speed by level; from the fourth level on the site lock is checked.
+		/// (the intro sets it): the magnetic effect first, the aircraft 2.5 s later with the effect on it,
+		/// heavy when shielded, team 0 for a friend, its speed by level; from the fourth level on the site
+		/// lock is checked.
 		/// </summary>
 		[Theory]
 		[InlineData(0, ObjectToCreateType.NormalEnemyAirplan_noTarget, "Aircraft(Clone)", 1, 22 * 0.25f)]
