@@ -183,7 +183,7 @@ namespace Game.Tests
 				AutomaticTargetSelectorM sel = Play.Make.Add<AutomaticTargetSelectorM>(hunter.gameObject);
 				sel.trigger = radar;
 				sel.guidedMachines = new TargetMachine[] { gun1, gun2 };
-				// The player's kind of selector, on a ship of team 0 that sees the enemies.
+				// The player's kind of selector, on a ship of team 0: it sees the two of team 1.
 				ObjGameBase player = Ship("player", new Vector3(0, 0, -40), 0);
 				selector = Play.Prefabs.Selector(new GameObject("selector"), 200, 1);
 				selector.transform.parent = player.transform;
@@ -216,8 +216,8 @@ namespace Game.Tests
 				selector.selectTarget();
 				picked.Add(selector.target.name);
 			}
-			Assert.Equal(new[] { "far", "mate", "near" }, picked.Take(3).OrderBy(x => x).ToArray());
-			Assert.Equal(picked[0], picked[3]);
+			Assert.Equal(new[] { "hunter", "mate" }, picked.Take(2).OrderBy(x => x).ToArray());
+			Assert.Equal(picked.Take(2), picked.Skip(2));
 		}
 
 		[Fact]

@@ -104,6 +104,7 @@ namespace Game.Tests
 				Assert.True(before - ship.energy == loss, bulletPrefab.name + " on " + shipPrefab.name + ": " + before + " -> " + ship.energy);
 				Assert.True(bullet == bulletPrefab || !bullet, bulletPrefab.name + " not spent");
 				Object.Destroy(ship.transform.parent.gameObject);
+				Engine.RunFrame();
 			}
 			Transform bulletOf(int i) { return ((WeaponWithBullet)w[i])._bullet; }
 			Hit(bulletOf(0), GameFacility.c.aircraft, true, 5);

@@ -270,13 +270,7 @@ namespace UnityEngine
 			int i = scenes.FindIndex(s => s.Key == name);
 			if (i < 0) i = scenes.FindIndex(s => string.Equals(s.Key, name, StringComparison.OrdinalIgnoreCase));
 			if (i < 0) { Log("error", "Level '" + name + "' couldn't be loaded because it is not registered"); return; }
-			foreach (GameObject g in objects.ToList())
-				if (!g.destroyed && g.transform.parentTransform == null) DoDestroy(g);
-			objects.Clear();
-			behaviours.Clear();
-			coroutines.Clear();
-			steppedAt.Clear();
-			pendingDestroy.Clear();
+			DestroyScene();
 			Log("scene", scenes[i].Key);
 			loading = true;
 			try { scenes[i].Value(); }
@@ -351,7 +345,8 @@ namespace UnityEngine
 			Out.WriteLine("end: " + frames + " frames");
 		}
 
-		internal static void Reset()
+		// Every object goes, as at a scene change: OnDestroy for those that woke.
+		static void DestroyScene()
 		{
 			foreach (GameObject g in objects.ToList())
 				if (!g.destroyed && g.transform.parentTransform == null) DoDestroy(g);
@@ -360,6 +355,11 @@ namespace UnityEngine
 			coroutines.Clear();
 			steppedAt.Clear();
 			pendingDestroy.Clear();
+		}
+
+		internal static void Reset()
+		{
+			DestroyScene();
 			scenes.Clear();
 			scheduled.Clear();
 			pendingLoad = null;
