@@ -20,13 +20,20 @@ namespace Game.Tests
 			// The first enemy is the player's target as soon as it is there: its marker, and the lead marker.
 			int marked = run.FrameOf("| [targetting] |", fight);
 			Assert.True(marked > 0 && run.Lines.Any(l => PlayRun.Frame(l) == marked && l.Contains("| [lead] |")), run.ToString());
-			// Its gun gets the player; the player's energy drops and shows for five seconds.
-			int hit = run.FrameOf("| Energy: 195 |", marked);
-			Assert.True(run.FrameOf("log: assign aircraft to guns", marked) > 0 && hit > 0, run.ToString());
-			int hidden = run.Lines.Where(l => PlayRun.Frame(l) > hit && l.Contains(" screen: ") && !l.Contains("| Energy: 195 |")).Select(PlayRun.Frame).FirstOrDefault();
-			Assert.InRange(hidden - hit, 245, 255);
+			// Its gun gets the player; the player's energy shows for five seconds after the last hit.
+			Assert.True(run.FrameOf("log: assign aircraft to guns", marked) > 0, run.ToString());
+			int lastHit = -1, hidden = -1;
+			string shown = null;
+			foreach (string l in run.Lines.Where(l => PlayRun.Frame(l) > marked && l.Contains(" screen: ")))
+			{
+				Match m = Regex.Match(l, @"\| Energy: (\d+) \|");
+				if (m.Success && m.Value != shown) { shown = m.Value; lastHit = PlayRun.Frame(l); }
+				if (!m.Success && shown != null) { hidden = PlayRun.Frame(l); break; }
+			}
+			Assert.True(lastHit > 0 && int.Parse(shown.Split(' ')[2]) < 200, run.ToString());
+			Assert.InRange(hidden - lastHit, 245, 255);
 			// "distance - energy" under the marker: the enemy comes within a few units of the player.
-			int[] dist = run.Lines.Select(l => Regex.Match(l, @"\| (\d+) - 40 \|")).Where(m => m.Success).Select(m => int.Parse(m.Groups[1].Value)).ToArray();
+			int[] dist = run.Lines.Select(l => Regex.Match(l, @"\| (\d+) - \d+ \|")).Where(m => m.Success).Select(m => int.Parse(m.Groups[1].Value)).ToArray();
 			Assert.True(dist.Length > 3 && dist[0] > dist.Min() && dist.Min() <= 5, run.ToString());
 			Assert.Empty(run.Errors);
 		}

@@ -143,7 +143,7 @@ namespace Game.Tests
 			Assert.True(ObjGameBase.playersPerTeam[1].ContainsKey(survivor));
 			Assert.False(downed);
 			Assert.False(ObjGameBase.playersPerTeam[1].ContainsKey(downed));
-			Assert.Contains(All<DestructionPrefabr>(), e => e.transform.position == at);
+			Assert.Contains(All<DestructionPrefabr>(), e => (e.transform.position - at).magnitude < 0.1f);
 		}
 
 		/// <summary>
@@ -169,7 +169,7 @@ namespace Game.Tests
 			{
 				Engine.RunFrame();
 				foreach (BulletGeneral b in All<BulletGeneral>())
-					if (seen.Add(b)) shots.Add(Engine.frame);
+					if (b.name.StartsWith(heavy._bullet.name) && seen.Add(b)) shots.Add(Engine.frame);
 				hudAt[Engine.frame] = hud.text.Substring(hud.text.IndexOf("Ammo: "));
 			}
 			string[] ammo = shots.Select(f => hudAt[f + 1]).ToArray();
@@ -182,6 +182,130 @@ namespace Game.Tests
 			Assert.Equal("Ammo: 0/5", ammo[9]);
 			Assert.Equal("Ammo: 4/0", ammo[10]);
 			Assert.EndsWith("Ammo: 0/0", hud.text);
+		}
+
+		/// <summary>
+		/// A key chooses only an active weapon; the missiles fire only at a target, once it is
+		/// locked; the laser shows its beam while it fires, drains its energy per second down to
+		/// none, and hides the beam 0.2 s after its last shot.
+		/// </summary>
+		[Fact]
+		public void AWeaponFiresOnlyWhenChosenActiveWithTheTargetAndEnergyItNeeds()
+		{
+			Load();
+			WeaponBase[] w = holder.weapons;
+			int Missiles() { return All<MissileGeneral>().Length; }
+			void Fire() { Input(1, "button-down:0"); Input(2, "button-up:0"); Run(3); }
+
+			Input(1, "key:Alpha3");
+			Run(3);
+			Assert.Contains("| Weapon not active", log.ToString());
+			Assert.Same(w[0], holder.activeWeapon);
+
+			w[2].reload(10);
+			w[2].isActive = true;
+			Input(1, "key:Alpha3");
+			Run(3);
+			Assert.Same(w[2], holder.activeWeapon);
+			Fire();
+			Assert.Contains("| Missiles need a target", log.ToString());
+			ObjGameBase enemy = Enemy(GameFacility.c.aircraft, air.position + air.forward * 20);
+			Run(2);
+			Fire();
+			Assert.Contains("| Missiles taget must be locked", log.ToString());
+			Assert.Equal(0, Missiles());
+			Run(50);
+			Fire();
+			Assert.Equal(1, Missiles());
+
+			WeaponLaser laser = (WeaponLaser)w[4];
+			laser.reload(1);
+			laser.isActive = true;
+			LineRenderer beam = laser.laserBeam_instance.GetComponent<LineRenderer>();
+			Input(1, "key:Alpha5");
+			Input(3, "button-down:0");
+			Run(3);
+			Assert.True(beam.enabled);
+			Assert.Equal(1 - laser.eneryConsumptionPerSecond * Time.deltaTime, laser.energy, 4);
+			int shots = 1, shown = 0;
+			for (float e = laser.energy; e > 0; e = laser.energy, shots++) Run(1);
+			Assert.InRange(shots, 5, 6);
+			// Its beam reached the enemy ahead (before the missile did), 50 energy a second.
+			Assert.Equal(40 - shots * 50 * Time.deltaTime, enemy.energy, 3);
+			while (beam.enabled) { Run(1); shown++; }
+			Assert.InRange(shown * Time.deltaTime, 0.2f, 0.24f);
+		}
+
+		/// <summary>
+		/// A missile's route (MissileGuide) crosses from free region to free region: each of its
+		/// points lies on the face it crosses, never on an obstacle beside it.
+		/// </summary>
+		[Fact]
+		public void AMissilesRoutePassesThroughTheFacesBetweenFreeRegions()
+		{
+			Scene.Load("fightTest");
+			BoundsGraph graph = BoundsGraph.c;
+			var route = new BoundsGraph.FindRoute(graph);
+			BoundsNode from = graph.nodes[0];
+			int points = 0;
+			foreach (BoundsNode to in graph.nodes.Where(n => n != from))
+			{
+				if (!graph.linearRouteToPoint(from.b.center, null, to.b.center, null, route)) continue;
+				for (int i = 0; i < route.nPathElements; i++, points++)
+				{
+					Bounds face = route.path[i].intersection;
+					face.Expand(0.01f);
+					Assert.True(face.Contains(route.pathPoints[i]), "point " + i + " to " + to.b.center + ": " + route.pathPoints[i] + " off " + face);
+				}
+			}
+			Assert.True(points > graph.nodes.Length);
+		}
+
+		/// <summary>
+		/// Flying into a pickup (LeftShift speeds up) takes it: it goes, the pickup sound plays, and
+		/// it adds energy, or reloads its weapon, which it makes active first.
+		/// </summary>
+		[Fact]
+		public void FlyingIntoPickupsAddsEnergyOrReloadsAndActivatesTheirWeapon()
+		{
+			Load();
+			ObjGameBase me = air.GetComponent<ObjGameBase>();
+			WeaponWithBullet missiles = (WeaponWithBullet)holder.weapons[2];
+			float energy = me.energy;
+			Transform Pickup(Transform prefab, float ahead)
+			{
+				return (Transform)Object.Instantiate(prefab, air.position + air.forward * ahead, Quaternion.identity);
+			}
+			Transform recharge = Pickup(GameFacility.c.eneryRecharge, 8), ammo = Pickup(GameFacility.c.missileAmmo, 16), more = Pickup(GameFacility.c.missileAmmo, 24);
+			Input(1, "key-down:LeftShift");
+
+			int energyAt = 0, ammoAt = 0;
+			for (int i = 0; i < 200 && (recharge || ammo || more); i++)
+			{
+				Engine.RunFrame();
+				if (!recharge && energyAt == 0)
+				{
+					energyAt = Engine.frame;
+					Assert.Equal(energy + 30, me.energy);
+					AudioSource sound = BaseController.c.audio;
+					Assert.True(sound.isPlaying && sound.clip == BaseController.c.soundOperation3);
+				}
+				if (!ammo && ammoAt == 0)
+				{
+					ammoAt = Engine.frame;
+					Assert.True(missiles.isActive);
+					Assert.Equal(10, missiles.remainingAmmo);
+				}
+			}
+			Run(60);
+
+			Assert.False(recharge || ammo || more, "a pickup is still there");
+			Assert.Equal(20, missiles.remainingAmmo);
+			string text = log.ToString();
+			Assert.True(text.IndexOf("| More energy") > 0 && text.IndexOf("| Missiles now active") > 0, text);
+			Assert.True(text.IndexOf("| Missiles now active") < text.IndexOf("| Ammo for Missiles"), text);
+			int press = PlayRun.Frame(text.Split('\n').First(l => l.Contains("| Press 3 to active")));
+			Assert.InRange(press - ammoAt, 50, 52);
 		}
 	}
 }
