@@ -805,7 +805,7 @@ public class BoundsGraph : MonoBehaviour
 					Vector3 ddd;
 					bool ins;
 					BoundUtils.nearestPointOn2DBound(out ddd, out ins, p, dir, node.e[fromIndex].intersection);
-					angle = Vector3.Angle(dir, ddd);
+					angle = Vector3.Angle(dir, ddd - p);
 					// On the first step, only faces within 70 degrees of the initial heading are
 					// allowed.
 					if (Mathf.Abs(angle) > 70)

@@ -185,6 +185,11 @@ namespace Play
 			b.maxLength = 60;
 			b.distanceBetweenPoints = 10;
 			b.color = Color.red;
+			// The sparks and sound at the hit point: the SwitchMachine that LaserBeam.Awake finds in its children.
+			GameObject end = Make.Obj("EndEffect", go.transform);
+			Make.Particles(end);
+			Make.Add<AudioSource>(end).clip = Make.Sound("LaserHit");
+			Make.Add<ShootEffect>(end).longEmitters = new ParticleEmitter[0];
 			return b;
 		}
 

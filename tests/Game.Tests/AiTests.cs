@@ -14,7 +14,7 @@ namespace Game.Tests
 		{
 			string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
 			File.WriteAllText(prefs, "level=1\n");
-			var run = PlayRun.Start("Intro", 1160, prefs, PlayRun.At("12:click:Level 2"));
+			var run = PlayRun.Start("Intro", 1300, prefs, PlayRun.At("12:click:Level 2"));
 			int fight = run.FrameOf("scene: fightTest2");
 			Assert.True(fight > 0, run.ToString());
 			// The first enemy is the player's target as soon as it is there: its marker, and the lead marker.
@@ -39,7 +39,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void RoutesFollowTheNextHopTableFromThePlanesNodeToTheTargetsNodeAlsoAfterATurnAside()
+		public void RoutesJoinThePlanesNodeToTheTargetsNodeByTheTableAndWanderingRoutesSetOffAhead()
 		{
 			Scene.Load("levelTools");
 			Engine.RunFrame();
@@ -74,6 +74,20 @@ namespace Game.Tests
 				Assert.Same(d, route.path[route.nPathElements - 1].dest);
 			}
 			Assert.True(turnedAside > 10, "turned aside " + turnedAside);
+
+			// A wandering route for a heading sets off ahead, not behind the plane.
+			int wanders = 0;
+			for (int i = 0; i < 400; i++)
+			{
+				BoundsNode s = g.nodes[rnd.Next(n)];
+				Vector3 p = s.b.center + Vector3.Scale(s.b.extents * 0.8f, new Vector3((float)rnd.NextDouble() * 2 - 1, (float)rnd.NextDouble() * 2 - 1, (float)rnd.NextDouble() * 2 - 1));
+				Vector3 dir = new Vector3((float)rnd.NextDouble() - 0.5f, (float)rnd.NextDouble() - 0.5f, (float)rnd.NextDouble() - 0.5f);
+				var route = new BoundsGraph.FindRoute(g);
+				if (!g.randomRoute(p, dir, s, route, 12, -1)) continue;
+				wanders++;
+				Assert.InRange(Vector3.Angle(dir, BoundUtils.closestPointOnBound(route.path[0].intersection, p) - p), 0f, 90f);
+			}
+			Assert.True(wanders > 20, "wandering routes " + wanders);
 		}
 
 		// A ship as the game's are: rigidbody, collider, game base and its collider link.
