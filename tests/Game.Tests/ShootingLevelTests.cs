@@ -93,10 +93,12 @@ namespace Game.Tests
 			var log = Load(6);
 			PlayerPrefs.SetInt("level", 6);
 			int stored = log.ToString().Length, routed = 0;
+			var seen = new System.Collections.Generic.HashSet<ObjGameBase>();
 			RunUntil(() => EnemyCreationDataSeq.currentLevel == 0, 4000, delegate
 			{
 				foreach (ObjGameBase enemy in ObjGameBase.playersPerTeam[1].Keys.ToList())
 				{
+					if (!seen.Add(enemy)) continue;
 					if (LevelData.help_target != null)
 					{
 						Assert.True(enemy.GetComponent<AirCraftRouteToDest>().target == LevelData.help_target.GetComponent<ObjGameBase>());
