@@ -90,7 +90,8 @@ namespace Game.Tests
 			Assert.True(wanders > 20, "wandering routes " + wanders);
 		}
 
-		// A ship as the game's are: rigidbody, collider, game base and its collider link.
+		// A ship as the game's are: rigidbody, collider, game base and its collider link. These use
+		// teams 2 and 3: the fights' team lists (0 and 1) keep the order a fresh run gives them.
 		static ObjGameBase Ship(string name, Vector3 pos, int team, bool trigger = false)
 		{
 			var go = new GameObject(name);
@@ -132,7 +133,7 @@ namespace Game.Tests
 			ShootToTargetSlot gun = null;
 			Load(() =>
 			{
-				hunter = Ship("hunter", Vector3.zero, 1);
+				hunter = Ship("hunter", Vector3.zero, 2);
 				GameObject guns = new GameObject("guns");
 				guns.transform.parent = hunter.transform;
 				guns.transform.localPosition = new Vector3(0, 0, 2);
@@ -147,7 +148,7 @@ namespace Game.Tests
 				gun.timeToWaitForNextShootLong = 2.5f;
 				gun.randomStartAngle = 2;
 				// A trigger collider: the bullets fly through it, so they only show where they were aimed.
-				target = Ship("target", new Vector3(0, 0, 40), 0, true);
+				target = Ship("target", new Vector3(0, 0, 40), 3, true);
 				gun.target = target;
 			});
 			Engine.RunFrame();
@@ -192,29 +193,29 @@ namespace Game.Tests
 			TargetSelector selector = null;
 			Load(() =>
 			{
-				ObjGameBase hunter = Ship("hunter", Vector3.zero, 1);
+				ObjGameBase hunter = Ship("hunter", Vector3.zero, 2);
 				GameObject r = new GameObject("radar");
 				r.transform.parent = hunter.transform;
 				r.layer = 12;
 				Play.Make.Collider(r, new Vector3(60, 60, 60), true);
 				radar = Play.Make.Add<Trigger>(r);
-				radar.teamID_toTrace = 0;
+				radar.teamID_toTrace = 3;
 				gun1 = Play.Make.Add<ShootToTargetSlot>(new GameObject("gun1"));
 				gun2 = Play.Make.Add<ShootToTargetSlot>(new GameObject("gun2"));
 				AutomaticTargetSelectorM sel = Play.Make.Add<AutomaticTargetSelectorM>(hunter.gameObject);
 				sel.trigger = radar;
 				sel.guidedMachines = new TargetMachine[] { gun1, gun2 };
-				// The player's kind of selector, on a ship of team 0: it sees the two of team 1.
-				ObjGameBase player = Ship("player", new Vector3(0, 0, -40), 0);
+				// The player's kind of selector, on a ship of team 3: it sees the two of team 2.
+				ObjGameBase player = Ship("player", new Vector3(0, 0, -40), 3);
 				selector = Play.Prefabs.Selector(new GameObject("selector"), 200, 1);
 				selector.transform.parent = player.transform;
 				selector.transform.localPosition = Vector3.zero;
 				selector.owner = player;
-				selector.source.teamID_toExclude = 0;
-				near = Ship("near", new Vector3(0, 0, 10), 0);
-				far = Ship("far", new Vector3(0, 0, 25), 0);
-				mate = Ship("mate", new Vector3(5, 0, 5), 1);
-				away = Ship("away", new Vector3(0, 0, 100), 0);
+				selector.source.teamID_toExclude = 3;
+				near = Ship("near", new Vector3(0, 0, 10), 3);
+				far = Ship("far", new Vector3(0, 0, 25), 3);
+				mate = Ship("mate", new Vector3(5, 0, 5), 2);
+				away = Ship("away", new Vector3(0, 0, 100), 3);
 			});
 			for (int f = 0; f < 5; f++) Engine.RunFrame();
 
@@ -253,14 +254,14 @@ namespace Game.Tests
 				GameObject cam = new GameObject("Main Camera");
 				cam.transform.position = new Vector3(0, 3, -10);
 				cam.AddComponent(typeof(Camera));
-				ObjGameBase player = Ship("player", Vector3.zero, 0);
+				ObjGameBase player = Ship("player", Vector3.zero, 3);
 				selector = Play.Prefabs.Selector(new GameObject("selector"), 60, 1);
 				selector.transform.parent = player.transform;
 				selector.transform.localPosition = Vector3.zero;
 				selector.owner = player;
 				marker = Play.Prefabs.TargetMarkerObject("marker", Play.Make.Skin());
 				marker.selector = selector;
-				enemy = Ship("enemy", new Vector3(0, 0, 20), 1);
+				enemy = Ship("enemy", new Vector3(0, 0, 20), 2);
 				wall = Wall(new Vector3(0, 50, 10), 4);
 			});
 			Engine.RunFrame();
