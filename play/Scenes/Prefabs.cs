@@ -139,6 +139,23 @@ namespace Play
 			return c;
 		}
 
+		/// <summary>An aircraft's "guns": a gun slot 2 ahead that fires bursts of up to 3 at a target in range.</summary>
+		public static ShootToTargetSlot Guns(Transform aircraft, ObjGameBase owner, Transform bullet)
+		{
+			GameObject guns = Make.Obj("guns", aircraft, new Vector3(0, 0, 2));
+			ShootToTargetSlot slot = Make.Add<ShootToTargetSlot>(guns);
+			slot.projectile = bullet;
+			slot.owner = owner;
+			slot.maxDistance = 30;
+			slot.angleTollerance = 10;
+			slot.nearDistanceValue = 3;
+			slot.maxNumberOfShots = 3;
+			slot.timeToWaitForNextShootShort = 0.3f;
+			slot.timeToWaitForNextShootLong = 2.5f;
+			slot.randomStartAngle = 2;
+			return slot;
+		}
+
 		public static Transform Missile(Transform explosion)
 		{
 			using (Engine.PrefabScope())
@@ -407,17 +424,7 @@ namespace Play
 
 			if (withGuns)
 			{
-				GameObject guns = Make.Obj("guns", air.transform, new Vector3(0, 0, 2));
-				ShootToTargetSlot slot = Make.Add<ShootToTargetSlot>(guns);
-				slot.projectile = p.Bullet;
-				slot.owner = gb;
-				slot.maxDistance = 30;
-				slot.angleTollerance = 10;
-				slot.nearDistanceValue = 3;
-				slot.maxNumberOfShots = 3;
-				slot.timeToWaitForNextShootShort = 0.3f;
-				slot.timeToWaitForNextShootLong = 2.5f;
-				slot.randomStartAngle = 2;
+				ShootToTargetSlot slot = Guns(air.transform, gb, p.Bullet);
 
 				GameObject radar = Make.Obj("radar", air.transform);
 				radar.layer = Layers.Trigger;

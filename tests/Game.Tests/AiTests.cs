@@ -134,19 +134,7 @@ namespace Game.Tests
 			Load(() =>
 			{
 				hunter = Ship("hunter", Vector3.zero, 2);
-				GameObject guns = new GameObject("guns");
-				guns.transform.parent = hunter.transform;
-				guns.transform.localPosition = new Vector3(0, 0, 2);
-				gun = Play.Make.Add<ShootToTargetSlot>(guns);
-				gun.owner = hunter;
-				gun.projectile = Play.Prefabs.Bullet("Bullet", 60, 2, 5, 1, null);
-				gun.maxDistance = 30;
-				gun.angleTollerance = 10;
-				gun.nearDistanceValue = 3;
-				gun.maxNumberOfShots = 3;
-				gun.timeToWaitForNextShootShort = 0.3f;
-				gun.timeToWaitForNextShootLong = 2.5f;
-				gun.randomStartAngle = 2;
+				gun = Play.Prefabs.Guns(hunter.transform, hunter, Play.Prefabs.Bullet("Bullet", 60, 2, 5, 1, null));
 				// A trigger collider: the bullets fly through it, so they only show where they were aimed.
 				target = Ship("target", new Vector3(0, 0, 40), 3, true);
 				gun.target = target;
