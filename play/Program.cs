@@ -2,6 +2,8 @@
 //   [--connection standalone|server|client] [--ip IP] [--port P] [--at FRAME:EVENT ...]
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
 using UnityEngine;
 
 namespace Play
@@ -66,16 +68,23 @@ namespace Play
 			foreach (KeyValuePair<int, string> e in events)
 				Schedule(e.Key, e.Value);
 			Engine.Load(scene);
-			Engine.Run(frames);
+			// While a connection is up, a frame takes 0.02 s of wall time, so that two runs started together stay together.
+			var clock = Stopwatch.StartNew();
+			long due = 0;
+			for (int i = 0; i < frames; i++)
+			{
+				Engine.RunFrame();
+				due = Network.peerType == NetworkPeerType.Disconnected ? clock.ElapsedMilliseconds : due + 20;
+				if (due > clock.ElapsedMilliseconds) Thread.Sleep((int)(due - clock.ElapsedMilliseconds));
+			}
+			Engine.Out.WriteLine("end: " + frames + " frames");
 			return 0;
 		}
 
-		/// <summary>A scripted event at the start of a frame: a remote player, or input for the GUI host.</summary>
+		/// <summary>A scripted event at the start of a frame: input for the GUI host.</summary>
 		public static void Schedule(int frame, string evt)
 		{
-			if (evt == "peer-connect") Engine.At(frame, () => NetworkHost.Arrive(NetworkHost.PeerConnect));
-			else if (evt == "peer-disconnect") Engine.At(frame, () => NetworkHost.Arrive(NetworkHost.PeerDisconnect));
-			else Engine.At(frame, () => GuiHost.Apply(evt));
+			Engine.At(frame, () => GuiHost.Apply(evt));
 		}
 
 		static int Usage(string problem)

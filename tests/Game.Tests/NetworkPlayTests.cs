@@ -1,6 +1,8 @@
-// Issue #13: network play as a server, through play, and the rules it rests on: a full server, a player
-// leaving, the race's input assignment and the state written while the send rate is above 0.
+// Issues #13 and #18: network play, a server run and a client run of play, and the rules it rests on: no
+// server to connect to, a full server, a client leaving, the race's input assignment and the state written
+// while the send rate is above 0.
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -9,51 +11,74 @@ namespace Game.Tests
 	public class NetworkPlayTests
 	{
 		[Fact]
-		public void AServerRunWelcomesAConfiguringPlayerSendsPressesToAllAndRefusesOneInPlay()
+		public void AServerRunAndAClientRunRegisterEachOtherAndOnlyTheServersButtonsAct()
 		{
-			var run = PlayRun.Start("Intro", 160, null, "--connection", "server",
-				"--at", "5:peer-connect", "--at", "20:click:Medium", "--at", "40:click:Level 1", "--at", "150:peer-connect");
+			var server = PlayRun.Begin("Intro", 450, null, "--connection", "server", "--port", "25102",
+				"--at", "150:click:Medium", "--at", "300:click:Level 1");
+			Thread.Sleep(1000);
+			PlayRun c = PlayRun.Start("Intro", 350, null, "--connection", "client", "--port", "25102", "--at", "100:click:Level 1");
+			PlayRun s = server.Wait();
 
-			// The game control came through Network.Instantiate, the local player was registered and its keyboard
-			// bound through buffered calls; the new player got them, the next slot and the floating message.
-			Assert.True(run.Has("5 log: buffered to player 1: Instantiate GameControl, registerUser, Instantiate PlayerKeyboard, bindKeyboardToPlayer"), run.ToString());
-			Assert.True(run.Has("5 log: RPC registerUser to OthersBuffered"), run.ToString());
-			Assert.True(run.FrameOf("| New player connected") == 6, run.ToString());
+			// Each side registered the other: the client got the server's game control and its own slot.
+			int connected = c.FrameOf("log: connected to the server at 127.0.0.1:25102");
+			Assert.True(connected > 0 && c.FrameOf("| Successfully connected") >= connected, c.ToString());
+			Assert.True(s.FrameOf("| New player connected") > 0, s.ToString());
 
-			// A press goes to all players through a buffered RPC and acts here.
-			Assert.True(run.FrameOf("RPC setPressedButton to AllBuffered") == 21, run.ToString());
-			Assert.True(run.FrameOf("prefs: scenario=1") > 21, run.ToString());
-			int fight = run.FrameOf("scene: fightTest");
-			Assert.True(fight > 40, run.ToString());
-
-			// Once the level plays, a player that connects is refused.
-			Assert.True(run.FrameOf("Connection allowed only during configuration. Actual staus: gamePlaying") == 150, run.ToString());
-			Assert.Empty(run.Errors);
+			// The client's level button is refused, on both screens; the server's presses act on the client too.
+			Assert.True(c.FrameOf("| Allowed only on server") >= 100, c.ToString());
+			Assert.True(s.FrameOf("| Allowed only on server") > 0, s.ToString());
+			Assert.True(c.FrameOf("prefs: scenario=1") > 100, c.ToString());
+			int fight = c.FrameOf("scene: fightTest");
+			Assert.True(fight > c.FrameOf("prefs: scenario=1") && s.FrameOf("scene: fightTest") > 300, c.ToString());
+			Assert.Empty(s.Errors);
+			Assert.Empty(c.Errors);
 		}
 
 		[Fact]
-		public void AFullServerRefusesAPlayerAndOneThatLeavesFreesOnlyItsSlot()
+		public void AClientWithNoServerToConnectToLogsAnErrorAndItsSceneRuns()
 		{
-			var log = Scene.Load("Intro", NetworkBase.ConnectionType.Server);
+			var log = Scene.Load("Intro", NetworkBase.ConnectionType.Client, 25103);
+			for (int i = 0; i < 3; i++)
+				Engine.RunFrame();
+
+			Assert.Contains("0 error: Network.Connect to 127.0.0.1:25103 failed", log.ToString());
+			Assert.DoesNotContain("connected to the server", log.ToString());
+			Assert.Contains("screen: Aircraft | Difficulty | > Low < |", log.ToString());
+		}
+
+		[Fact]
+		public void AFullServerRefusesAClientAndOneThatLeavesFreesOnlyItsSlot()
+		{
+			var log = Scene.Load("Intro", NetworkBase.ConnectionType.Server, 25104);
 			for (int i = 0; i < 3; i++)
 				Engine.RunFrame();
 			NetworkController nc = NetworkController.instance;
 			NetworkKeyboard keyboard = nc.players[0].keyboard;
-			for (int i = 0; i < 4; i++)
-				NetworkHost.PeerConnect();
+			string[] client = { "--connection", "client", "--port", "25104" };
 
-			// Four slots: the local player and three remote ones; the fourth remote is let go.
-			Assert.Contains("No room for incoming player", log.ToString());
-			NetworkPlayer[] held = nc.players.Select(p => p.player).ToArray();
-			Assert.Equal(held.Skip(1), Network.remotes);
+			// Four slots: the local player and three clients, one after the other.
+			var first = PlayRun.Begin("Intro", 1000, null, client);
+			Assert.True(Scene.RunUntil(() => nc.players[1] != null));
+			var leaving = PlayRun.Begin("Intro", 200, null, client);
+			Assert.True(Scene.RunUntil(() => nc.players[2] != null));
+			var third = PlayRun.Begin("Intro", 1000, null, client);
+			Assert.True(Scene.RunUntil(() => nc.players[3] != null));
 
-			// The last one leaves: its slot is free, the local player's objects stay, a new player takes the slot.
-			NetworkHost.PeerDisconnect();
-			Engine.RunFrame();
-			Assert.Null(nc.players[3]);
+			// The second one's run ends: its slot is free, the others' and the local player's objects stay.
+			NetworkPlayer second = nc.players[2].player;
+			Assert.True(Scene.RunUntil(() => nc.players[2] == null));
+			Assert.True(nc.players[1] != null && nc.players[3] != null && leaving.Ended);
 			Assert.True(nc && keyboard && nc.players[0].keyboard == keyboard);
-			NetworkHost.PeerConnect();
-			Assert.True(nc.players[3].player == Network.remotes.Last());
+
+			// A new client takes the free slot; one more finds no room and is let go.
+			var fourth = PlayRun.Begin("Intro", 1000, null, client);
+			Assert.True(Scene.RunUntil(() => nc.players[2] != null));
+			Assert.True(nc.players[2].player != second);
+			var fifth = PlayRun.Begin("Intro", 1000, null, client);
+			Assert.True(Scene.RunUntil(() => log.ToString().Contains("No room for incoming player")));
+			Assert.True(fifth.Wait().Has("log: disconnected from the server"));
+			foreach (var run in new[] { first, third, fourth })
+				run.Stop();
 			Assert.DoesNotContain(" error:", log.ToString());
 		}
 

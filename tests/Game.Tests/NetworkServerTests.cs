@@ -1,4 +1,4 @@
-// Issue #5: network play as a server, on the stand-in's one-peer network.
+// Issue #5: network play as a server, with a play run as its client.
 using UnityEngine;
 using Xunit;
 
@@ -6,10 +6,12 @@ namespace Game.Tests
 {
 	public class NetworkServerTests
 	{
+		static readonly string[] Client = { "--connection", "client", "--port", "25101" };
+
 		[Fact]
 		public void ServerRegistersLocalAndConfiguringPlayersAndRefusesOnesJoiningInPlay()
 		{
-			var log = Scene.Load("Intro", NetworkBase.ConnectionType.Server);
+			var log = Scene.Load("Intro", NetworkBase.ConnectionType.Server, 25101);
 			for (int i = 0; i < 3; i++)
 				Engine.RunFrame();
 
@@ -21,24 +23,25 @@ namespace Game.Tests
 			Assert.Equal("PlayerKeyb0", nc.players[0].keyboard.name);
 			Assert.Equal(0, nc.currentPlayerIndex);
 
-			// A remote player joins during configuration: it gets the buffered calls and the next free slot.
+			// A client joins during configuration: it gets the buffered calls and the next free slot.
 			Assert.Equal(GameStatusEnum.gameConfiguration, BaseController.c.status);
-			NetworkHost.PeerConnect();
-			Assert.Contains("buffered to player 1: Instantiate GameControl, registerUser, Instantiate PlayerKeyboard, bindKeyboardToPlayer", log.ToString());
-			Assert.Contains("RPC registerUser to OthersBuffered", log.ToString());
+			var client = PlayRun.Begin("Intro", 300, null, Client);
+			Assert.True(Scene.RunUntil(() => nc.players[1] != null), log.ToString());
 			NetworkPlayer remote = nc.players[1].player;
 			Assert.True(remote != Network.player);
 			Assert.Null(nc.players[2]);
 
-			// The player starts a level: once it plays, a remote player that joins is refused and let go.
+			// The player starts a level: once it plays, a client that joins is refused and let go.
 			Play.Program.Schedule(Engine.frame + 1, "click:Level 1");
-			for (int i = 0; i < 200 && !(NetworkController.instance != nc && BaseController.c.status == GameStatusEnum.gamePlaying); i++)
-				Engine.RunFrame();
-			Assert.Equal(GameStatusEnum.gamePlaying, BaseController.c.status);
-			NetworkHost.PeerConnect();
-			Assert.Contains("Connection allowed only during configuration. Actual staus: gamePlaying", log.ToString());
+			Assert.True(Scene.RunUntil(() => NetworkController.instance != nc && BaseController.c.status == GameStatusEnum.gamePlaying));
+			var late = PlayRun.Begin("Intro", 100, null, Client);
+			Assert.True(Scene.RunUntil(() => log.ToString().Contains("Connection allowed only during configuration. Actual staus: gamePlaying")));
 			Assert.DoesNotContain(NetworkController.instance.players, p => p != null && p.player != Network.player);
-			Assert.Equal(new[] { remote }, Network.remotes);
+
+			// The first client was registered with the buffered calls; the late one was let go.
+			PlayRun c = client.Wait();
+			Assert.True(c.FrameOf("| Successfully connected") > 0, c.ToString());
+			Assert.True(late.Wait().Has("log: disconnected from the server"));
 		}
 	}
 }

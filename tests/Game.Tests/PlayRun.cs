@@ -24,18 +24,43 @@ namespace Game.Tests
 		/// <summary>Runs `play SCENE ARGS...` with a prefs file of its own (or the one given) and returns its transcript.</summary>
 		public static PlayRun Start(string scene, int frames, string prefsFile = null, params string[] args)
 		{
+			return Begin(scene, frames, prefsFile, args).Wait();
+		}
+
+		/// <summary>Starts `play SCENE ARGS...` beside the test (a second peer, say); Wait reads its transcript.</summary>
+		public static Running Begin(string scene, int frames, string prefsFile = null, params string[] args)
+		{
 			prefsFile = prefsFile ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
 			string dll = Path.Combine(AppContext.BaseDirectory, "play.dll");
 			var psi = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
 			foreach (string a in new[] { "exec", dll, scene, "--frames", frames.ToString(), "--prefs", prefsFile }.Concat(args))
 				psi.ArgumentList.Add(a);
-			using (var p = Process.Start(psi))
+			return new Running(Process.Start(psi), prefsFile);
+		}
+
+		public sealed class Running
+		{
+			readonly Process process;
+			readonly string prefsFile;
+			readonly System.Threading.Tasks.Task<string> output, err;
+
+			internal Running(Process process, string prefsFile)
 			{
-				var err = p.StandardError.ReadToEndAsync();
-				string output = p.StandardOutput.ReadToEnd();
-				p.WaitForExit();
-				Assert.True(p.ExitCode == 0, "play exited with " + p.ExitCode + ": " + err.Result);
-				return new PlayRun(output.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.Length > 0).ToArray(), prefsFile);
+				this.process = process;
+				this.prefsFile = prefsFile;
+				output = process.StandardOutput.ReadToEndAsync();
+				err = process.StandardError.ReadToEndAsync();
+			}
+
+			public bool Ended { get { return process.HasExited; } }
+
+			public void Stop() { process.Kill(); }
+
+			public PlayRun Wait()
+			{
+				process.WaitForExit();
+				Assert.True(process.ExitCode == 0, "play exited with " + process.ExitCode + ": " + err.Result);
+				return new PlayRun(output.Result.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.Length > 0).ToArray(), prefsFile);
 			}
 		}
 

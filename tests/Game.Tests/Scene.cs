@@ -1,16 +1,19 @@
 // Test helper: builds one of play's scenes in this process, through the stand-in's loop, with the transcript captured.
+using System;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 
 namespace Game.Tests
 {
 	public static class Scene
 	{
-		public static StringWriter Load(string name, NetworkBase.ConnectionType connection = NetworkBase.ConnectionType.StandAlone)
+		public static StringWriter Load(string name, NetworkBase.ConnectionType connection = NetworkBase.ConnectionType.StandAlone, int port = 25000)
 		{
 			Engine.Reset();
 			Play.PlaySettings.Reset();
 			Play.PlaySettings.Connection = connection;
+			Play.PlaySettings.Port = port;
 			var log = new StringWriter();
 			Engine.Out = log;
 			PlayerPrefs.filePath = Path.Combine(Path.GetTempPath(), "prefs-" + System.Guid.NewGuid().ToString("N") + ".txt");
@@ -19,6 +22,17 @@ namespace Game.Tests
 			return log;
 		}
 
-		public static T Find<T>() where T : Object { return (T)Object.FindObjectsOfType(typeof(T))[0]; }
+		/// <summary>Runs frames at the pace of a play run beside it (0.02 s each) until done, 1500 at most; false if never.</summary>
+		public static bool RunUntil(Func<bool> done)
+		{
+			for (int i = 0; i < 1500 && !done(); i++)
+			{
+				Engine.RunFrame();
+				Thread.Sleep(20);
+			}
+			return done();
+		}
+
+		public static T Find<T>() where T : UnityEngine.Object { return (T)UnityEngine.Object.FindObjectsOfType(typeof(T))[0]; }
 	}
 }

@@ -258,6 +258,14 @@ namespace UnityEngine
 
 		internal static void RequestLoad(string name) { pendingLoad = name; }
 
+		internal static bool LoadPending { get { return pendingLoad != null; } }
+
+		// A prefab that the scene's builder made, by name.
+		internal static GameObject FindPrefab(string name)
+		{
+			return objects.FirstOrDefault(o => o.isPrefab && !o.destroyed && o.transform.parentTransform == null && o.name == name);
+		}
+
 		internal static void At(int atFrame, Action action)
 		{
 			List<Action> list;
@@ -276,6 +284,7 @@ namespace UnityEngine
 			try { scenes[i].Value(); }
 			catch (Exception e) { LogException(e); }
 			finally { loading = false; }
+			Network.NameSceneViews(objects.Where(o => !o.isPrefab).ToList());
 			foreach (var mb in behaviours.ToList())
 				if (!mb.go.isPrefab && mb.go.active) Awake(mb);
 		}
@@ -337,12 +346,6 @@ namespace UnityEngine
 		{
 			foreach (var mb in Live())
 				if (mb.started && mb.enabled && !mb.destroyed && mb.go.active) Call(mb, message);
-		}
-
-		internal static void Run(int frames)
-		{
-			for (int i = 0; i < frames; i++) RunFrame();
-			Out.WriteLine("end: " + frames + " frames");
 		}
 
 		// Every object goes, as at a scene change: OnDestroy for those that woke.

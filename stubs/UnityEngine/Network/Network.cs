@@ -1,7 +1,8 @@
-// Stand-in for the Unity engine: Network, the legacy network with one peer in this process and no sockets.
+// Stand-in for the Unity engine: Network, the legacy network between play processes on this machine (NetworkHost carries it).
 using System;
 using System.Collections.Generic;
 using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 
 namespace UnityEngine
@@ -9,58 +10,74 @@ namespace UnityEngine
 	public static class Network
 	{
 		internal static NetworkPeerType peerType;
+		// This peer's number: the server (and a game without network) 0, a client the one the server gave it.
+		internal static int myId;
 		internal static int maxConnections;
-		internal static readonly List<NetworkPlayer> remotes = new List<NetworkPlayer>();
 		internal static int nextPlayerId = 1;
 		internal static int nextViewId;
 		internal static readonly Dictionary<int, NetworkView> views = new Dictionary<int, NetworkView>();
-		internal static readonly List<(string name, int group)> buffered = new List<(string, int)>();
+		// The server's buffered calls, sent to each client that connects, in the order they were made.
+		internal static readonly List<(string name, int group, byte[] message)> buffered = new List<(string, int, byte[])>();
 		internal static readonly List<(GameObject go, int owner)> instantiated = new List<(GameObject, int)>();
 
 		public static float sendRate { internal get; set; } = 15f;
 
-		public static NetworkPlayer player { get { return new NetworkPlayer(peerType == NetworkPeerType.Client ? 1 : 0); } }
+		public static NetworkPlayer player { get { return new NetworkPlayer(myId); } }
 
-		// True when something sent from here would reach another peer.
-		internal static bool hasRemote { get { return peerType == NetworkPeerType.Client || (peerType == NetworkPeerType.Server && remotes.Count > 0); } }
+		static Peer server { get { return NetworkHost.Find(0); } }
 
+		// A second call in the next scene keeps the listener and its clients.
 		public static NetworkConnectionError InitializeServer(int connections, int listenPort, bool useNat)
 		{
 			if (peerType != NetworkPeerType.Server)
-				remotes.Clear();
-			peerType = NetworkPeerType.Server;
+			{
+				try { NetworkHost.Listen(listenPort); }
+				catch (SocketException e)
+				{
+					Engine.Log("error", $"Network.InitializeServer on port {listenPort} failed: {e.Message}");
+					return NetworkConnectionError.CreateSocketOrThreadFailure;
+				}
+				peerType = NetworkPeerType.Server;
+				myId = 0;
+			}
 			maxConnections = connections;
 			Engine.Broadcast("OnServerInitialized");
 			return NetworkConnectionError.NoError;
 		}
 
+		// The server answers with this client's number (then OnConnectedToServer) at a later network update.
+		// A second call in the next scene keeps the connection.
 		public static NetworkConnectionError Connect(string IP, int remotePort)
 		{
 			string ip = (IP ?? "").Trim();
-			bool loopback = ip.Equals("localhost", StringComparison.OrdinalIgnoreCase)
-				|| (IPAddress.TryParse(ip, out IPAddress a) && IPAddress.IsLoopback(a));
-			if (!loopback) {
+			IPAddress a;
+			if (ip.Equals("localhost", StringComparison.OrdinalIgnoreCase)) a = IPAddress.Loopback;
+			else if (!IPAddress.TryParse(ip, out a) || !IPAddress.IsLoopback(a)) {
 				Engine.Log("error", $"Network.Connect to {ip}:{remotePort} failed: only loopback addresses can be reached here");
 				return NetworkConnectionError.ConnectionFailed;
 			}
-			remotes.Clear();
+			if (peerType == NetworkPeerType.Client)
+				return NetworkConnectionError.NoError;
+			try { NetworkHost.Connect(a, remotePort); }
+			catch (SocketException e) {
+				Engine.Log("error", $"Network.Connect to {ip}:{remotePort} failed: {e.Message}");
+				return NetworkConnectionError.ConnectionFailed;
+			}
 			peerType = NetworkPeerType.Client;
-			Engine.Log("log", $"connected to the server at {ip}:{remotePort}");
-			Engine.Broadcast("OnConnectedToServer");
+			myId = -1;
 			return NetworkConnectionError.NoError;
 		}
 
-		// The player leaves at once; the server hears of it (OnPlayerDisconnected) at the start of the next
-		// frame, as a network would tell it, so the handlers of a running broadcast are not re-entered.
+		// The player leaves at once; the server hears of it (OnPlayerDisconnected) in the network update.
 		public static void CloseConnection(NetworkPlayer target, bool sendDisconnectionNotification)
 		{
-			if (peerType == NetworkPeerType.Client && target.id == 0)
-				peerType = NetworkPeerType.Disconnected;
-			else if (peerType == NetworkPeerType.Server && remotes.Remove(target))
-				Engine.At(Engine.frame + 1, () => Engine.Broadcast("OnPlayerDisconnected", target));
+			Peer p = NetworkHost.Find(peerType == NetworkPeerType.Client ? 0 : target.id);
+			if (p != null && (peerType == NetworkPeerType.Server || target.id == 0))
+				NetworkHost.Close(p);
 		}
 
-		public static NetworkViewID AllocateViewID() { return new NetworkViewID(++nextViewId); }
+		// Ids are unique across the peers: each peer counts in a range of its own.
+		public static NetworkViewID AllocateViewID() { return new NetworkViewID((myId + 1) * 100000 + ++nextViewId); }
 
 		public static Object Instantiate(Object prefab, Vector3 position, Quaternion rotation, int group)
 		{
@@ -68,37 +85,89 @@ namespace UnityEngine
 				Engine.Log("error", $"Network.Instantiate of {prefab.name} failed: not connected");
 				return null;
 			}
+			var (clone, ids) = Spawn(prefab, position, rotation, group, myId, null);
+			byte[] message = NetworkHost.Instantiate(myId, group, prefab.name, position, rotation, ids);
+			if (peerType == NetworkPeerType.Client)
+				NetworkHost.Send(server, message);
+			else {
+				buffered.Add(("Instantiate " + prefab.name, group, message));
+				NetworkHost.SendAll(message);
+			}
+			return clone;
+		}
+
+		// The copy of a prefab that Network.Instantiate makes on each peer; its views get the ids
+		// given, or new ones on the peer that instantiates it.
+		internal static (Object, int[]) Spawn(Object prefab, Vector3 position, Quaternion rotation, int group, int owner, int[] ids)
+		{
 			Object clone = Object.Instantiate(prefab, position, rotation);
 			GameObject go = clone as GameObject;
 			if (go == null && clone is Component c)
 				go = c.gameObject;
-			if (go != null) {
-				foreach (NetworkView v in go.transform.GetComponentsInChildren(typeof(NetworkView), true)) {
-					v.viewID = AllocateViewID();
-					v.group = group;
-				}
-				instantiated.Add((go, player.id));
+			var given = new List<int>();
+			foreach (NetworkView v in go.transform.GetComponentsInChildren(typeof(NetworkView), true)) {
+				v.viewID = ids != null && given.Count < ids.Length ? new NetworkViewID(ids[given.Count]) : AllocateViewID();
+				v.group = group;
+				v.owner = owner;
+				given.Add(v.viewID.id);
 			}
-			string name = "Instantiate " + prefab.name;
-			buffered.Add((name, group));
-			if (hasRemote)
-				Engine.Log("log", name + " to OthersBuffered");
-			return clone;
+			instantiated.Add((go, owner));
+			return (clone, given.ToArray());
 		}
 
-		public static void Destroy(GameObject gameObject) { Object.Destroy(gameObject); }
+		// The scene's own views get the same ids on every peer (the scenes are built alike); the server owns them.
+		internal static void NameSceneViews(IEnumerable<GameObject> sceneObjects)
+		{
+			int n = 0;
+			foreach (GameObject go in sceneObjects)
+				foreach (Component c in go.components)
+					if (c is NetworkView v) {
+						v.viewID = new NetworkViewID(--n);
+						v.owner = 0;
+					}
+		}
+
+		public static void Destroy(GameObject gameObject)
+		{
+			NetworkView v = gameObject.GetComponent<NetworkView>();
+			if (v != null && peerType != NetworkPeerType.Disconnected)
+				SendOn(NetworkHost.Destroy(v.viewID.id));
+			DestroyHere(gameObject);
+		}
+
+		internal static void DestroyHere(GameObject gameObject)
+		{
+			instantiated.RemoveAll(i => ReferenceEquals(i.go, gameObject));
+			Object.Destroy(gameObject);
+		}
 
 		public static void DestroyPlayerObjects(NetworkPlayer playerID)
 		{
-			foreach (var (go, owner) in instantiated.ToArray())
-				if (owner == playerID.id) {
-					instantiated.Remove((go, owner));
-					if (go != null)
-						Object.Destroy(go);
-				}
+			if (peerType != NetworkPeerType.Disconnected)
+				SendOn(NetworkHost.DestroyPlayerObjects(playerID.id));
+			DestroyPlayerObjectsHere(playerID.id);
 		}
 
-		public static void RemoveRPCsInGroup(int group) { buffered.RemoveAll(b => b.group == group); }
+		internal static void DestroyPlayerObjectsHere(int owner)
+		{
+			foreach (var (go, o) in instantiated.ToArray())
+				if (o == owner)
+					DestroyHere(go);
+		}
+
+		public static void RemoveRPCsInGroup(int group)
+		{
+			if (peerType == NetworkPeerType.Client)
+				NetworkHost.Send(server, NetworkHost.RemoveRPCsInGroup(group));
+			buffered.RemoveAll(b => b.group == group);
+		}
+
+		// To the server from a client (it passes it on), to every client from the server.
+		static void SendOn(byte[] message)
+		{
+			if (peerType == NetworkPeerType.Client) NetworkHost.Send(server, message);
+			else NetworkHost.SendAll(message);
+		}
 
 		// The network update, after Update and before LateUpdate: messages that arrived, then
 		// OnSerializeNetworkView on the observed component of every view owned here, writing.
@@ -120,8 +189,8 @@ namespace UnityEngine
 		internal static void ResetState()
 		{
 			peerType = NetworkPeerType.Disconnected;
+			myId = 0;
 			maxConnections = 0;
-			remotes.Clear();
 			nextPlayerId = 1;
 			nextViewId = 0;
 			views.Clear();

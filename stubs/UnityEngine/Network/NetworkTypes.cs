@@ -30,7 +30,7 @@ namespace UnityEngine
 		internal NetworkView networkView;
 	}
 
-	public enum NetworkConnectionError { NoError = 0, ConnectionFailed = 15 }
+	public enum NetworkConnectionError { CreateSocketOrThreadFailure = -2, NoError = 0, ConnectionFailed = 15 }
 
 	// Only the modes the scripts use are public; Unity's Server (0) and Others (1) are understood if cast.
 	public enum RPCMode { All = 2, OthersBuffered = 5, AllBuffered = 6 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: NetworkView, which names an object on the network and calls its RPCs here.
+// Stand-in for the Unity engine: NetworkView, which names an object on the network and sends its RPCs.
 using System.Linq;
 
 namespace UnityEngine
@@ -7,15 +7,18 @@ namespace UnityEngine
 	{
 		internal NetworkViewID id;
 		internal Component observedComponent;
-		internal bool notMine;
+		// The player whose object it is: the one that Network.Instantiate'd it; the server for the scene's own.
+		internal int owner;
 		internal int group;
 
 		// A view gets its id on first use; a copy made by Instantiate keeps its original's id
 		// until then, so an id only counts while the registry names this very view.
 		public NetworkViewID viewID {
 			get {
-				if (id.id == 0 || !Network.views.TryGetValue(id.id, out NetworkView owner) || !ReferenceEquals(owner, this))
+				if (id.id == 0 || !Network.views.TryGetValue(id.id, out NetworkView named) || !ReferenceEquals(named, this)) {
 					Assign(Network.AllocateViewID());
+					owner = Network.myId;
+				}
 				return id;
 			}
 			set { Assign(value); }
@@ -23,13 +26,13 @@ namespace UnityEngine
 
 		void Assign(NetworkViewID value)
 		{
-			if (Network.views.TryGetValue(id.id, out NetworkView owner) && ReferenceEquals(owner, this))
+			if (Network.views.TryGetValue(id.id, out NetworkView named) && ReferenceEquals(named, this))
 				Network.views.Remove(id.id);
 			id = value;
 			Network.views[value.id] = this;
 		}
 
-		public bool isMine { get { return !notMine; } }
+		public bool isMine { get { return owner == Network.myId; } }
 
 		public Component observed { internal get { return observedComponent; } set { observedComponent = value; } }
 
@@ -41,6 +44,8 @@ namespace UnityEngine
 			return null;
 		}
 
+		// All and AllBuffered run here at once. A client sends every call to the server, which runs it and,
+		// but for a Server call, passes it on to the other clients; the server keeps the buffered ones.
 		public void RPC(string name, RPCMode mode, params object[] args)
 		{
 			args = args ?? new object[] { null };
@@ -48,21 +53,30 @@ namespace UnityEngine
 				Engine.Log("error", $"RPC {name} not sent: no connection was started");
 				return;
 			}
-			bool server = (int)mode == 0;
-			bool local = mode == RPCMode.All || mode == RPCMode.AllBuffered || (server && Network.peerType != NetworkPeerType.Client);
-			bool remote = server ? Network.peerType == NetworkPeerType.Client : Network.hasRemote;
-			if (mode == RPCMode.AllBuffered || mode == RPCMode.OthersBuffered)
-				Network.buffered.Add((name, group));
-			if (remote)
-				Engine.Log("log", $"RPC {name} to {mode}");
-			if (local)
-				CallHere(name, args);
+			byte[] message;
+			try {
+				message = NetworkHost.Rpc(Network.myId, viewID.id, name, mode, args);
+			} catch (System.ArgumentException e) {
+				Engine.Log("error", $"RPC {name} not sent: {e.Message}");
+				return;
+			}
+			bool toServer = (int)mode == 0;
+			bool client = Network.peerType == NetworkPeerType.Client;
+			if (client)
+				NetworkHost.Send(NetworkHost.Find(0), message);
+			else if (!toServer) {
+				if (mode == RPCMode.AllBuffered || mode == RPCMode.OthersBuffered)
+					Network.buffered.Add((name, group, message));
+				NetworkHost.SendAll(message);
+			}
+			if (mode == RPCMode.All || mode == RPCMode.AllBuffered || (toServer && !client))
+				CallHere(name, args, Network.player);
 		}
 
 		// The first [RPC] method of that name on the MonoBehaviours of this object (only one is called).
-		void CallHere(string name, object[] args)
+		internal void CallHere(string name, object[] args, NetworkPlayer sender)
 		{
-			var info = new NetworkMessageInfo { sender = Network.player, networkView = this };
+			var info = new NetworkMessageInfo { sender = sender, networkView = this };
 			foreach (MonoBehaviour b in gameObject.components.OfType<MonoBehaviour>().ToList()) {
 				if (b.destroyed)
 					continue;
