@@ -11,8 +11,10 @@ namespace Game.Tests
 		const string Won = "Congratulation ! You are the first one.", Lost = "Sorry you loose";
 
 		/// <summary>The race scene of play, from its count down to its result: the player holds the throttle and
-		/// keeps the nose on the next gate (the scene's mouse range turns the aircraft too slowly for a scripted
-		/// mouse to fly the course), the rivals fly it on their own, then Ok on the message loads the intro.</summary>
+		/// keeps the nose on the middle of the next gate's opening, or while an obstacle stands in the way, on the
+		/// middle of the space before it (the scene's mouse range turns the aircraft too slowly for a scripted mouse
+		/// to fly the course; obstacles stop aircraft), the rivals fly it on their own, then Ok on the message loads
+		/// the intro.</summary>
 		[Fact]
 		public void TheCountDownThenTheRaceThroughTheGatesThenItsResultThenTheIntro()
 		{
@@ -26,7 +28,7 @@ namespace Game.Tests
 				Assert.True(Vector3.Angle(a.transform.forward, player.forward) < 1, a.name + " does not face the first gate");
 
 			bool throttle = false, released = false, sampled = false, aimed = false, ok = false;
-			int at10 = 0;
+			int at10 = 0, leg = -1;
 			for (int f = 0; f < 9000 && !(ok && f % 20 == 0 && log.ToString().Contains("scene: Intro")); f++)
 			{
 				int next = c.old_indexInRoutePath == null || c.distanceIndicator == null ? -1 : c.old_indexInRoutePath[0];
@@ -34,7 +36,16 @@ namespace Game.Tests
 				{
 					if (!throttle) Input("key-down:UpArrow");
 					throttle = true;
-					if (next < c.endIdx) player.LookAt(course[next]);
+					if (next < c.endIdx)
+					{
+						BoundsGraph.FindRoute route = c.aircrafts[0].routeToDestActual;
+						Vector3 aim = route.path[next].intersection.center, middle = route.path[next].start.b.center;
+						if (Vector3.Distance(player.position, middle) < 3) leg = next;
+						RaycastHit hit;
+						if (next != leg && Physics.SphereCast(player.position, 1.5f, aim - player.position, out hit, Vector3.Distance(aim, player.position), 1 << Play.Layers.Obstacle))
+							aim = middle;
+						player.LookAt(aim);
+					}
 					else if (!released) { Input("key-up:UpArrow"); released = true; }
 				}
 				if (next >= c.endIdx && !ok && f % 20 == 0 && (log.ToString().Contains("| " + Won + " |") || log.ToString().Contains("| " + Lost + " |")))

@@ -12,6 +12,9 @@ namespace Game.Tests
 		{
 			Engine.Reset();
 			Play.PlaySettings.Reset();
+			// As at a program's start: the last floating message would outlive the clock that Reset restarts.
+			InPlayMovingUpInfo.lastMsg = null;
+			InPlayMovingUpInfo.nextMsgTime = -1;
 			Play.PlaySettings.Connection = connection;
 			Play.PlaySettings.Port = port;
 			var log = new StringWriter();
