@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the fixed physics step (bodies, joints) and the contact messages it sends.
+// Stand-in for the Unity engine: the fixed physics step (bodies, joints, the stop at solid boxes) and the contact messages it sends.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -9,6 +9,9 @@ namespace UnityEngine
     {
         // Collider pairs that overlapped at the last step, in both orders; the value: a trigger pair.
         static Dictionary<(Collider, Collider), bool> touching = new Dictionary<(Collider, Collider), bool>(new PairComparer());
+        // A stopped body keeps its contact while this near the box: its world box changes size as it
+        // turns, and Unity too keeps a contact within a small offset.
+        const float Skin = 0.1f;
 
         internal static void Reset() { touching.Clear(); }
 
@@ -19,7 +22,8 @@ namespace UnityEngine
             Contacts();
         }
 
-        struct Contact { public Collider a, b; public bool trigger; public Vector3 point, normal; }
+        // passed: a's body went right through b in the step; stop: where a's box centre met b.
+        struct Contact { public Collider a, b; public bool trigger, passed; public Vector3 point, normal, stop; }
 
         static void Contacts()
         {
@@ -35,6 +39,7 @@ namespace UnityEngine
             }
             var now = new Dictionary<(Collider, Collider), bool>(new PairComparer());
             var enters = new List<Contact>();
+            var stops = new List<Contact>();
             for (int i = 0; i < cols.Count; i++)
             {
                 Rigidbody ri = bodies[i];
@@ -52,9 +57,15 @@ namespace UnityEngine
                     bool was = touching.TryGetValue(key, out wasTrigger);
                     Bounds ba = boxes[i], bb = boxes[j];
                     bool overlap = ba.Intersects(bb);
+                    // A moving body against a solid box without a body (obstacles, walls) is stopped.
+                    bool blocked = !trigger && !ri.m_isKinematic && rj == null;
                     if (was)
                     {
-                        if (overlap) now[key] = now[(b, a)] = wasTrigger;
+                        Bounds near = bb;
+                        near.Expand(Skin * 2f);
+                        if (!overlap && !(blocked && ba.Intersects(near))) continue;
+                        now[key] = now[(b, a)] = wasTrigger;
+                        if (blocked) stops.Add(new Contact { a = a, b = b, normal = SeparatingNormal(ba, bb) });
                         continue;
                     }
                     // Where a's box met b's during the step's relative motion (also catches fast
@@ -72,8 +83,14 @@ namespace UnityEngine
                     if (swept) { e.point = Clamp(bb, h.point); e.normal = h.normal; }
                     else { e.point = (Max(ba.min, bb.min) + Min(ba.max, bb.max)) * 0.5f; e.normal = SeparatingNormal(ba, bb); }
                     enters.Add(e);
+                    if (!blocked) continue;
+                    e.passed = swept && !overlap;
+                    if (swept) e.stop = start + rel.normalized * h.distance;
+                    stops.Add(e);
                 }
             }
+            // Before the messages, as Unity resolves contacts before it reports them.
+            foreach (Contact s in stops) Stop(s);
 
             var present = new HashSet<Collider>(cols);
             var exits = new List<(Collider, Collider)>();
@@ -101,6 +118,23 @@ namespace UnityEngine
             }
             foreach (var (a, b) in exits)
                 if (a != null && b != null) Send(a, "OnTriggerExit", b);
+        }
+
+        // Puts a's body back outside b along the contact normal (a body that went right through goes
+        // back along its path to where it met b) and takes away the velocity into b; the motion along
+        // the surface stays. Boxes are taken afresh: an earlier contact may have moved the body.
+        static void Stop(Contact c)
+        {
+            Rigidbody rb = c.a.attachedRigidbody;
+            Bounds ba = c.a.bounds, bb = c.b.bounds;
+            Vector3 n = c.normal;
+            // How far a's box reaches into b past b's face on the normal's side.
+            float depth = Vector3.Dot(n, bb.center - ba.center) + Vector3.Dot(Vector3.Scale(n, n), ba.extents + bb.extents);
+            if (!c.passed && depth < 0f) return; // within the skin, not touching
+            Vector3 move = c.passed ? c.stop - ba.center : n * depth;
+            if (move != Vector3.zero) rb.transform.position = rb.transform.position + move;
+            float into = Vector3.Dot(rb.m_velocity, n);
+            if (into < 0f) rb.m_velocity -= n * into;
         }
 
         // Both colliders still there, enabled and not triggers.
