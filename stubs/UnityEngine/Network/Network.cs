@@ -87,12 +87,9 @@ namespace UnityEngine
 			}
 			var (clone, ids) = Spawn(prefab, position, rotation, group, myId, null);
 			byte[] message = NetworkHost.Instantiate(myId, group, prefab.name, position, rotation, ids);
-			if (peerType == NetworkPeerType.Client)
-				NetworkHost.Send(server, message);
-			else {
+			if (peerType == NetworkPeerType.Server)
 				buffered.Add(("Instantiate " + prefab.name, group, message));
-				NetworkHost.SendAll(message);
-			}
+			SendOn(message);
 			return clone;
 		}
 
@@ -163,7 +160,7 @@ namespace UnityEngine
 		}
 
 		// To the server from a client (it passes it on), to every client from the server.
-		static void SendOn(byte[] message)
+		internal static void SendOn(byte[] message)
 		{
 			if (peerType == NetworkPeerType.Client) NetworkHost.Send(server, message);
 			else NetworkHost.SendAll(message);

@@ -60,9 +60,15 @@ namespace UnityEngine
 		internal static void Send(Peer to, byte[] message)
 		{
 			if (to == null || to.closed) return;
-			var w = new BinaryWriter(to.outgoing);
-			w.Write(message.Length);
-			w.Write(message);
+			Framed(to.outgoing, message);
+		}
+
+		// A length, then the bytes: a message in its batch, and a batch on the wire.
+		static void Framed(Stream to, byte[] bytes)
+		{
+			var w = new BinaryWriter(to);
+			w.Write(bytes.Length);
+			w.Write(bytes);
 		}
 
 		internal static void SendAll(byte[] message, Peer except = null)
@@ -87,12 +93,7 @@ namespace UnityEngine
 				if (p.closed || p.outgoing.Length == 0) continue;
 				byte[] batch = p.outgoing.ToArray();
 				p.outgoing.SetLength(0);
-				try
-				{
-					var w = new BinaryWriter(p.tcp.GetStream());
-					w.Write(batch.Length);
-					w.Write(batch);
-				}
+				try { Framed(p.tcp.GetStream(), batch); }
 				catch (Exception e) when (e is IOException || e is SocketException || e is ObjectDisposedException) { Close(p); }
 			}
 		}

@@ -62,13 +62,10 @@ namespace UnityEngine
 			}
 			bool toServer = (int)mode == 0;
 			bool client = Network.peerType == NetworkPeerType.Client;
-			if (client)
-				NetworkHost.Send(NetworkHost.Find(0), message);
-			else if (!toServer) {
-				if (mode == RPCMode.AllBuffered || mode == RPCMode.OthersBuffered)
-					Network.buffered.Add((name, group, message));
-				NetworkHost.SendAll(message);
-			}
+			if (!client && (mode == RPCMode.AllBuffered || mode == RPCMode.OthersBuffered))
+				Network.buffered.Add((name, group, message));
+			if (client || !toServer)
+				Network.SendOn(message);
 			if (mode == RPCMode.All || mode == RPCMode.AllBuffered || (toServer && !client))
 				CallHere(name, args, Network.player);
 		}
