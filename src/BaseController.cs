@@ -94,7 +94,7 @@ public class BaseController : MonoBehaviour {
 		UnityEngine.Object[] os = GameObject.FindObjectsOfType(typeof(AudioSource));
 		foreach (UnityEngine.Object o in os) {
 			AudioSource t = (AudioSource)o;
-			t.enabled = soundActive;
+			t.enabled = isActive;
 		}
 	}
 	

@@ -38,7 +38,7 @@ public class InPlayMovingUpInfo : MonoBehaviour
 		Vector3 p = origPosition;
 		p.y -= upSpeed * (Time.time - starTime);
 		GUI.Label(
-		new Rect(p.x, p.y, sz.x, sz.y), text, s.label);
+		new Rect(p.x, p.y, sz.x, sz.y), c, s.label);
 
 		if (p.y < -sz.y)
 			Destroy(gameObject);

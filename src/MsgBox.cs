@@ -38,6 +38,7 @@ public class MsgBox : MonoBehaviour
 		while (Time.timeScale != StartStopTime.originalTimeScale)
 			yield return 0;
 		showing = false;
+		BaseController.c.setAllSoundsStatusTemporary(BaseController.c.soundActive);
 		gameObject.SetActiveRecursively(false);
 		gameObject.active = true; //to make sure is active, so that we can do stuff with an inactive component
 		if (ev != null)
@@ -94,6 +95,7 @@ public class MsgBox : MonoBehaviour
 			doSound = true; 
 			BaseController.c.setAllSoundsVolumeMult(0.7f);
 			BaseController.c.setAllSoundsStatusTemporary(false);
+			msgBoxSound.enabled = true;
 			msgBoxSound.clip = BaseController.c.writingSound;
 			msgBoxSound.loop = true;
 			msgBoxSound.volume = 8;

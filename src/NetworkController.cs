@@ -213,7 +213,7 @@ public class NetworkController : MonoBehaviour
 			print("send start count down");
 			networkView.RPC("startCountDown", RPCMode.AllBuffered);
 		} else
-			CountDown.instance.StartCoroutine(CountDown.instance.countDownEffect());
+			startCountDown();
 	}
 
 	[RPC]

@@ -228,7 +228,7 @@ public class NetworkPlayerController : MonoBehaviour
 			print ("send start count down");
 			networkView.RPC ("startCountDown", RPCMode.AllBuffered);
 		} else {
-			CountDown.instance.StartCoroutine(CountDown.instance.countDownEffect());
+			startCountDown ();
 		}
 	}
 

@@ -261,6 +261,8 @@ public class ObjBoundSceenInfo2d : TargetMachine
 				// still shows here.
 				if (!visibility && checkVisibility == VisibilityChecksShow.VisCheckShowWhenVisible)
 				{
+					if (gui != null)
+						gui.enabled = false;
 					this.isVisible = false;
 					return;
 				}
@@ -331,12 +333,16 @@ public class ObjBoundSceenInfo2d : TargetMachine
 				
 				if (!visibility && checkVisibility == VisibilityChecksShow.VisCheckShowWhenVisible)
 				{
+					if (gui != null)
+						gui.enabled = false;
 					this.isVisible = false;
 					return;
 				}
 				
 				if (visibility && checkVisibility == VisibilityChecksShow.VisCheckShowWhenHidden)
 				{
+					if (gui != null)
+						gui.enabled = false;
 					this.isVisible = false;
 					return;
 				}
@@ -384,7 +390,7 @@ public class ObjBoundSceenInfo2d : TargetMachine
 			}
 			else
 			{
-				this.isVisible = true;
+				this.isVisible = gui.enabled = true;
 				gui.x = gpos.x;
 				gui.y = gpos.y;
 			}

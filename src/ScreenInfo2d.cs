@@ -86,10 +86,11 @@ public class ScreenInfo2d : MonoBehaviour
 		}
 		else
 		{	
-			// A newly created entry does not advance usedTransform, so the next call in the same
-			// frame hands out entry usedTransform again.
+			// A newly created entry is counted as used too, so the next call in the same frame
+			// does not hand it out again.
 			t = (Transform) Instantiate(instance.info, p, Quaternion.identity);	
 			ScreenInfo2d.l.Add(t);
+			usedTransform ++;
 		}
 		
 		t.gameObject.SetActiveRecursively(true);

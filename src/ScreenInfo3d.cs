@@ -82,10 +82,11 @@ public class ScreenInfo3d : MonoBehaviour
 		}
 		else
 		{	
-			// Creating an entry leaves usedTransform unchanged, so a later call in the same frame
-			// may reuse an entry already handed out.
+			// A created entry advances usedTransform as well, so a later call in the same frame
+			// does not reuse an entry already handed out.
 			t = (Transform) Instantiate(instance.info, p, Quaternion.identity);	
 			ScreenInfo3d.l.Add(t);
+			usedTransform ++;
 		}
 		
 		t.gameObject.SetActiveRecursively(true);

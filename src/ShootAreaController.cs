@@ -170,8 +170,8 @@ public class ShootAreaController : MonoBehaviour
             {
                 cust.isShielded = true;
             }
-            // A shielded friend is given the player as its target.
-            if (o == ObjectToCreateType.NormalEnemyAirplan || o == ObjectToCreateType.ShildedFriendAirplane)
+            // A shielded enemy is given the player as its target.
+            if (o == ObjectToCreateType.NormalEnemyAirplan || o == ObjectToCreateType.ShildedEnemyAirplane)
                 cust.target = playerBase;
             if (o == ObjectToCreateType.NormalEnemyAirplan)
             {

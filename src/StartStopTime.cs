@@ -54,6 +54,9 @@ public class StartStopTime {
 		
 		if(toStart) {
 			timeCrease = 0.05f;
+			// A resume before any pause keeps the present scale.
+			if(originalTimeScale < 0)
+				originalTimeScale = Time.timeScale;
 			// A scale of exactly 0 gets a small seed before ramping up.
 			if(Time.timeScale == 0)
 				Time.timeScale = 0.01f;

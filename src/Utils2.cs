@@ -13,7 +13,7 @@ public class Utils2<T> where T : Component {
             int i;
             int c = 0;
             if (name != null) {
-                for (i = 0; i < components.Length; i++) {
+                for (i = 1; i < components.Length; i++) {
                     if (!stratsWith) {
                         if (components[i].transform.name == name) {
                             c++;
@@ -26,14 +26,10 @@ public class Utils2<T> where T : Component {
                     }
                 }
 
-                // The array is one shorter than the match count, so the first component, normally
-                // the parent's own, is dropped; with zero matches the size is negative and the
-                // allocation throws.
-                res = new T[c - 1];
+                res = new T[c];
                 c = 0;
 
-                // Starts at 1 to skip the parent's own component, matching the shortened array
-                // above.
+                // Starts at 1 to skip the parent's own component, as the count above does.
                 for (i = 1; i < components.Length; i++) {
                     if (!stratsWith) {
                         if (components[i].transform.name != name) {
@@ -47,8 +43,8 @@ public class Utils2<T> where T : Component {
                 }
             }
             else {
-                // An empty parent result gives a size of -1 and throws here.
-                res = new T[components.Length - 1];
+                // An empty parent result gives an empty array.
+                res = new T[Math.Max(components.Length - 1, 0)];
                 for (i = 1; i < components.Length; i++) {
                     res[i - 1] = (T)components[i];
                 }
@@ -66,9 +62,7 @@ public class Utils2<T> where T : Component {
             int i = 0;
             int c = 0;
             for (i = 0; i < objs.Length; i++) {
-                // Cast to Behaviour, so a T that is a plain Component gives null here and the name
-                // check throws.
-                comp = objs[i] as Behaviour;
+                comp = objs[i] as Component;
                 if (comp.transform.name == name) {
                     c++;
                 }

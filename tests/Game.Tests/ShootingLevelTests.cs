@@ -56,7 +56,7 @@ namespace Game.Tests
 			Transform flyer = made.transform.Find("aircraft");
 			Assert.Equal(team, flyer.GetComponent<ObjGameBase>().teamID);
 			Assert.Equal(speed, flyer.GetComponent<AirCraftController2>().maxCartSpeed, 3);
-			Assert.True((flyer.GetComponent<AirCraftRouteToDest>().target == air.GetComponent<ObjGameBase>()) == (type == ObjectToCreateType.NormalEnemyAirplan));
+			Assert.True((flyer.GetComponent<AirCraftRouteToDest>().target == air.GetComponent<ObjGameBase>()) == (type == ObjectToCreateType.NormalEnemyAirplan || type == ObjectToCreateType.ShildedEnemyAirplane));
 			Assert.Equal(level > 2, log.ToString().Contains("ExternalEval: a script of"));
 		}
 
