@@ -48,6 +48,12 @@ public class ColliderGameBase : MonoBehaviour {
 
 	}
 
+	// Only this component's own registration goes; a later one for the same collider stays.
+	protected void OnDestroy() {
+		ColliderGameBase registered;
+		if (cache.TryGetValue(ccollider,out registered) && registered==this) cache.Remove(ccollider);
+	}
+
 	public void OnCollisionEnter(Collision cInfo) {
 		if (cInfo.collider.isTrigger) return;
 		OnCollisionEnter2(new CollisionTiny(cInfo));
@@ -59,7 +65,7 @@ public class ColliderGameBase : MonoBehaviour {
 		// A hit on unregistered geometry counts as an obstacle, and only bullets and missiles
 		// react to it.
 		if (cInfo.otherColliderGameBase==null) {
-			if (gBase.type==ObjGameBaseType.bullet || gBase.type==ObjGameBaseType.missile) gBase.collisionWithObstacle(cInfo,this,null);
+			if (gBase!=null && (gBase.type==ObjGameBaseType.bullet || gBase.type==ObjGameBaseType.missile)) gBase.collisionWithObstacle(cInfo,this,null);
 			return;
 		}
 
@@ -68,10 +74,10 @@ public class ColliderGameBase : MonoBehaviour {
 		if (other.ccollider!=null && other.ccollider.isTrigger) return;
 
 		if (otherGameBase==null) {
-			if (gBase.type==ObjGameBaseType.bullet || gBase.type==ObjGameBaseType.missile) gBase.collisionWithObstacle(cInfo,this,other);
+			if (gBase!=null && (gBase.type==ObjGameBaseType.bullet || gBase.type==ObjGameBaseType.missile)) gBase.collisionWithObstacle(cInfo,this,other);
 			return;}
 		if (gBase==null) {
-			if (otherGameBase.type==ObjGameBaseType.bullet || otherGameBase.type==ObjGameBaseType.missile) otherGameBase.collisionWithObstacle(cInfo,this,other);
+			if (otherGameBase.type==ObjGameBaseType.bullet || otherGameBase.type==ObjGameBaseType.missile) otherGameBase.collisionWithObstacle(cInfo,other,this);
 			return;}
 
 		// Precedence is bullet, then missile, then ship. The handler runs on the

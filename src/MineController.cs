@@ -30,7 +30,7 @@ public class MineController : MonoBehaviour , TargetMachineI{
 			_target = value;
 			if ( value != null) {
 				// explode
-				 Instantiate(explosion);
+				 Instantiate(explosion, transform.position, explosion.rotation);
 				// With a parent the whole parent object is destroyed, not just this mine.
 				if ( transform.parent != null) {
 					Destroy(transform.parent.gameObject);				

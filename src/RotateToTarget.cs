@@ -69,7 +69,10 @@ public class RotateToTarget : TargetMachine
 			float ang;
 			Vector3 dir;
 			qd .ToAngleAxis(out ang, out dir);
-			if ( ang > maxDegreeRespectRoot)
+			// ToAngleAxis gives 0 to 360: past 180 the offset is the other way round the axis.
+			if ( ang > 180)
+				ang -= 360;
+			if ( Mathf.Abs(ang) > maxDegreeRespectRoot)
 			{
 				if ( ang < 0 )
 				{

@@ -51,7 +51,9 @@ public class TargetAimingHelper : ObjBoundSceenInfo2d
 		Vector3 dirFromTo = objPosition - weapon.getStartingPosition();
 		Vector3 dirMainObj = _targetController.target.ctransform.forward * 5;
 		
-		float angle = Vector3.Angle(dirMainObj, dirFromTo);
+		// The angle at the target, between its motion and the line back to the weapon, as the
+		// linear term -2 |v| |d| cos takes it.
+		float angle = Vector3.Angle(dirMainObj, -dirFromTo);
 	
 		float cos = Mathf.Cos(Mathf.Deg2Rad * angle);
 		
@@ -104,7 +106,7 @@ public class TargetAimingHelper : ObjBoundSceenInfo2d
 		}
 		
 		// The root of smaller magnitude is used when the target faces within 90 degrees of the
-		// line from the weapon, otherwise the other root.
+		// weapon (it comes closer), otherwise the other root.
 		if (Mathf.Abs(angle) < 90)
 			objPosition += dirMainObj * t0;
 		else

@@ -48,7 +48,11 @@ public class TargetSelector : TargetMachine {
 			}
 		}
 		else{
-			// Without priority data, the first traced object is returned.
+			// Without priority data, the first object that a plain trigger traces is returned.
+			Trigger source=GetComponentInChildren<Trigger>();
+			if(source==null){
+				return null;
+			}
 			foreach(KeyValuePair<ColliderGameBase,Collider> t in source.tracedObj){
 				if(t.Key==null){
 					continue;

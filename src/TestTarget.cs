@@ -21,7 +21,8 @@ public class TestTarget : MonoBehaviour {
 		Vector3 targetVelocityH =target.forward * targetVelocityInput;
 		
 		
-		var targetMoveAngleH=  Vector3.Angle(targetVelocityH, displacementH);
+		// θ is the angle at the target, between its motion and the line back to the shooter.
+		var targetMoveAngleH=  Vector3.Angle(targetVelocityH, -displacementH);
 		var c=Mathf.Cos (0.0174532925f*targetMoveAngleH);
 		float a=displacementH.magnitude;
 		float b=targetVelocityH.magnitude;

@@ -54,7 +54,7 @@ public class TriggerPriority : Trigger {
 				if(lastIdx<sortedTargets.Count){
 					ColliderGameBase col=sortedTargets[lastIdx].Key;
 					if(col!=null){
-						KeyValuePair<ColliderGameBase,float> gg=new KeyValuePair<ColliderGameBase, float>(col,calculateTargetValue(col,mainTransform));//calculate priority
+						KeyValuePair<ColliderGameBase,float> gg=new KeyValuePair<ColliderGameBase, float>(col,sortedTargets.sortFunction(col,mainTransform));//calculate priority
 						sortedTargets[lastIdx]=gg;
 					}
 					lastIdx++;
@@ -99,7 +99,8 @@ public class TriggerPriority : Trigger {
 			return;
 		}
         tracedObj[cgb] = other;
-		KeyValuePair<ColliderGameBase,float> gg=new KeyValuePair<ColliderGameBase, float>(cgb,calculateTargetValue(cgb,mainTransform));
+		// A subclass whose Start sets no sort function (AutomaticTargetSelector) keeps the facing value.
+		KeyValuePair<ColliderGameBase,float> gg=new KeyValuePair<ColliderGameBase, float>(cgb,sortedTargets.sortFunction!=null ? sortedTargets.sortFunction(cgb,mainTransform) : calculateTargetValue(cgb,mainTransform));
 		
 		// Listeners run before the new entry is added to sortedTargets.
 		newEntered(cgb,this);
@@ -131,14 +132,15 @@ public class TriggerPriority : Trigger {
 	}
 	
 	/// <summary>
-	/// Without automaticSort, sorts on demand. Ascending, so first is the lowest value.
+	/// Without automaticSort, sorts on demand. Ascending, so the best target, the highest value, is
+	/// the last; for TriggerPriorityDistance, whose values are distances, it is the first.
 	/// </summary>
 	public ColliderGameBase getFirstTarget(){
 		if(!automaticSort){
 			sort();
 		}
 		if(sortedTargets.Count>0){
-			return sortedTargets[0].Key;
+			return sortedTargets[this is TriggerPriorityDistance ? 0 : sortedTargets.Count-1].Key;
 		}
 		return null;
 	}
