@@ -331,7 +331,7 @@ public class AirCraftRoute:MonoBehaviour
 	                	Utils.drawBound(exitNextNode0, Color.black);
 	                }
 	                calculateIntersectionAndRadius(ref dir, ref reqRadPrev,
-	                cp[i-1], cp[i], exitNextNode0, center, false);
+	                cp[i-1], cp[i], nextNode0, center, false);
 	                
 	                if (exitDataOk)
 	                {
@@ -1066,8 +1066,8 @@ public class AirCraftRoute:MonoBehaviour
 
         //calculate routes for speed change
 
-        rt0.calculateRouteForSpeedInc(rt0Inc, oldSpeed+incrementToAdd);
-        rt1.calculateRouteForSpeedInc(rt1Inc, oldSpeed+incrementToAdd);
+        rt0.calculateRouteForSpeedInc(rt0Inc, incrementToAdd);
+        rt1.calculateRouteForSpeedInc(rt1Inc, incrementToAdd);
 
         // Clears the pre-point history whenever no pre-curve was used, so old points are never
         // averaged in later.
@@ -1158,7 +1158,7 @@ public class AirCraftRoute:MonoBehaviour
         	if ((timeForSpeedInc - timeToAchieveBoundForTransition) < 0
         	&& rt0Inc.flag == RouteTurnDataMessage.RTDMOk)
         	{
-		rt0.returnPointsForCurveTrajectory(out distBetweenPointsP0Safer, cp0Safer.Length,
+		rt0Inc.returnPointsForCurveTrajectory(out distBetweenPointsP0Safer, cp0Safer.Length,
 	                                                 1.1f,
 	                                                 cp0Safer, 0);
         				
@@ -1167,8 +1167,8 @@ public class AirCraftRoute:MonoBehaviour
 				cp0Safer, rt0Inc.center, 
 				rt0Inc.circleRadius + tolleranceLocal, distBetweenPointsP0Safer, false);
 
-			// The faster routes are used only when this check records contacts.
-			if (n_curveContactInfo != 0)
+			// The faster routes are used only when this check records no contacts.
+			if (n_curveContactInfo == 0)
 			{
 				rt0 = rt0Inc;
 				rt1 = rt1Inc;

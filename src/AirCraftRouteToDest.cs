@@ -89,14 +89,13 @@ public class AirCraftRouteToDest : AircraftRouteDataBase
 		base.Start();
 		
 		this.randomRoute.Start();
+		routeToDestActual_temp=new BoundsGraph.FindRoute(this.boundsGraph);
 		if(this._target!=null)
 		{
 			this.target=this._target;
 			
 			
 			this.routeToDestActual=new BoundsGraph.FindRoute(this.boundsGraph);
-			
-			routeToDestActual_temp=new BoundsGraph.FindRoute(this.boundsGraph);
 		}
 		else {
 			this.target=this._target;

@@ -40,7 +40,7 @@ public class Circles {
         for (int i = 0; i != 360; ++i) {
             // Wraps past 360 so an arc may cross 0, for example start 350 and stop 10 covers 20
             // degrees.
-            int istart = (int)(start+i)%360;
+            int istart = ((int)(start+i)%360+360)%360;
             // When stop truncates to the start degree, the loop ends at once and draws nothing.
             if (istart == istop) break;
             Vector3 first = new Vector3(cs[istart] * r,  sn[istart] * r, 0);            

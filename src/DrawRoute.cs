@@ -13,6 +13,10 @@ public class DrawRoute : MonoBehaviour {
 		
 	}
 	
+	void OnDestroy () {
+		cs.Remove(this);
+	}
+	
 	public static void draw(BoundsGraph.FindRoute r, Color c) {
 		// Always uses the first registered instance; before any Start has run, the list is empty
 		// and this throws.
@@ -35,9 +39,8 @@ public class DrawRoute : MonoBehaviour {
 			
 			
 			lr.SetPosition(r.nPathElements+1, r.e);			
-			// This writes into slot nPathElements, replacing the last point set by the loop, and
-			// reads pathPoints one past the count.
-			lr.SetPosition(r.nPathElements, r.pathPoints[r.nPathElements]);
+			// Slot nPathElements holds the last path point, as the loop set it.
+			lr.SetPosition(r.nPathElements, r.pathPoints[r.nPathElements-1]);
 		}
 	}
 	

@@ -140,7 +140,7 @@ public class RouteTurnData {
 		// at theta and finalDest becomes the exit point.
 		if (rd < r) {
 			if (this.careDestDir) {
-				theta = Vector3.Angle(speedV,destDir);
+				theta = totalRotationAngleApprox = Vector3.Angle(speedV,destDir);
 			}
 			requiredRadius = rd;
 
@@ -155,9 +155,9 @@ public class RouteTurnData {
 			finalDir = Vector3.Cross (exitPoint - rc, q * Vector3.right);
 			this.rotationSpeedPerSec 	= rotationSpeedPerSec;
 			// theta is in degrees and rotationSpeedPerSec in radians, so the clamp converts to
-			// degrees per frame; the assigned value stays in degrees per second.
+			// degrees per frame and the assigned value back to radians per second.
 			if (theta < rotationSpeedPerSec * Mathf.Rad2Deg * Time.deltaTime) {
-				this.rotationSpeedPerSec = theta / Time.deltaTime;
+				this.rotationSpeedPerSec = theta / Time.deltaTime * Mathf.Deg2Rad;
 			}
 			if (this.careDestDir) {
 				// The chord length for angle theta is r*sqrt(2(1-cos theta)); d is used in place
@@ -193,8 +193,8 @@ public class RouteTurnData {
 
 		totalRotationAngleApprox = theta;
 		if (theta < rotationSpeedPerSec * Mathf.Rad2Deg * Time.deltaTime) {
-			// This clamp converts back to radians per second, unlike the one on the too-short
-			// branch.
+			// This clamp converts back to radians per second, as the one on the too-short branch
+			// does.
 			this.rotationSpeedPerSec 			= theta/Time.deltaTime * Mathf.Deg2Rad;
 		}
 		return 1;
@@ -208,7 +208,7 @@ public class RouteTurnData {
 		if (flag == RouteTurnDataMessage.RTDNoData) {
 			return 0;
 		}
-		return r.routeToPoint_rotationAtTheStart (startPoint, startDir, finalDest, startDestDir, initialRotationSpeedPerSec, speed + speedInc, careDestDir);
+		return r.routeToPoint_rotationAtTheStart (startPoint, startDir, startDest, startDestDir, initialRotationSpeedPerSec, speed + speedInc, careDestDir);
 	}
 
 	public float calculateDistanceForRouteTurnData() {

@@ -132,7 +132,7 @@ public class Route2PointAndDir {
         // The two turns are joined only when both succeeded; otherwise a single turn aims at
         // destPoint - destDir, a point |destDir| behind the destination.
         if( destRTD.flag!= RouteTurnDataMessage.RTDMRadiusTooShort && startRTD.flag!= RouteTurnDataMessage.RTDMRadiusTooShort){
-            startRTD.continueTo(destRTD,destDir,Vector3.zero,rotationSpeed, linearSpeed,false);
+            startRTD.continueTo(destRTD,destPoint,destDir,rotationSpeed, linearSpeed,false);
         }else{
             destRTD.flag = RouteTurnDataMessage.RTDNoData;
             RouteUtils.routeToPoint_rotationAtTheStart(startRTD,startPoint,startDir,destPoint-destDir, rotationSpeed, linearSpeed);
@@ -207,8 +207,8 @@ public class Route2PointAndDir {
             rotationCenter = p;
             rotationSpeedPerSec = 0;
         }else {
-            rotationCenter = startRTD.center;
-            rotationSpeedPerSec = startRTD.rotationSpeedPerSec;
+            rotationCenter = destRTD.center;
+            rotationSpeedPerSec = destRTD.rotationSpeedPerSec;
         }
     }
 
@@ -227,7 +227,7 @@ public class Route2PointAndDir {
                 int div = nControlPoints/2;
                 Utils.drawCross(startRTD.exitPoint,2,Color.blue);
                 float dist;
-                startRTD.returnPointsForCurveTrajectory(out dist,nControlPoints,increasRadius, controlPoints, start);
+                startRTD.returnPointsForCurveTrajectory(out dist,div,increasRadius, controlPoints, start);
                 RouteUtils.returnPointsForLineTrajectory(startRTD,div,increasRadius,controlPoints,start+div);
 
             }
