@@ -202,10 +202,11 @@ public class RouteTurnData {
 
 	/// <summary>
 	/// Recomputes the same request into r with the speed changed, which changes the radius and exit
-	/// point.
+	/// point; with no data here, r is marked as having none too.
 	/// </summary>
 	public int calculateRouteForSpeedInc(RouteTurnData r, float speedInc) {
 		if (flag == RouteTurnDataMessage.RTDNoData) {
+			r.flag = RouteTurnDataMessage.RTDNoData;
 			return 0;
 		}
 		return r.routeToPoint_rotationAtTheStart (startPoint, startDir, startDest, startDestDir, initialRotationSpeedPerSec, speed + speedInc, careDestDir);

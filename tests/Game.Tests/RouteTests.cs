@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -6,10 +5,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class RouteTests : IDisposable
+	public class RouteTests
 	{
-		public void Dispose() { ShootAreaController.startingLevel = 0; }
-
 		/// <summary>
 		/// A destination inside the turning circle, with an arrival heading close to the current one: the turn
 		/// ends at that heading's angle, its rate stays in radians per second (one frame's turn), and the faster
@@ -99,18 +96,9 @@ namespace Game.Tests
 		[Fact]
 		public void AnEnemyGivenATargetAfterItsStartPlansItsRoute()
 		{
-			ShootAreaController.startingLevel = 0;
 			var log = Scene.Load("fightTest2");
-			Engine.RunFrame();
-			ShootAreaController sac = Scene.Find<ShootAreaController>();
-			sac.createObject(new EnemyCreationData("", ObjectToCreateType.NormalEnemyAirplan_noTarget, 1, 0));
-			AirCraftRouteToDest enemy = null;
-			for (int i = 0; i < 300 && enemy == null; i++)
-			{
-				Engine.RunFrame();
-				enemy = UnityEngine.Object.FindObjectsOfType(typeof(AirCraftRouteToDest)).Cast<AirCraftRouteToDest>().FirstOrDefault(a => a.transform != sac.player);
-			}
-			for (int i = 0; i < 5; i++) Engine.RunFrame();
+			ShootAreaController sac;
+			AirCraftRouteToDest enemy = Enemy(out sac);
 			enemy.target = sac.player.GetComponent<ObjGameBase>();
 			for (int i = 0; i < 50; i++) Engine.RunFrame();
 			Assert.DoesNotContain("error:", log.ToString());
@@ -136,6 +124,51 @@ namespace Game.Tests
 			Assert.Equal(new Vector3(10, 5, 5), contact.outPoint);
 			Assert.Equal(10, contact.requiredRadius, 3);
 			Assert.Equal(3, contact.pointOutsideIdx);
+		}
+
+		/// <summary>
+		/// An enemy in the middle of a wide space, flying slowly, its way out through a face ahead and to the
+		/// side: the faster turn fits in the space, so the enemy steers along it.
+		/// </summary>
+		[Fact]
+		public void AnEnemyWithRoomToSpareSteersAlongTheFasterTurn()
+		{
+			Scene.Load("fightTest2");
+			ShootAreaController sac;
+			AirCraftRouteToDest enemy = Enemy(out sac);
+			enemy.enabled = false;
+			enemy.GetComponent<AircraftRandomRoute>().enabled = false;
+			AirCraftController2 ctl = enemy.GetComponent<AirCraftController2>();
+			BoundsNode node = BoundsGraph.c.nodes.OrderByDescending(n => n.b.size.x * n.b.size.y * n.b.size.z).First();
+			BoundsEdge edge = node.e[0];
+			Vector3 exit = edge.intersection.center;
+			enemy.transform.position = node.b.center;
+			enemy.transform.rotation = Quaternion.LookRotation(Quaternion.AngleAxis(20, Vector3.up) * (exit - node.b.center));
+			enemy.rigidbody.velocity = enemy.transform.forward * 5;
+
+			enemy.GetComponent<AirCraftRoute>().Update_v1(edge, null, null, null, null, exit, exit, exit, exit);
+			float speed = enemy.rigidbody.velocity.magnitude;
+			var faster = new RouteTurnData();
+			faster.routeToPoint_rotationAtTheStart(node.b.center, enemy.transform.forward * speed, exit, Vector3.zero, ctl.angSpeed, speed + ctl.cartAcceleration);
+			Vector3 next;
+			faster.getNextPosition(out next, Time.deltaTime);
+			Assert.Equal(next - node.b.center, ctl.targetDir);
+		}
+
+		static AirCraftRouteToDest Enemy(out ShootAreaController sac)
+		{
+			Engine.RunFrame();
+			sac = Scene.Find<ShootAreaController>();
+			sac.createObject(new EnemyCreationData("", ObjectToCreateType.NormalEnemyAirplan_noTarget, 1, 0));
+			Transform player = sac.player;
+			AirCraftRouteToDest enemy = null;
+			for (int i = 0; i < 300 && enemy == null; i++)
+			{
+				Engine.RunFrame();
+				enemy = UnityEngine.Object.FindObjectsOfType(typeof(AirCraftRouteToDest)).Cast<AirCraftRouteToDest>().FirstOrDefault(a => a.transform != player);
+			}
+			for (int i = 0; i < 5; i++) Engine.RunFrame();
+			return enemy;
 		}
 
 		static LineRenderer Drawer()
