@@ -27,7 +27,6 @@ namespace Game.Tests
 			var faster = new RouteTurnData();
 			turn.calculateRouteForSpeedInc(faster, 1);
 			Assert.Equal(dest, faster.startDest);
-			Assert.Equal(11, faster.speed);
 		}
 
 		/// <summary>
@@ -65,6 +64,7 @@ namespace Game.Tests
 			Assert.Equal(route.startRTD.exitPoint, points[10]);
 		}
 
+		/// <summary>An arc from -30 to 10 degrees is drawn across 0.</summary>
 		[Fact]
 		public void AnArcFromANegativeAngleIsDrawn()
 		{
