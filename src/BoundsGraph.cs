@@ -667,8 +667,9 @@ public class BoundsGraph : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Up to 10 tries. If every try fails, position and rotation stay at zero and identity with no
-	/// error reported. Each pick faces the centre of a random face of its node.
+	/// Up to 10 tries; a node without edges fails its try. If every try fails, rotation stays at
+	/// identity, position holds the last try's point, and no error is reported. Each pick faces the
+	/// centre of a random face of its node.
 	/// </summary>
 	public void getPositionAndDirectionForEmptyNode(int layer, float radius, out Vector3 position, out Quaternion rotation){
 		position = Vector3.zero;
@@ -690,6 +691,8 @@ public class BoundsGraph : MonoBehaviour
 			if (!env.Contains(position))
 				continue;
 
+			if (node.e.Length == 0)
+				continue;
 			int eRandom = (int) (Random.value * node.e.Length);
 			Vector3 nextPos = node.e[eRandom].intersection.center;
 			rotation = Quaternion.LookRotation(nextPos - position);
@@ -1269,14 +1272,14 @@ public class BoundsGraph : MonoBehaviour
 		
 		/// <summary>
 		/// Bit 1 means this branch improved the best total and path slots were written. Bit 2 means
-		/// the destination was reached. At the depth limit a fixed cost of 1000 is recorded, so a
-		/// route can end before reaching the destination.
+		/// the destination was reached. At the depth limit the distance so far plus a fixed cost of
+		/// 1000 is recorded, so a route can end before reaching the destination.
 		/// </summary>
 		public int findRouteTo(BoundsNode nStart, Vector3 s, BoundsNode nEnd, Vector3 e, int recursion, float previousDistance){
 			debugData[recursion] = nStart.id;
 			float nextDistance = 0;
 			if (recursion == maxRecursion){
-				nextDistance += 1000;
+				nextDistance += previousDistance + 1000;
 				if (minDistance > nextDistance){
 					minDistance = nextDistance;
 					nPathElements = recursion;

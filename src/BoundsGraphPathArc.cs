@@ -196,6 +196,7 @@ public class BoundsGraphPathArc : MonoBehaviour {
 						// The reverse entry takes its first step from row w toward k, so both
 						// directions lead into the same intermediate node.
 						conn2[i2+v]=new DirInfo(totH, conn[i2+kHalf].node);
+						v_w=(short)totH;
 
 				}
 					
@@ -293,6 +294,7 @@ public class BoundsGraphPathArc : MonoBehaviour {
 						
 						conn2[i1+w]=new DirInfo(totH, h1.node);
 						conn2[i2+v]=new DirInfo(totH, conn[i2+kHalf].node);
+						v_w=(short)totH;
 
 				}
 					
@@ -350,13 +352,13 @@ public class BoundsGraphPathArc : MonoBehaviour {
 						if (h1.dist==short.MaxValue) continue;
 						if (h2.dist==short.MaxValue) continue;
 						
-						// Because prepareMatrix stores direct edges at zero, this check stops the
-						// whole pass as soon as it meets such an entry.
-						if (h1.dist<=0) {
+						// prepareMatrix stores direct edges at zero, so only a negative distance
+						// stops the whole pass.
+						if (h1.dist<0) {
 							Debug.Log("h1 < 0");
 							return;
 						}
-						if (h2.dist<=0) {
+						if (h2.dist<0) {
 							Debug.Log("h2 < 0");
 							return;
 						}
@@ -384,6 +386,7 @@ public class BoundsGraphPathArc : MonoBehaviour {
 						
 						conn2[iVW]=new DirInfo(totH, h1.node);
 						conn2[iWV]=new DirInfo(totH,  h2.node);
+						vw=(short)totH;
 					}
 				}
 			}

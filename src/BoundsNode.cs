@@ -70,6 +70,7 @@ public class BoundsNode: ScriptableObject{
 			
 			
 			int indexEdgeDest=this.getIndexEdge(nodeDest);
+			if (indexEdgeDest==-1) return false;
 			
 			
 			Vector3 intersedgeDest;
