@@ -47,21 +47,15 @@ namespace Game.Tests
 							Assert.True(t.conn[at(v, w)].dist <= before[at(v, k)].dist + before[at(k, w)].dist, v + "->" + w + " via " + k);
 				}
 
-			// The full pass right after prepareMatrix fills the pairs two direct edges apart.
-			t.prepareMatrix();
-			direct = t.conn;
+			// The full pass over that table goes on past the direct edges, stored at zero, and keeps
+			// for each pair the least sum through a middle node.
+			before = t.conn;
 			t.closeMatrixCycle2();
-			int filled = 0;
 			for (int v = 0; v < n; v++)
 				for (int w = 0; w < n; w++)
-				{
-					if (v == w || direct[at(v, w)].dist != None) continue;
-					if (!Enumerable.Range(0, n).Any(k => direct[at(v, k)].dist != None && direct[at(w, k)].dist != None)) continue;
-					BoundsGraphPathArc.DirInfo d = t.conn[at(v, w)];
-					Assert.True(d.dist != None && nodes[v].getIndexEdge(nodes[d.node]) >= 0, v + "->" + w);
-					filled++;
-				}
-			Assert.True(filled > 0);
+					for (int k = 0; k < n; k++)
+						if (v != w && k != v && k != w && before[at(v, k)].dist != None && before[at(w, k)].dist != None)
+							Assert.True(t.conn[at(v, w)].dist <= before[at(v, k)].dist + before[at(w, k)].dist, v + "->" + w + " via " + k);
 		}
 
 		// The cost closeMatrixCycle adds for passing through k, from its face toward a to its face toward b.
