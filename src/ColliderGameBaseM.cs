@@ -13,4 +13,13 @@ public class ColliderGameBaseM : ColliderGameBase {
 			ColliderGameBase.cache[c]=this;
 		}
 	}
+	
+	protected void OnDestroy() {
+		base.OnDestroy();
+		
+		ColliderGameBase registered;
+		foreach(Collider c in otherColliders) {
+			if (ColliderGameBase.cache.TryGetValue(c,out registered) && registered==this) ColliderGameBase.cache.Remove(c);
+		}
+	}
 }

@@ -61,6 +61,22 @@ namespace Game.Tests
 			UnityEngine.Object.Destroy(ship.gameObject);
 			Engine.RunFrame();
 			Assert.False(ColliderGameBase.cache.ContainsKey(c));
+
+			// A collider group lets go of its other colliders too.
+			ColliderGameBaseM group;
+			using (Engine.PrefabScope())
+			{
+				GameObject g = Make.Obj("group");
+				Make.Collider(g, Vector3.one);
+				group = Make.Add<ColliderGameBaseM>(g);
+				group.otherColliders = new Collider[] { Make.Collider(Make.Obj("wing", g.transform), Vector3.one) };
+			}
+			group = (ColliderGameBaseM)UnityEngine.Object.Instantiate(group);
+			Collider wing = group.otherColliders[0];
+			Assert.Same(group, ColliderGameBase.cache[wing]);
+			UnityEngine.Object.Destroy(group.gameObject);
+			Engine.RunFrame();
+			Assert.False(ColliderGameBase.cache.ContainsKey(wing));
 		}
 
 		[Fact]
