@@ -105,12 +105,13 @@ public class AirCraftController2 : MonoBehaviour,KeyboardControlled {
         }
 
         speedInc = 0;
-        // Reads the local Input, not the network keyboard; Control wins when both keys are held.
-        if (Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.UpArrow)) {
+        // Reads the network keyboard, so a remote player sets its own speed; Control wins when
+        // both keys are held.
+        if (input.getKey(KeyCode.LeftShift) || input.getKey(KeyCode.UpArrow)) {
             speedInc = 1;
         }
 
-        if (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.DownArrow)) {
+        if (input.getKey(KeyCode.LeftControl) || input.getKey(KeyCode.DownArrow)) {
             speedInc = -1;
         }
 

@@ -56,10 +56,10 @@ public class AirCraftController3 : MonoBehaviour
         angularSpeedx = baseQEuler.x;
         angularSpeedy = baseQEuler.y;
 
-        if (angularSpeedx < 360.0f)
+        if (angularSpeedx > 180.0f)
             angularSpeedx -= 360.0f;
 
-        if (angularSpeedy < 360.0f)
+        if (angularSpeedy > 180.0f)
             angularSpeedy -= 360.0f;
 
         speedInc = 0.0f;
@@ -82,6 +82,8 @@ public class AirCraftController3 : MonoBehaviour
             actualSpeed = maxCartSpeed;
         else if (actualSpeed < 0.0f)
             actualSpeed = 0.0f;
+
+        cg.targetVelocity = new Vector3(0.0f, 0.0f, -actualSpeed);
     }
 
     public void doMove(Vector3 dir, float speedInc)

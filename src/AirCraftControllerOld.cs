@@ -100,6 +100,8 @@ public class AirCraftControllerOld : MonoBehaviour {
 			angular.y = Mathf.Clamp(angular.y, -angSpeed, angSpeed);
 			
 		cg.targetAngularVelocity = angular;
+		// The joint turns the craft here, so FixedUpdate keeps the heading it flies now.
+		targetDir = transform.forward;
 		
 		Vector3 velocity = rigidbody.velocity;
 		float actualSpeed = velocity.magnitude;

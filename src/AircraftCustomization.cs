@@ -57,7 +57,12 @@ public class AircraftCustomization : MonoBehaviour
 			this.GetComponentInChildren<AirCraftRouteToDest>().enabled=false;
 			this.GetComponentInChildren<AircraftRandomRoute>().enabled=false;
 			// Player planes turn off both AI drivers and take keyboard input.
-			this.transform.Find("PointTargetIndicator").gameObject.SetActiveRecursively(false);
+			Transform t=this.transform.Find("PointTargetIndicator");
+			if(t==null)
+			{
+				t=this.transform.Find("aircraft/body/PointTargetIndicator");
+			}
+			t.gameObject.SetActiveRecursively(false);
 			
 			this.transform.Find("aircraft/body").renderer.material=this.playerMaterial;
 			

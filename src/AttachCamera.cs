@@ -194,6 +194,8 @@ public class AttachCamera : MonoBehaviour {
 		if (laterals.x > 0) angleUpLateral=-angleUpLateral;
 		
 		Vector3 targetrot=aircraft.aircraftUpdateRotation.eulerAngles;
+		// A left yaw comes back near 360 degrees; it is taken as the negative angle it is.
+		if (targetrot.y > 180) targetrot.y-=360;
 		// Scales the aircraft's yaw by angSpeed into a lean factor; at full yaw rate it gives 45
 		// degrees of bank.
 		float targetLRot=-targetrot.y/aircraft.angSpeed;

@@ -45,15 +45,15 @@ public class ConfJoint {
 	}
 	
 	/// <summary>
-	/// Despite the name, this sets the x and y drives and leaves z unchanged.
+	/// Sets the x and z drives and leaves y unchanged.
 	/// </summary>
 	public static void setCartesianDrivesXZ(ConfigurableJoint cg, JointDriveMode mode, float spring, float dump, float force ) {
 		JointDrive xDrive=jointDriveConf(mode, spring, dump, force);
 		
-		JointDrive yDrive=jointDriveConf(mode, spring, dump, force);
+		JointDrive zDrive=jointDriveConf(mode, spring, dump, force);
 		
 		cg.xDrive=xDrive;
-		cg.yDrive=yDrive;
+		cg.zDrive=zDrive;
 	}
 	
 	

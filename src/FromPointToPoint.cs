@@ -45,7 +45,8 @@ public class FromPointToPoint : MonoBehaviour  {
 		// velocity is set.
 		yield return 0;
 		Transform t=transform;
-			while(true) {
+			// With no waypoints there is nowhere to go, and nothing in the loop would yield.
+			while(ps.Length > 0) {
 				for (int i=0; i< ps.Length; i++) {
 					
 					Vector3 goTo;

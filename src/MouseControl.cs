@@ -26,11 +26,13 @@ public class MouseControl : MonoBehaviour {
 		}
 		
 		// The pointer is virtual: axis deltas accumulate into localMousePos, clamped to ±range,
-		// independent of the system cursor.
+		// independent of the system cursor; once a frame, at the repaint.
 		float dx = Input.GetAxis("Mouse X") * sensitivity.x;
 		float dy = Input.GetAxis("Mouse Y") * sensitivity.y;
-		localMousePos.x += dx;
-		localMousePos.y += dy;
+		if(Event.current.type == EventType.Repaint){
+			localMousePos.x += dx;
+			localMousePos.y += dy;
+		}
 		localMousePos.x = Mathf.Clamp(localMousePos.x, -range.x, range.x);
 		localMousePos.y = Mathf.Clamp(localMousePos.y, -range.y, range.y);
 		

@@ -45,7 +45,7 @@ public class MovementMotor : MonoBehaviour
 		{
 			// Moves through the CharacterController in Update, alongside the rigidbody drive in
 			// FixedUpdate.
-			cController.SimpleMove(targetVelocity * Time.deltaTime);
+			cController.SimpleMove(targetVelocity);
 		}
 	}
 	

@@ -86,6 +86,9 @@ public class NetworkKeyboard : MonoBehaviour
 
 	public bool getKey (KeyCode c)
 	{
+		if (NetworkBase.instance.connectionType == NetworkBase.ConnectionType.StandAlone || networkView.isMine) {
+			return Input.GetKey (c);
+		}
 		return keyDown (c);
 	}
 
@@ -137,9 +140,9 @@ public class NetworkKeyboard : MonoBehaviour
 		sending = stream.isWriting;
 		if (sending) {
 			stream.Serialize (ref localMousePosition);
-			dictSize = changedInput.Count;
+			dictSize = localInput.Count;
 			stream.Serialize (ref dictSize);
-			foreach (KeyValuePair<KeyCode, bool> k in changedInput) {
+			foreach (KeyValuePair<KeyCode, bool> k in localInput) {
 				keyCodeInt = (int)k.Key;
 				stream.Serialize (ref keyCodeInt);
 				keyValue = (bool)k.Value;
