@@ -86,6 +86,7 @@ public class NetworkKeyboard : MonoBehaviour
 
 	public bool getKey (KeyCode c)
 	{
+		// A key held here reads as held, as a remote player's does from what it last sent.
 		if (NetworkBase.instance.connectionType == NetworkBase.ConnectionType.StandAlone || networkView.isMine) {
 			return Input.GetKey (c);
 		}
@@ -140,6 +141,7 @@ public class NetworkKeyboard : MonoBehaviour
 		sending = stream.isWriting;
 		if (sending) {
 			stream.Serialize (ref localMousePosition);
+			// Each key's state, not the frame's changes, which LateUpdate clears before a later tick.
 			dictSize = localInput.Count;
 			stream.Serialize (ref dictSize);
 			foreach (KeyValuePair<KeyCode, bool> k in localInput) {
