@@ -75,7 +75,8 @@ namespace Play
 			{
 				Engine.RunFrame();
 				due = Network.peerType == NetworkPeerType.Disconnected ? clock.ElapsedMilliseconds : due + 20;
-				if (due > clock.ElapsedMilliseconds) Thread.Sleep((int)(due - clock.ElapsedMilliseconds));
+				long wait = due - clock.ElapsedMilliseconds;
+				if (wait > 0) Thread.Sleep((int)wait);
 			}
 			Engine.Out.WriteLine("end: " + frames + " frames");
 			return 0;
