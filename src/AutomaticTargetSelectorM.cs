@@ -31,7 +31,11 @@ public class AutomaticTargetSelectorM : MonoBehaviour {
 		trigger.Entered+=objectEntered;
 		trigger.Exited+=objectExited;
 		
-		// Refreshes one entry per frame, spreading the cost over many frames.
+		// Refreshes one entry per frame, spreading the cost over many frames; with no machines
+		// there is nothing to refresh.
+		if(tl.Length==0){
+			yield break;
+		}
 		while (true) {
 			for(int i=0;i<tl.Length;i++){
 				TargetList targets= tl[i];

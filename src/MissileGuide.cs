@@ -140,8 +140,8 @@ public class MissileGuide : AircraftRouteDataBase,TargetMachineI
 				this._target);
 			
 			// Past the path end with the target hidden, step back one point to return to the
-			// route.
-			if(!vis)
+			// route, if it has one.
+			if(!vis && this.indexInRoutePath>0)
 			{
 				this.indexInRoutePath--;
 			}

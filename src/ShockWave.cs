@@ -157,10 +157,10 @@ public class ShockWave : Trigger
 				continue;
 			}
 
-			// A disabled object ends this whole pass, not just its own entry.
+			// A disabled object is skipped; the others still get their push and damage.
 			if(ob.enabled == false)
 			{
-				return;
+				continue;
 			}
 
 			// apply

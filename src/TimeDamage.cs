@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Deals repeated damage to one target, at most once every timeForNextDamage seconds, until
-/// timeToLive has passed since the last time the same target was reassigned.
+/// timeToLive has passed since the target was last assigned or reassigned.
 /// </summary>
 public class TimeDamage : WaponTargetMachine {
 	public ColliderGameBase otherCollider;
@@ -31,6 +31,7 @@ public class TimeDamage : WaponTargetMachine {
 			tc.target=value;
 			// The target's collider must be in the cache, or the lookup throws.
 			otherCollider=ColliderGameBase.cache[tc.target.ccollider];
+			endTime=Time.time+timeToLive;
 			doDamage();
 		} else {
 				// Reassigning the same target renews the lifetime rather than restarting damage.

@@ -43,9 +43,9 @@ public class Trigger : MonoBehaviour {
 	IEnumerator followOldParent(){
 		Transform ctransform=transform;
 		while(parent!=null){
-			ctransform.position=parent.transform.position+displacement;
-			// Rotation applies the stored local rotation before the parent's rotation.
-			ctransform.rotation=rotationDisplacement*parent.transform.rotation;
+			ctransform.position=parent.transform.TransformPoint(displacement);
+			// The stored local rotation is applied after the parent's rotation, as for a child.
+			ctransform.rotation=parent.transform.rotation*rotationDisplacement;
 			yield return 0;
 		}
 		Destroy(gameObject);

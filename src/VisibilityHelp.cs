@@ -82,7 +82,7 @@ public class VisibilityHelp {
         return !isHit;
     }
     /// <summary>
-    /// A blocker owned by target is forgiven only when toDebug is true.
+    /// A blocker owned by target does not count.
     /// </summary>
     public static bool isVisibileSimple(Vector3 dest, Transform htransform, ObjGameBase target, float radius, int layer, bool toDebug) {
         Vector3 start;
@@ -96,16 +96,16 @@ public class VisibilityHelp {
         bool isHit;
         RaycastHit data;        
         isHit = Physics.SphereCast(start, radius, dir, out data, dir.magnitude, layer);        
+        if (isHit) {
+            ColliderGameBase cg;
+            if (ColliderGameBase.cache.TryGetValue(data.collider, out cg) && cg.gBase==target) {
+                isHit = false;
+            }
+        }
         if (toDebug) {
             if (isHit) {
-                ColliderGameBase cg;
-                if (ColliderGameBase.cache.TryGetValue(data.collider, out cg) && cg.gBase==target) {
-                    isHit = false;
-                }
-                if(isHit){ 
-                    Debug.Log(data.collider.transform.name);
-                    Debug.DrawRay(start, dir, Color.blue);
-                }
+                Debug.Log(data.collider.transform.name);
+                Debug.DrawRay(start, dir, Color.blue);
             }
             else {
                 Debug.DrawRay(start, dir, Color.green);
@@ -241,6 +241,7 @@ public class VisibilityHelp {
             if (ColliderGameBase.cache.TryGetValue(hit.collider, out cg) == false) {
                 if (data.distance < hit.distance) continue;
                 hitCollider = hit.collider;
+                hitGBase = null;
                 data = hit;
             }
             else {

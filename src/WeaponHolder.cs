@@ -56,7 +56,8 @@ public class WeaponHolder : WeaponBase
 		this.transform.localPosition= Vector3.zero;
 		this.transform.localRotation= Quaternion.identity;
 		
-		// char builder of weapons
+		// char builder of weapons, a slot for each prefab
+		Array.Resize(ref this.weapons, this.weaponsPrefabr.Length);
 		for(int i = 0; i < this.weaponsPrefabr.Length; ++i)
 		{
 			// get what to change

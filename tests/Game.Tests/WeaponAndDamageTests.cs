@@ -1,0 +1,197 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Weapons, line of sight, triggers and damage, on the project's own classes.</summary>
+	public class WeaponAndDamageTests
+	{
+		StringWriter log;
+
+		void Load(Action build)
+		{
+			Engine.Reset();
+			log = new StringWriter();
+			Engine.Out = log;
+			Engine.RegisterScene("weapons", build);
+			Engine.Load("weapons");
+		}
+
+		static void Run(int frames)
+		{
+			for (int i = 0; i < frames; i++) Engine.RunFrame();
+		}
+
+		// A ship as the game's are: rigidbody, collider, game base and its collider link (teams 2 and 3
+		// leave the fights' team lists as a fresh run has them).
+		static ObjGameBase Ship(string name, Vector3 pos, int team = 2)
+		{
+			var go = new GameObject(name);
+			go.transform.position = pos;
+			go.layer = 9;
+			go.AddComponent(typeof(Rigidbody));
+			((BoxCollider)go.AddComponent(typeof(BoxCollider))).size = new Vector3(2, 1, 3);
+			var gb = (ObjGameBase)go.AddComponent(typeof(ObjGameBase));
+			gb.type = ObjGameBaseType.ship;
+			gb.teamID = team;
+			gb.energy = 40;
+			go.AddComponent(typeof(ColliderGameBase));
+			return gb;
+		}
+
+		static GameObject Wall(Vector3 pos)
+		{
+			GameObject w = GameObject.CreatePrimitive(PrimitiveType.Cube);
+			w.transform.position = pos;
+			w.transform.localScale = Vector3.one * 2;
+			w.layer = 8;
+			return w;
+		}
+
+		[Fact]
+		public void TheTargetsOwnColliderHidesNothingAndTheNearestBlockerComesWithItsOwnOwner()
+		{
+			ObjGameBase target = null, far = null;
+			GameObject wall = null;
+			Transform eye = null;
+			Load(() =>
+			{
+				eye = new GameObject("eye").transform;
+				target = Ship("target", new Vector3(0, 0, 10));
+				far = Ship("far", new Vector3(20, 0, 0));
+				wall = Wall(new Vector3(10, 0, 0));
+			});
+			Engine.RunFrame();
+
+			Assert.True(VisibilityHelp.isVisibileSimple(target.transform.position, eye, target, 0.2f, -1, false));
+
+			// The ray along x meets the registered ship at 19 first in the list, then the nearer wall at 9.
+			ObjGameBase gb;
+			Collider c;
+			RaycastHit hit;
+			Assert.True(VisibilityHelp.Raycast_ObjGameBase(out gb, out c, out hit, Vector3.zero, new Vector3(30, 0, 0), null, -1, false));
+			Assert.Same(wall.GetComponent<Collider>(), c);
+			Assert.Null(gb);
+
+			wall.transform.position = new Vector3(0, 0, 5);
+			Assert.False(VisibilityHelp.isVisibileSimple(target.transform.position, eye, target, 0.2f, -1, false));
+		}
+
+		[Fact]
+		public void DamageOverTimeLastsItsLifeAndAShockWaveHitsEveryEnabledObjectInside()
+		{
+			ObjGameBase burnt = null, off = null, near = null;
+			TimeDamage burn = null;
+			Load(() =>
+			{
+				burnt = Ship("burnt", new Vector3(0, 0, 20));
+				burn = Play.Make.Add<TimeDamage>(new GameObject("burn"));
+				burn.timeToLive = 1;
+				burn.destructivePower = 5;
+				off = Ship("off", new Vector3(2, 0, 0));
+				near = Ship("near", new Vector3(-2, 0, 0));
+			});
+			Engine.RunFrame();
+
+			// A first target: hit at once, then every half second, for a second.
+			burn.target = burnt;
+			Run(10);
+			Assert.True(burn, "the damage went before its time");
+			Run(50);
+			Assert.False(burn);
+			Assert.InRange(burnt.energy, 25, 30);
+
+			// The first object in the wave is disabled: it is left alone, the next still gets its share.
+			GameObject w = new GameObject("wave");
+			Play.Make.Collider(w, new Vector3(8, 8, 8), true);
+			Play.Make.Add<ColliderGameBase>(w).destructivePower = 10;
+			ShockWave wave = Play.Make.Add<ShockWave>(w);
+			wave.forceToApplyToBodies = 5;
+			off.enabled = false;
+			foreach (ObjGameBase o in new[] { off, near })
+				wave.tracedObj[ColliderGameBase.cache[o.collider]] = o.collider;
+			wave.doDameges();
+			Assert.Equal(40, off.energy);
+			Assert.Equal(30, near.energy);
+		}
+
+		[Fact]
+		public void ADetachedTriggerFollowsItsOldParentAndASelectorWithoutMachinesLetsTheFrameEnd()
+		{
+			Transform parent = null;
+			Trigger radar = null;
+			Load(() =>
+			{
+				parent = new GameObject("aircraft").transform;
+				GameObject r = new GameObject("radar");
+				r.transform.parent = parent;
+				r.transform.localPosition = new Vector3(0, 0, 4);
+				r.transform.localRotation = Quaternion.Euler(0, 30, 0);
+				radar = Play.Make.Add<Trigger>(r);
+			});
+			Engine.RunFrame();
+
+			radar.detauchFromParent(true);
+			parent.position = new Vector3(5, 0, 0);
+			parent.rotation = Quaternion.Euler(0, 90, 0);
+			Engine.RunFrame();
+			Assert.Null(radar.transform.parent);
+			Assert.True((radar.transform.position - parent.TransformPoint(new Vector3(0, 0, 4))).magnitude < 0.01f, "at " + radar.transform.position);
+			Assert.True(Quaternion.Angle(radar.transform.rotation, parent.rotation * Quaternion.Euler(0, 30, 0)) < 0.1f);
+
+			AutomaticTargetSelectorM sel = Play.Make.Add<AutomaticTargetSelectorM>(parent.gameObject);
+			sel.trigger = radar;
+			sel.guidedMachines = new TargetMachine[0];
+			Assert.True(Task.Run(() => Run(3)).Wait(5000), "the frame never ended");
+			Assert.DoesNotContain(" error: ", log.ToString());
+		}
+
+		[Fact]
+		public void AHolderOfSixWeaponsSetsThemAllUpAndKeySixTakesTheSixth()
+		{
+			StringWriter fight = Scene.Load("fightTest");
+			Run(60);
+			Transform air = GameObject.Find("Player").transform.Find("aircraft");
+			WeaponHolder five = air.GetComponentInChildren<WeaponHolder>();
+			WeaponHolder holder = ((Transform)UnityEngine.Object.Instantiate(GameFacility.c.weaponHoder5)).GetComponent<WeaponHolder>();
+			holder.attachedTo = air;
+			holder.input = five.input;
+			holder.weaponsPrefabr = holder.weaponsPrefabr.Concat(new[] { GameFacility.c.weapon_baseBulletGun }).ToArray();
+			GameObject slot = new GameObject("w5");
+			slot.transform.parent = holder.transform;
+			slot.transform.localPosition = new Vector3(1.2f, -0.3f, 1);
+			Engine.RunFrame();
+
+			Assert.Equal(6, holder.weapons.Length);
+			Assert.NotNull(holder.weapons[5]);
+			Assert.Same(holder.weapons[0], holder.activeWeapon);
+			Play.Program.Schedule(Engine.frame + 1, "key:Alpha6");
+			Run(3);
+			Assert.Same(holder.weapons[5], holder.activeWeapon);
+			Assert.DoesNotContain(" error: ", fight.ToString());
+		}
+
+		[Fact]
+		public void AMissileWithoutARouteToAHiddenTargetInItsRegionFliesOnToIt()
+		{
+			StringWriter fight = Scene.Load("fightTest");
+			Run(60);
+			Bounds open = BoundsGraph.c.nodes.Select(n => n.b).OrderByDescending(b => Mathf.Min(b.size.x, Mathf.Min(b.size.y, b.size.z))).First();
+			ObjGameBase target = Ship("target", open.center + new Vector3(6, 0, 0), 3);
+			Ship("between", open.center + new Vector3(3, 0, 0), 3);
+			Transform prefab = GameFacility.c.weapon_baseMissilGun.GetComponent<WeaponWithBullet>()._bullet;
+			Transform missile = (Transform)UnityEngine.Object.Instantiate(prefab, open.center, Quaternion.LookRotation(Vector3.left));
+			MissileGuide guide = missile.GetComponent<MissileGuide>();
+			guide.target = target;
+			Run(5);
+
+			Assert.Equal(0, guide.routeToDestActual.nPathElements);
+			Assert.Equal(0, guide.indexInRoutePath);
+			Assert.DoesNotContain(" error: ", fight.ToString());
+		}
+	}
+}
