@@ -141,14 +141,14 @@ public class ObjGameBase : MonoBehaviour
 
 	/// <summary>
 	/// An object whose energy starts at zero or below is destroyed in its first Start, before it
-	/// joins a team.
+	/// joins a team; one that DeactivationUtils disabled there does not join it.
 	/// </summary>
 	public virtual void Start () {
 	
 		// se per caso ha nasciso gya distrutto
 		this.checkDestuction(new CollisionTiny(0), DestructionType.doneDamage);
 
-		if(type == ObjGameBaseType.ship)
+		if(type == ObjGameBaseType.ship && this.enabled)
 		{
 			addToTeamList();
 		}

@@ -60,6 +60,7 @@ public class ShootToTargetSlot: WeaponTargetMachine_base {
 			Vector3 dist=refObjToCheckVisibility.position - target.ctransform.position;
 			float distance=dist.magnitude;
 			if (distance>maxDistance) 	   return;
+			if (target.ccollider==null)   return;
 
 			Vector3 pointToShot=target.ccollider.bounds.center;  
 			if (!hitTargetWhenNear) {
