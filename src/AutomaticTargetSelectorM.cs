@@ -120,7 +120,9 @@ public class AutomaticTargetSelectorM : MonoBehaviour {
 					continue;
 				}
 			}
+			// sortTargets puts the lowest value first; the best target (the highest) comes first here.
 			targets.sortTargets();
+			targets.Reverse();
 			int j;
 			// Picks the first sorted target that no other machine holds yet.
 			for(j=0;j<targets.Count;j++){

@@ -120,7 +120,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ADetachedTriggerFollowsItsOldParentAndASelectorWithoutMachinesLetsTheFrameEnd()
+		public void ADetachedTriggerFollowsItsOldParent()
 		{
 			Transform parent = null;
 			Trigger radar = null;
@@ -142,10 +142,36 @@ namespace Game.Tests
 			Assert.Null(radar.transform.parent);
 			Assert.True((radar.transform.position - parent.TransformPoint(new Vector3(0, 0, 4))).magnitude < 0.01f, "at " + radar.transform.position);
 			Assert.True(Quaternion.Angle(radar.transform.rotation, parent.rotation * Quaternion.Euler(0, 30, 0)) < 0.1f);
+		}
 
-			AutomaticTargetSelectorM sel = Play.Make.Add<AutomaticTargetSelectorM>(parent.gameObject);
-			sel.trigger = radar;
-			sel.guidedMachines = new TargetMachine[0];
+		[Fact]
+		public void AnAutomaticSelectorHandsItsGunTheTargetAheadAndOneWithoutGunsLetsTheFrameEnd()
+		{
+			ObjGameBase hunter = null, ahead = null;
+			Trigger radar = null;
+			ShootToTargetSlot gun = null;
+			Load(() =>
+			{
+				hunter = Ship("hunter", Vector3.zero);
+				GameObject r = new GameObject("radar");
+				r.transform.parent = hunter.transform;
+				r.layer = 12;
+				Play.Make.Collider(r, new Vector3(60, 60, 60), true);
+				radar = Play.Make.Add<Trigger>(r);
+				radar.teamID_toTrace = 3;
+				gun = Play.Make.Add<ShootToTargetSlot>(new GameObject("gun"));
+				AutomaticTargetSelectorM sel = Play.Make.Add<AutomaticTargetSelectorM>(hunter.gameObject);
+				sel.trigger = radar;
+				sel.guidedMachines = new TargetMachine[] { gun };
+				Ship("behind", new Vector3(0, 0, -10), 3);
+				ahead = Ship("ahead", new Vector3(0, 0, 10), 3);
+			});
+			Run(5);
+			Assert.Same(ahead, gun.target);
+
+			AutomaticTargetSelectorM idle = Play.Make.Add<AutomaticTargetSelectorM>(hunter.gameObject);
+			idle.trigger = radar;
+			idle.guidedMachines = new TargetMachine[0];
 			Assert.True(Task.Run(() => Run(3)).Wait(5000), "the frame never ended");
 			Assert.DoesNotContain(" error: ", log.ToString());
 		}
