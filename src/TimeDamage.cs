@@ -12,8 +12,8 @@ public class TimeDamage : WaponTargetMachine {
 	public float timeForNextDamage=0.5f;
 
 	public void doDamage() {
-		// The default of -1 lets the first call damage immediately.
-		if (Time.time<nextTimeDamage) return;
+		// The default of -1 lets the first call damage immediately; a target already gone takes no more.
+		if (Time.time<nextTimeDamage || otherCollider==null) return;
 		CollisionTiny cti=new CollisionTiny(transform.position,otherCollider);
 		otherCollider.gBase.collisionWithBullet(cti,otherCollider,this);
 		nextTimeDamage=Time.time+timeForNextDamage;

@@ -85,25 +85,38 @@ namespace Game.Tests
 		public void DamageOverTimeLastsItsLifeAndAShockWaveHitsEveryEnabledObjectInside()
 		{
 			ObjGameBase burnt = null, off = null, near = null;
-			TimeDamage burn = null;
 			Load(() =>
 			{
 				burnt = Ship("burnt", new Vector3(0, 0, 20));
-				burn = Play.Make.Add<TimeDamage>(new GameObject("burn"));
-				burn.timeToLive = 1;
-				burn.destructivePower = 5;
 				off = Ship("off", new Vector3(2, 0, 0));
 				near = Ship("near", new Vector3(-2, 0, 0));
 			});
 			Engine.RunFrame();
 
-			// A first target: hit at once, then every half second, for a second.
-			burn.target = burnt;
+			// Made and given its target as a weapon does: hit at once, then every half second, for a second.
+			Func<ObjGameBase, TimeDamage> Burn = target =>
+			{
+				TimeDamage d = Play.Make.Add<TimeDamage>(new GameObject("burn"));
+				d.timeToLive = 1;
+				d.destructivePower = 5;
+				d.target = target;
+				return d;
+			};
+			TimeDamage burn = Burn(burnt);
 			Run(10);
 			Assert.True(burn, "the damage went before its time");
 			Run(50);
 			Assert.False(burn);
 			Assert.InRange(burnt.energy, 25, 30);
+			// A target that the first hit destroys is not hit again while the damage lives on.
+			ObjGameBase frail = Ship("frail", new Vector3(0, 0, -20));
+			frail.energy = 5;
+			frail.destructionPrefabr = new GameObject("boom").transform;
+			Engine.RunFrame();
+			Burn(frail);
+			Run(60);
+			Assert.Equal(1, UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Count(t => t.name.StartsWith("boom(")));
+			Assert.DoesNotContain(" error: ", log.ToString());
 
 			// The first object in the wave is disabled: it is left alone, the next still gets its share.
 			GameObject w = new GameObject("wave");
