@@ -123,15 +123,17 @@ public partial class BoundUtils  {
 		Vector3 c = Utils.Abs (c1);
 		indexCoord = 0;
 		direction = 0;
+		if (!intersectWithTollerance (main, toCheck, tollerance))
+			return false;
 		for (int i = 0;i < 3; i++) {
-			if (c [i] - cExt [i] < tollerance ) {
+			if (Mathf.Abs (c [i] - cExt [i]) < tollerance ) {
 				indexCoord = i;
 				if (c1 [i] < 0)
 					direction = 1;
 				else
 					direction = -1;
 				return true;
-			} else if ( c[i] - cIntExt[i] < tollerance) {     
+			} else if ( Mathf.Abs (c[i] - cIntExt[i]) < tollerance) {     
 				indexCoord = i;
 				if (c1 [i] < 0)
 					direction = 1;
@@ -186,7 +188,7 @@ public partial class BoundUtils  {
 	
 	public static bool intersectStrict (Bounds b, IEnumerable<Bounds> busyBounds ) {
 		foreach (var ubounds in busyBounds) {
-			if (!b.Intersects( ubounds))
+			if (!intersectStrict( b, ubounds))
 				continue;
 			return true;
 		}
@@ -215,8 +217,7 @@ public partial class BoundUtils  {
 			p = randomVectorInsideBound(b);
 			if (layerMask < 0)
 				layerMask = ~(1 << 2);
-			Collider[] hitColliders = Physics.OverlapSphere(p, emptyRadius );
-			if (hitColliders.Length == 0) {
+			if (!Physics.CheckSphere(p, emptyRadius, layerMask)) {
 				break;
 			}
 			Debug.Log ("occupied");
@@ -620,7 +621,9 @@ public partial class BoundUtils  {
 		bs.addBoundsRepresentingExternalLimits (env, 2);
 		int stepBound = 0;
 		currentSize = maxSize * 0.5f;
-		while (stepBound < bigElementsToAdd) {
+		int bigTries = 0;
+		while (stepBound < bigElementsToAdd && bigTries < 10000) {
+			bigTries++;
 			bool found = createSingleRandomBounds (out currentBound, bs, env, 
 			                                    currentSize, maxSize, stepPosition, stepSize);
 			if (! found)

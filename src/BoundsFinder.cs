@@ -41,7 +41,7 @@ public class BoundsFinder
 			
 			float biggest;
 			float opposite;
-			if( s.x > s.y && s.x > s.z)
+			if( s.x >= s.y && s.x >= s.z)
 			{
 				biggest = s.x;
 				opposite = Mathf.Max(s.y,s.z);
@@ -55,7 +55,8 @@ public class BoundsFinder
 			}
 			
 			// Ratio of the largest side to the next largest, negated so boxes closer to cubes sort
-			// first; a 4x2x1 box gives -0.5. Ties between equal sides fall through to z.
+			// first; a 4x2x1 box gives -0.5. A largest side shared with x counts as x, one shared
+			// only by y and z as z.
 			coeff = - opposite/biggest; 
 		}
 	}

@@ -49,16 +49,16 @@ public partial class BoundsList : List<Bounds>
         return -1;
     }
 
-    public int calcultaVolume()
+    public long calcultaVolume()
     {
-        int v = 0;
+        long v = 0;
         foreach (Bounds template in this)
         {
             Bounds t =   template;
             var size = t.size;
             // Each side is floored before multiplying. A size of (2.7, 1.2, 3.9) adds 2*1*3 = 6,
             // and any side under 1 adds nothing.
-            v += Mathf.FloorToInt(size.x) * Mathf.FloorToInt(size.y) * Mathf.FloorToInt(size.z);
+            v += (long)Mathf.FloorToInt(size.x) * Mathf.FloorToInt(size.y) * Mathf.FloorToInt(size.z);
         }
         return v;
     }
@@ -175,15 +175,17 @@ public partial class BoundsList : List<Bounds>
 
         // The fast variant uses steps four times the given amount, so it needs fewer iterations.
         toExpand *= 4;
-        bool stillNewBoxes;
+        bool stillNewBoxes = true;
 
         int counter = 0;
         while (true)
         {
+            // After 200 passes the box is kept as grown so far; the boxes grown from its corners
+            // fill the rest.
             if (counter++ > 200)
             {
                 Debug.Log("too long");
-                expandFlags[10000] = true;
+                break;
             }
 
             Bounds newBox = BoundUtils.expandBoundCoordinate(r, expandFlags, toExpand, maxSize, env);
@@ -497,9 +499,9 @@ public class EulerUtils : MonoBehaviour
     public static float getAngleY(Vector3 dest)
     {
         float y = dest.y;
-        // The full length, not the horizontal part, is used as the forward leg. (3,4,0) becomes
-        // (0,4,5), which gives about 38.7 degrees, negative when y is below zero.
-        dest = new Vector3(0, y, dest.magnitude);
+        // The horizontal length is used as the forward leg. (3,4,0) becomes (0,4,3), which gives
+        // about 53.1 degrees, negative when y is below zero.
+        dest = new Vector3(0, y, new Vector3(dest.x, 0, dest.z).magnitude);
         float destAngle = Vector3.Angle(Vector3.forward, dest);
 
         if (dest.y < 0)
@@ -556,16 +558,16 @@ public class EulerUtils : MonoBehaviour
 
     public static float diffAngle(float a, float b)
     {
-        // Values above 180 are mirrored (350 becomes 10). For a=30 and b=200 this gives 30 and
-        // 160, so the result is 130.
+        // Values above 180 are wrapped (350 becomes -10). For a=30 and b=200 this gives 30 and
+        // -160, a difference of 190, so the result is 170.
         if (a > 180)
         {
-            a = 360 - a;
+            a = a - 360;
         }
 
         if (b > 180)
         {
-            b = 360 - b;
+            b = b - 360;
         }
 
         float diff = b - a;
@@ -657,9 +659,9 @@ public class EulerUtils : MonoBehaviour
         Quaternion destRotation = Quaternion.FromToRotation(Vector3.forward, absDestination);
 
         float angle = Quaternion.Angle(obj.localRotation, destRotation);
-        // The Slerp factor reduces to angularVelocity/angle. At 90 deg/s and 45 degrees left it is
-        // 2, which Slerp clamps to 1. At 180 degrees left it is 0.5.
-        float howManySeconds = Time.deltaTime * angle / angularVelocity;
+        // The Slerp factor reduces to deltaTime*angularVelocity/angle, so the turn is angularVelocity
+        // degrees per second. At 90 deg/s, a 0.02 s frame and 180 degrees left it is 0.01.
+        float howManySeconds = angle / angularVelocity;
 
         obj.localRotation = Quaternion.Slerp(obj.localRotation, destRotation, Time.deltaTime / (howManySeconds));
 
@@ -750,8 +752,8 @@ public class GetObjBound : MonoBehaviour
         set
         {
             _target = value;
-            // Only assignment through the property refreshes the renderer list. Setting _target
-            // directly does not.
+            // Assignment through the property refreshes the renderer list. A _target set directly
+            // is only picked up at Start.
             getRenderers();
         }
     }
@@ -767,6 +769,10 @@ public class GetObjBound : MonoBehaviour
         if (target == null)
         {
             target = transform;
+        }
+        else
+        {
+            getRenderers();
         }
     }
 

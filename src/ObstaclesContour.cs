@@ -36,9 +36,8 @@ public class ObstaclesContour {
 	}
 	public static void calculateContour(Transform o) {
 		foreach (Transform tr in o) {
-			// This sets the layer on the parent o, not on the child tr, and it is repeated on
-			// every pass of the loop.
-			o.gameObject.layer = ObstaclesLayer;
+			// Each child goes on the obstacles layer before its own downward checks.
+			tr.gameObject.layer = ObstaclesLayer;
 
 			ObstacleContourDirections od = (ObstacleContourDirections)tr.gameObject.GetComponent(typeof(ObstacleContourDirections));
 			if (od == null) {

@@ -70,10 +70,10 @@ public class RandomLevel : MonoBehaviour {
         BoundsList bl = bg.buildFromTransforms(obss, 0);
         bg.busyBounds = bl;
         bg.checkEdgeIntersectionFields(bl, 2);
-        long emptyVol = Mathf.RoundToInt((float)bg.calculateVolumeNodes());
-        // These are rounded to int through float, so very large volumes lose precision.
-        long totalVol = Mathf.RoundToInt(bg.env.size.x * bg.env.size.y * bg.env.size.z);
-        long busyVol = Mathf.RoundToInt((float)bl.calcultaVolume());
+        long emptyVol = (long)Mathf.Round((float)bg.calculateVolumeNodes());
+        // These are rounded to long through float, so very large volumes lose precision.
+        long totalVol = (long)Mathf.Round(bg.env.size.x * bg.env.size.y * bg.env.size.z);
+        long busyVol = (long)Mathf.Round((float)bl.calcultaVolume());
         print(bg.env.size);
         print("tot:" + totalVol + "\nbusy:" + busyVol + "\nempty:" + emptyVol + "\nmissing:" + (totalVol - emptyVol - busyVol));
     }

@@ -7,8 +7,7 @@ public class TestIntersect : MonoBehaviour {
 	public BoundsGraph boundsGraph;
 
 	/// <summary>
-	/// Waits at most one frame for Controller.c; if it is still null, boundsGraph stays null and
-	/// Update throws.
+	/// Waits at most one frame for Controller.c; Update does nothing until boundsGraph is set.
 	/// </summary>
 	IEnumerator Start () {
 		if (Controller.c == null) {
@@ -20,6 +19,8 @@ public class TestIntersect : MonoBehaviour {
 	}
 
 	void Update () {
+		if (boundsGraph == null)
+			return;
 		Vector3 point;
 		BoundsNode n1 = boundsGraph.findContainingBoundsNode(null, c1.position);
 		BoundsNode n2 = boundsGraph.findContainingBoundsNode(null, c2.position);
