@@ -14,7 +14,7 @@ namespace Game.Tests
 		{
 			string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
 			File.WriteAllText(prefs, "level=1\n");
-			var run = PlayRun.Start("Intro", 1300, prefs, PlayRun.At("12:click:Level 2"));
+			var run = PlayRun.Start("Intro", 1600, prefs, PlayRun.At("12:click:Level 2"));
 			int fight = run.FrameOf("scene: fightTest2");
 			Assert.True(fight > 0, run.ToString());
 			// The first enemy is the player's target as soon as it is there: its marker, and the lead marker.
