@@ -9,6 +9,7 @@ public class AutomaticTargetSelector : TriggerPriority {
 	
 	// Use this for initialization
 	void Start () {
+		setMainTransform();
 	}
 	
 	// Update is called once per frame
@@ -38,8 +39,8 @@ public class AutomaticTargetSelector : TriggerPriority {
 			}
 		}
 		sort();
-		// Takes the first entry after an ascending sort, which is the lowest value.
-		currentTarget=sortedTargets[0].Key;
+		// Takes the last entry after an ascending sort, which is the best value.
+		currentTarget=sortedTargets[sortedTargets.Count-1].Key;
 		target.target=currentTarget.gBase;
 		nextSelectionTime=Time.time+timeToWait;
 	}	

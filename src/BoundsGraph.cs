@@ -76,11 +76,11 @@ public class BoundsGraph : MonoBehaviour
 		checkEdges();
 	}
 	
-	public int calculateVolumeNodes(){
-		int v = 0;
+	public long calculateVolumeNodes(){
+		long v = 0;
 		foreach(BoundsNode n in nodes){
 			Vector3 e = n.b.size;
-			v += Mathf.RoundToInt(e.x) * Mathf.RoundToInt(e.y) * Mathf.RoundToInt(e.z);
+			v += (long)Mathf.RoundToInt(e.x) * Mathf.RoundToInt(e.y) * Mathf.RoundToInt(e.z);
 		}
 		return v;
 	}

@@ -48,10 +48,11 @@ public class ColliderGameBase : MonoBehaviour {
 
 	}
 
-	// Only this component's own registration goes; a later one for the same collider stays.
+	// Only this component's own registration goes; a later one for the same collider stays. A
+	// component that never had a collider (a weapon part on its own) has none to release.
 	protected void OnDestroy() {
 		ColliderGameBase registered;
-		if (cache.TryGetValue(ccollider,out registered) && registered==this) cache.Remove(ccollider);
+		if (ccollider!=null && cache.TryGetValue(ccollider,out registered) && registered==this) cache.Remove(ccollider);
 	}
 
 	public void OnCollisionEnter(Collision cInfo) {

@@ -280,7 +280,7 @@ public class ObjGameBase : MonoBehaviour
 		}
 
 		// Without an obstacle collider, my own collisionDestructPower is the damage. With one,
-		// each side loses exactly 1 energy.
+		// each side loses exactly 1 energy, the obstacle only if it has an owner.
 		if(obstcleCollider == null)
 		{
 			this.energy -= myCollider.collisionDestructPower;
@@ -288,13 +288,14 @@ public class ObjGameBase : MonoBehaviour
 		else
 		{
 			this.energy -= 1f;
-			obstcleCollider.gBase.energy -= 1f;
+			if(obstcleCollider.gBase != null)
+				obstcleCollider.gBase.energy -= 1f;
 		}
 
 		// if the other one as a GOD ;)
 		this.checkDestuction(cInfo, DestructionType.normal);
 
-		if(obstcleCollider != null)
+		if(obstcleCollider != null && obstcleCollider.gBase != null)
 		{
 			obstcleCollider.gBase.checkDestuction(cInfo, DestructionType.normal);
 		}

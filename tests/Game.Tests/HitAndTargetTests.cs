@@ -35,6 +35,15 @@ namespace Game.Tests
 			crate.OnCollisionEnter2(new CollisionTiny(crate.ctransform.position, bullet));
 			Assert.Same(bullet, bulletBase.mine);
 			Assert.Same(crate, bulletBase.obstacle);
+
+			// A bullet's own handler takes its point of energy; the crate, owned by nobody, takes none.
+			GameObject b2 = Make.Obj("bullet2", null, new Vector3(0, 0, -1));
+			Make.Collider(b2, new Vector3(0.3f, 0.3f, 1f));
+			ObjGameBase bullet2 = Make.Add<ObjGameBase>(b2);
+			bullet2.type = ObjGameBaseType.bullet;
+			bullet2.energy = 5;
+			crate.OnCollisionEnter2(new CollisionTiny(crate.ctransform.position, Make.Add<ColliderGameBase>(b2)));
+			Assert.Equal(4, bullet2.energy);
 		}
 
 		[Fact]
@@ -153,12 +162,15 @@ namespace Game.Tests
 		public void PriorityTriggersHandOutTheBestTargetFirst()
 		{
 			TriggerPriority facing = null, nearest = null;
+			AutomaticTargetSelector auto = null;
 			ObjGameBase near = null;
 			Load(() =>
 			{
 				GameObject hunter = Make.Obj("hunter");
 				facing = Radar<TriggerPriority>(hunter);
 				nearest = Radar<TriggerPriorityDistance>(hunter);
+				auto = Radar<AutomaticTargetSelector>(hunter);
+				auto.target = Make.Add<TargetMachine>(hunter);
 				near = Ship("near", new Vector3(0, 0, 10), 3);
 				Ship("far", new Vector3(0, 0, 25), 3);
 				Ship("behind", new Vector3(0, 0, -30), 3);
@@ -169,6 +181,7 @@ namespace Game.Tests
 			Assert.Equal(3, facing.sortedTargets.Count);
 			Assert.Same(near.cgb, facing.getFirstTarget());
 			Assert.Same(near.cgb, nearest.getFirstTarget());
+			Assert.Same(near, auto.target.target);
 		}
 
 		public class ObstacleLog : ObjGameBase

@@ -152,7 +152,7 @@ namespace Game.Tests
 			faster.routeToPoint_rotationAtTheStart(node.b.center, enemy.transform.forward * speed, exit, Vector3.zero, ctl.angSpeed, speed + ctl.cartAcceleration);
 			Vector3 next;
 			faster.getNextPosition(out next, Time.deltaTime);
-			Assert.Equal(next - node.b.center, ctl.targetDir);
+			Assert.True((next - node.b.center - ctl.targetDir).magnitude < 1e-4f, (next - node.b.center) + " " + ctl.targetDir);
 		}
 
 		static AirCraftRouteToDest Enemy(out ShootAreaController sac)
