@@ -90,53 +90,17 @@ namespace Game.Tests
 			Assert.True(wanders > 20, "wandering routes " + wanders);
 		}
 
-		// A ship as the game's are: rigidbody, collider, game base and its collider link. These use
-		// teams 2 and 3: the fights' team lists (0 and 1) keep the order a fresh run gives them.
-		static ObjGameBase Ship(string name, Vector3 pos, int team, bool trigger = false)
-		{
-			var go = new GameObject(name);
-			go.transform.position = pos;
-			go.layer = 9;
-			go.AddComponent(typeof(Rigidbody));
-			var box = (BoxCollider)go.AddComponent(typeof(BoxCollider));
-			box.size = new Vector3(2, 1, 3);
-			box.isTrigger = trigger;
-			var gb = (ObjGameBase)go.AddComponent(typeof(ObjGameBase));
-			gb.type = ObjGameBaseType.ship;
-			gb.teamID = team;
-			gb.energy = 40;
-			go.AddComponent(typeof(ColliderGameBase));
-			return gb;
-		}
-
-		static GameObject Wall(Vector3 pos, float size)
-		{
-			GameObject w = GameObject.CreatePrimitive(PrimitiveType.Cube);
-			w.transform.position = pos;
-			w.transform.localScale = Vector3.one * size;
-			w.layer = 8;
-			return w;
-		}
-
-		static void Load(Action build)
-		{
-			Engine.Reset();
-			Engine.Out = new StringWriter();
-			Engine.RegisterScene("ai", build);
-			Engine.Load("ai");
-		}
-
 		[Fact]
 		public void AGunFiresBurstsWithItsSpreadOnlyAtATargetInRangeInItsConeAndInSight()
 		{
 			ObjGameBase hunter = null, target = null;
 			ShootToTargetSlot gun = null;
-			Load(() =>
+			Scene.Build(() =>
 			{
-				hunter = Ship("hunter", Vector3.zero, 2);
+				hunter = Scene.Ship("hunter", Vector3.zero, 2);
 				gun = Play.Prefabs.Guns(hunter.transform, hunter, Play.Prefabs.Bullet("Bullet", 60, 2, 5, 1, null));
 				// A trigger collider: the bullets fly through it, so they only show where they were aimed.
-				target = Ship("target", new Vector3(0, 0, 40), 3, true);
+				target = Scene.Ship("target", new Vector3(0, 0, 40), 3, true);
 				gun.target = target;
 			});
 			Engine.RunFrame();
@@ -149,11 +113,11 @@ namespace Game.Tests
 			};
 			Assert.False(shoots(new Vector3(0, 0, 40)));        // out of range
 			Assert.False(shoots(new Vector3(10, 0, 20)));       // out of its cone
-			GameObject wall = Wall(new Vector3(0, 0, 12), 4);
+			GameObject wall = Scene.Wall(new Vector3(0, 0, 12), 4);
 			Assert.False(shoots(new Vector3(0, 0, 20)));        // out of sight
 			Assert.False(AircraftRouteDataBase.linearVisbility(hunter.transform.position, target.transform.position, hunter, target));
 			wall.transform.position = new Vector3(0, 50, 12);
-			GameObject radar = Wall(new Vector3(0, 0, 12), 4);
+			GameObject radar = Scene.Wall(new Vector3(0, 0, 12), 4);
 			radar.layer = 12;                                   // triggers and bullets do not hide it
 			Assert.True(AircraftRouteDataBase.linearVisbility(hunter.transform.position, target.transform.position, hunter, target));
 			Assert.True(shoots(new Vector3(0, 0, 20)));
@@ -179,9 +143,9 @@ namespace Game.Tests
 			Trigger radar = null;
 			ShootToTargetSlot gun1 = null, gun2 = null;
 			TargetSelector selector = null;
-			Load(() =>
+			Scene.Build(() =>
 			{
-				ObjGameBase hunter = Ship("hunter", Vector3.zero, 2);
+				ObjGameBase hunter = Scene.Ship("hunter", Vector3.zero, 2);
 				GameObject r = new GameObject("radar");
 				r.transform.parent = hunter.transform;
 				r.layer = 12;
@@ -194,16 +158,16 @@ namespace Game.Tests
 				sel.trigger = radar;
 				sel.guidedMachines = new TargetMachine[] { gun1, gun2 };
 				// The player's kind of selector, on a ship of team 3: it sees the two of team 2.
-				ObjGameBase player = Ship("player", new Vector3(0, 0, -40), 3);
+				ObjGameBase player = Scene.Ship("player", new Vector3(0, 0, -40), 3);
 				selector = Play.Prefabs.Selector(new GameObject("selector"), 200, 1);
 				selector.transform.parent = player.transform;
 				selector.transform.localPosition = Vector3.zero;
 				selector.owner = player;
 				selector.source.teamID_toExclude = 3;
-				near = Ship("near", new Vector3(0, 0, 10), 3);
-				far = Ship("far", new Vector3(0, 0, 25), 3);
-				mate = Ship("mate", new Vector3(5, 0, 5), 2);
-				away = Ship("away", new Vector3(0, 0, 100), 3);
+				near = Scene.Ship("near", new Vector3(0, 0, 10), 3);
+				far = Scene.Ship("far", new Vector3(0, 0, 25), 3);
+				mate = Scene.Ship("mate", new Vector3(5, 0, 5), 2);
+				away = Scene.Ship("away", new Vector3(0, 0, 100), 3);
 			});
 			for (int f = 0; f < 5; f++) Engine.RunFrame();
 
@@ -237,20 +201,20 @@ namespace Game.Tests
 			TargetSelector selector = null;
 			TargetSelectionIndicator marker = null;
 			GameObject wall = null;
-			Load(() =>
+			Scene.Build(() =>
 			{
 				GameObject cam = new GameObject("Main Camera");
 				cam.transform.position = new Vector3(0, 3, -10);
 				cam.AddComponent(typeof(Camera));
-				ObjGameBase player = Ship("player", Vector3.zero, 3);
+				ObjGameBase player = Scene.Ship("player", Vector3.zero, 3);
 				selector = Play.Prefabs.Selector(new GameObject("selector"), 60, 1);
 				selector.transform.parent = player.transform;
 				selector.transform.localPosition = Vector3.zero;
 				selector.owner = player;
 				marker = Play.Prefabs.TargetMarkerObject("marker", Play.Make.Skin());
 				marker.selector = selector;
-				enemy = Ship("enemy", new Vector3(0, 0, 20), 2);
-				wall = Wall(new Vector3(0, 50, 10), 4);
+				enemy = Scene.Ship("enemy", new Vector3(0, 0, 20), 2);
+				wall = Scene.Wall(new Vector3(0, 50, 10), 4);
 			});
 			Engine.RunFrame();
 			selector.cgbTarget = enemy.cgb;

@@ -9,14 +9,6 @@ namespace Game.Tests
 {
 	public class BoundsTests
 	{
-		static void Load(Action build)
-		{
-			Engine.Reset();
-			Engine.Out = new StringWriter();
-			Engine.RegisterScene("bounds", build);
-			Engine.Load("bounds");
-		}
-
 		static GameObject Cube(Vector3 pos, float size, Transform parent = null)
 		{
 			GameObject c = GameObject.CreatePrimitive(PrimitiveType.Cube);
@@ -44,7 +36,7 @@ namespace Game.Tests
 		[Fact]
 		public void AFreePositionIgnoresCollidersOutsideTheMask()
 		{
-			Load(() => Cube(Vector3.zero, 40).layer = 2);
+			Scene.Build(() => Cube(Vector3.zero, 40).layer = 2);
 			Vector3 p;
 			bool found;
 			BoundUtils.freeRandomPositionInsideBound(out p, out found, BoundUtils.MM(-Vector3.one * 10, Vector3.one * 10), 2, -1);
@@ -76,7 +68,7 @@ namespace Game.Tests
 		[Fact]
 		public void ObstacleChildrenGoOnTheObstaclesLayerForTheWayRoundThem()
 		{
-			Load(() =>
+			Scene.Build(() =>
 			{
 				Transform obstacles = new GameObject("Obstacles").transform;
 				Cube(Vector3.zero, 10, obstacles);
@@ -97,7 +89,7 @@ namespace Game.Tests
 		{
 			GameObject cube = null;
 			GetObjBound bound = null;
-			Load(() =>
+			Scene.Build(() =>
 			{
 				cube = Cube(new Vector3(5, 0, 0), 4);
 				bound = (GetObjBound)new GameObject("info").AddComponent(typeof(GetObjBound));
@@ -114,7 +106,7 @@ namespace Game.Tests
 			Assert.Equal(170f, EulerUtils.diffAngle(30, 200), 3);
 
 			// A quarter turn at 90 degrees a second takes a second: one frame turns a fiftieth of it.
-			Load(() => new GameObject("turret"));
+			Scene.Build(() => new GameObject("turret"));
 			Transform turret = GameObject.Find("turret").transform;
 			EulerUtils.pointToTarget(turret, null, new Vector3(100, 0, 0), 90, -1);
 			Assert.Equal(90 * Time.deltaTime, Quaternion.Angle(Quaternion.identity, turret.rotation), 1);

@@ -9,14 +9,6 @@ namespace Game.Tests
 {
 	public class GameFlowTests
 	{
-		static void Load(Action build)
-		{
-			Engine.Reset();
-			Engine.Out = new StringWriter();
-			Engine.RegisterScene("flow", build);
-			Engine.Load("flow");
-		}
-
 		static void Frames(int n)
 		{
 			for (int i = 0; i < n; i++)
@@ -30,7 +22,7 @@ namespace Game.Tests
 		{
 			Transform box = null, wall = null;
 			ObjBoundSceenInfo2d info = null;
-			Load(() =>
+			Scene.Build(() =>
 			{
 				new GameObject("Main Camera").AddComponent<Camera>();
 				box = GameObject.CreatePrimitive(PrimitiveType.Cube).transform;
@@ -82,7 +74,7 @@ namespace Game.Tests
 		[Fact]
 		public void TwoMessagesInOneFrameWithThePoolUsedUpKeepAnEntryEach()
 		{
-			Load(() =>
+			Scene.Build(() =>
 			{
 				Transform entry2d, entry3d;
 				using (Engine.PrefabScope())
@@ -157,7 +149,7 @@ namespace Game.Tests
 		public void FindObjectReturnsTheMatchesUnderTheParentOrAcrossTheSceneAndEmptyWhenNone()
 		{
 			Transform parent = null, cube = null;
-			Load(() =>
+			Scene.Build(() =>
 			{
 				parent = new GameObject("Obs").transform;
 				foreach (string n in new[] { "wall", "door", "wall" })

@@ -14,7 +14,7 @@ namespace Game.Tests
 			ColliderGameBase crate = null, crate2 = null, bullet = null;
 			ObstacleLog bulletBase = null;
 			Collider wall = null;
-			Load(() =>
+			Scene.Build(() =>
 			{
 				crate = Crate("crate", new Vector3(0, 0, 0));
 				crate2 = Crate("crate2", new Vector3(0, 0, 1.5f));
@@ -51,14 +51,14 @@ namespace Game.Tests
 		{
 			MineController mine = null;
 			ObjGameBase ship = null;
-			Load(() =>
+			Scene.Build(() =>
 			{
 				Transform boom;
 				using (Engine.PrefabScope())
 					boom = Make.Obj("boom", null, new Vector3(100, 0, 0)).transform;
 				mine = Make.Add<MineController>(Make.Obj("mine", null, new Vector3(10, 2, -5)));
 				mine.explosion = boom;
-				ship = Ship("ship", new Vector3(10, 2, 0), 3);
+				ship = Scene.Ship("ship", new Vector3(10, 2, 0), 3);
 			});
 			Engine.RunFrame();
 
@@ -94,14 +94,14 @@ namespace Game.Tests
 			RotateToTarget turret = null;
 			ObjGameBase ship = null;
 			Quaternion start = Quaternion.Euler(0, 350, 0);
-			Load(() =>
+			Scene.Build(() =>
 			{
 				GameObject hull = Make.Obj("hull");
 				turret = Make.Add<RotateToTarget>(Make.Obj("turret"));
 				turret.transform.rotation = start;
 				turret.root = hull.transform;
 				turret.speedRotation = 10;
-				ship = Ship("ship", start * Vector3.forward * 20, 3);
+				ship = Scene.Ship("ship", start * Vector3.forward * 20, 3);
 				ship.GetComponent<Rigidbody>().isKinematic = true;
 				turret.target = ship;
 			});
@@ -142,15 +142,15 @@ namespace Game.Tests
 		{
 			TargetSelector selector = null;
 			ObjGameBase enemy = null;
-			Load(() =>
+			Scene.Build(() =>
 			{
-				ObjGameBase player = Ship("player", Vector3.zero, 2);
+				ObjGameBase player = Scene.Ship("player", Vector3.zero, 2);
 				GameObject go = Make.Obj("selector", player.transform);
 				Make.Collider(go, new Vector3(60, 60, 60), true);
 				Make.Add<Trigger>(go).teamID_toTrace = 3;
 				selector = Make.Add<TargetSelector>(go);
 				selector.owner = player;
-				enemy = Ship("enemy", new Vector3(0, 0, 15), 3);
+				enemy = Scene.Ship("enemy", new Vector3(0, 0, 15), 3);
 			});
 			for (int f = 0; f < 3; f++) Engine.RunFrame();
 
@@ -164,16 +164,16 @@ namespace Game.Tests
 			TriggerPriority facing = null, nearest = null;
 			AutomaticTargetSelector auto = null;
 			ObjGameBase near = null;
-			Load(() =>
+			Scene.Build(() =>
 			{
 				GameObject hunter = Make.Obj("hunter");
 				facing = Radar<TriggerPriority>(hunter);
 				nearest = Radar<TriggerPriorityDistance>(hunter);
 				auto = Radar<AutomaticTargetSelector>(hunter);
 				auto.target = Make.Add<TargetMachine>(hunter);
-				near = Ship("near", new Vector3(0, 0, 10), 3);
-				Ship("far", new Vector3(0, 0, 25), 3);
-				Ship("behind", new Vector3(0, 0, -30), 3);
+				near = Scene.Ship("near", new Vector3(0, 0, 10), 3);
+				Scene.Ship("far", new Vector3(0, 0, 25), 3);
+				Scene.Ship("behind", new Vector3(0, 0, -30), 3);
 			});
 			// Long enough for the coroutine to value every entry again.
 			for (int f = 0; f < 30; f++) Engine.RunFrame();
@@ -208,28 +208,6 @@ namespace Game.Tests
 			GameObject go = Make.Obj(name, null, pos);
 			Make.Collider(go, Vector3.one);
 			return Make.Add<ColliderGameBase>(go);
-		}
-
-		// A ship as the game's are: rigidbody, collider, game base and its collider link.
-		static ObjGameBase Ship(string name, Vector3 pos, int team)
-		{
-			GameObject go = Make.Obj(name, null, pos);
-			Make.Add<Rigidbody>(go);
-			Make.Collider(go, new Vector3(2, 1, 3));
-			ObjGameBase gb = Make.Add<ObjGameBase>(go);
-			gb.type = ObjGameBaseType.ship;
-			gb.teamID = team;
-			gb.energy = 40;
-			Make.Add<ColliderGameBase>(go);
-			return gb;
-		}
-
-		static void Load(Action build)
-		{
-			Engine.Reset();
-			Engine.Out = new StringWriter();
-			Engine.RegisterScene("hits", build);
-			Engine.Load("hits");
 		}
 	}
 }

@@ -25,6 +25,45 @@ namespace Game.Tests
 			return log;
 		}
 
+		/// <summary>Loads a scene that the test builds in code from the project's classes; returns its transcript.</summary>
+		public static StringWriter Build(Action build)
+		{
+			Engine.Reset();
+			var log = new StringWriter();
+			Engine.Out = log;
+			Engine.RegisterScene("built", build);
+			Engine.Load("built");
+			return log;
+		}
+
+		/// <summary>A ship as the game's are: rigidbody, collider, game base and its collider link.</summary>
+		public static ObjGameBase Ship(string name, Vector3 pos, int team = 2, bool trigger = false)
+		{
+			var go = new GameObject(name);
+			go.transform.position = pos;
+			go.layer = 9;
+			go.AddComponent(typeof(Rigidbody));
+			var box = (BoxCollider)go.AddComponent(typeof(BoxCollider));
+			box.size = new Vector3(2, 1, 3);
+			box.isTrigger = trigger;
+			var gb = (ObjGameBase)go.AddComponent(typeof(ObjGameBase));
+			gb.type = ObjGameBaseType.ship;
+			gb.teamID = team;
+			gb.energy = 40;
+			go.AddComponent(typeof(ColliderGameBase));
+			return gb;
+		}
+
+		/// <summary>A cube of that size on the obstacles' layer.</summary>
+		public static GameObject Wall(Vector3 pos, float size)
+		{
+			GameObject w = GameObject.CreatePrimitive(PrimitiveType.Cube);
+			w.transform.position = pos;
+			w.transform.localScale = Vector3.one * size;
+			w.layer = 8;
+			return w;
+		}
+
 		/// <summary>Runs frames at the pace of a play run beside it (0.02 s each) until done, 1500 at most; false if never.</summary>
 		public static bool RunUntil(Func<bool> done)
 		{

@@ -12,44 +12,9 @@ namespace Game.Tests
 	{
 		StringWriter log;
 
-		void Load(Action build)
-		{
-			Engine.Reset();
-			log = new StringWriter();
-			Engine.Out = log;
-			Engine.RegisterScene("weapons", build);
-			Engine.Load("weapons");
-		}
-
 		static void Run(int frames)
 		{
 			for (int i = 0; i < frames; i++) Engine.RunFrame();
-		}
-
-		// A ship as the game's are: rigidbody, collider, game base and its collider link (teams 2 and 3
-		// leave the fights' team lists as a fresh run has them).
-		static ObjGameBase Ship(string name, Vector3 pos, int team = 2)
-		{
-			var go = new GameObject(name);
-			go.transform.position = pos;
-			go.layer = 9;
-			go.AddComponent(typeof(Rigidbody));
-			((BoxCollider)go.AddComponent(typeof(BoxCollider))).size = new Vector3(2, 1, 3);
-			var gb = (ObjGameBase)go.AddComponent(typeof(ObjGameBase));
-			gb.type = ObjGameBaseType.ship;
-			gb.teamID = team;
-			gb.energy = 40;
-			go.AddComponent(typeof(ColliderGameBase));
-			return gb;
-		}
-
-		static GameObject Wall(Vector3 pos)
-		{
-			GameObject w = GameObject.CreatePrimitive(PrimitiveType.Cube);
-			w.transform.position = pos;
-			w.transform.localScale = Vector3.one * 2;
-			w.layer = 8;
-			return w;
 		}
 
 		[Fact]
@@ -58,12 +23,12 @@ namespace Game.Tests
 			ObjGameBase target = null, far = null;
 			GameObject wall = null;
 			Transform eye = null;
-			Load(() =>
+			log = Scene.Build(() =>
 			{
 				eye = new GameObject("eye").transform;
-				target = Ship("target", new Vector3(0, 0, 10));
-				far = Ship("far", new Vector3(20, 0, 0));
-				wall = Wall(new Vector3(10, 0, 0));
+				target = Scene.Ship("target", new Vector3(0, 0, 10));
+				far = Scene.Ship("far", new Vector3(20, 0, 0));
+				wall = Scene.Wall(new Vector3(10, 0, 0), 2);
 			});
 			Engine.RunFrame();
 
@@ -85,11 +50,11 @@ namespace Game.Tests
 		public void DamageOverTimeLastsItsLifeAndAShockWaveHitsEveryEnabledObjectInside()
 		{
 			ObjGameBase burnt = null, off = null, near = null;
-			Load(() =>
+			log = Scene.Build(() =>
 			{
-				burnt = Ship("burnt", new Vector3(0, 0, 20));
-				off = Ship("off", new Vector3(2, 0, 0));
-				near = Ship("near", new Vector3(-2, 0, 0));
+				burnt = Scene.Ship("burnt", new Vector3(0, 0, 20));
+				off = Scene.Ship("off", new Vector3(2, 0, 0));
+				near = Scene.Ship("near", new Vector3(-2, 0, 0));
 			});
 			Engine.RunFrame();
 
@@ -109,7 +74,7 @@ namespace Game.Tests
 			Assert.False(burn);
 			Assert.InRange(burnt.energy, 25, 30);
 			// A target that the first hit destroys is not hit again while the damage lives on.
-			ObjGameBase frail = Ship("frail", new Vector3(0, 0, -20));
+			ObjGameBase frail = Scene.Ship("frail", new Vector3(0, 0, -20));
 			frail.energy = 5;
 			frail.destructionPrefabr = new GameObject("boom").transform;
 			Engine.RunFrame();
@@ -137,7 +102,7 @@ namespace Game.Tests
 		{
 			Transform parent = null;
 			Trigger radar = null;
-			Load(() =>
+			log = Scene.Build(() =>
 			{
 				parent = new GameObject("aircraft").transform;
 				GameObject r = new GameObject("radar");
@@ -163,9 +128,9 @@ namespace Game.Tests
 			ObjGameBase hunter = null, ahead = null;
 			Trigger radar = null;
 			ShootToTargetSlot gun = null;
-			Load(() =>
+			log = Scene.Build(() =>
 			{
-				hunter = Ship("hunter", Vector3.zero);
+				hunter = Scene.Ship("hunter", Vector3.zero);
 				GameObject r = new GameObject("radar");
 				r.transform.parent = hunter.transform;
 				r.layer = 12;
@@ -176,8 +141,8 @@ namespace Game.Tests
 				AutomaticTargetSelectorM sel = Play.Make.Add<AutomaticTargetSelectorM>(hunter.gameObject);
 				sel.trigger = radar;
 				sel.guidedMachines = new TargetMachine[] { gun };
-				Ship("behind", new Vector3(0, 0, -10), 3);
-				ahead = Ship("ahead", new Vector3(0, 0, 10), 3);
+				Scene.Ship("behind", new Vector3(0, 0, -10), 3);
+				ahead = Scene.Ship("ahead", new Vector3(0, 0, 10), 3);
 			});
 			Run(5);
 			Assert.Same(ahead, gun.target);
@@ -220,8 +185,8 @@ namespace Game.Tests
 			StringWriter fight = Scene.Load("fightTest");
 			Run(60);
 			Bounds open = BoundsGraph.c.nodes.Select(n => n.b).OrderByDescending(b => Mathf.Min(b.size.x, Mathf.Min(b.size.y, b.size.z))).First();
-			ObjGameBase target = Ship("target", open.center + new Vector3(6, 0, 0), 3);
-			Ship("between", open.center + new Vector3(3, 0, 0), 3);
+			ObjGameBase target = Scene.Ship("target", open.center + new Vector3(6, 0, 0), 3);
+			Scene.Ship("between", open.center + new Vector3(3, 0, 0), 3);
 			Transform prefab = GameFacility.c.weapon_baseMissilGun.GetComponent<WeaponWithBullet>()._bullet;
 			Transform missile = (Transform)UnityEngine.Object.Instantiate(prefab, open.center, Quaternion.LookRotation(Vector3.left));
 			MissileGuide guide = missile.GetComponent<MissileGuide>();
