@@ -29,7 +29,8 @@ namespace Game.Tests
 
 			bool throttle = false, released = false, sampled = false, aimed = false, ok = false;
 			int at10 = 0, leg = -1;
-			for (int f = 0; f < 9000 && !(ok && f % 20 == 0 && log.ToString().Contains("scene: Intro")); f++)
+			// After the result, the game waits on the wall clock: as many frames as that takes.
+			for (int f = 0; (f < 9000 || ok && f < 60000) && !(ok && f % 20 == 0 && log.ToString().Contains("scene: Intro")); f++)
 			{
 				int next = c.old_indexInRoutePath == null || c.distanceIndicator == null ? -1 : c.old_indexInRoutePath[0];
 				if (next >= 0 && BaseController.c.status == GameStatusEnum.gamePlaying)
