@@ -77,7 +77,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void GraphsOfOpenBoxes_ASpawnInANodeWithoutEdgesAndASearchLongerThanTheDepthPenalty()
+		public void ASpawnSkipsANodeWithoutEdgesAndASearchLongerThanTheDepthPenaltyTakesTheRealRoute()
 		{
 			Engine.Reset();
 			Engine.Out = new StringWriter();
