@@ -146,11 +146,7 @@ namespace Game.Tests
 			Scene.Build(() =>
 			{
 				ObjGameBase hunter = Scene.Ship("hunter", Vector3.zero, 2);
-				GameObject r = new GameObject("radar");
-				r.transform.parent = hunter.transform;
-				r.layer = 12;
-				Play.Make.Collider(r, new Vector3(60, 60, 60), true);
-				radar = Play.Make.Add<Trigger>(r);
+				radar = Scene.Radar<Trigger>(hunter.gameObject, 60);
 				radar.teamID_toTrace = 3;
 				gun1 = Play.Make.Add<ShootToTargetSlot>(new GameObject("gun1"));
 				gun2 = Play.Make.Add<ShootToTargetSlot>(new GameObject("gun2"));

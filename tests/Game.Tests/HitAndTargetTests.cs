@@ -167,9 +167,9 @@ namespace Game.Tests
 			Scene.Build(() =>
 			{
 				GameObject hunter = Make.Obj("hunter");
-				facing = Radar<TriggerPriority>(hunter);
-				nearest = Radar<TriggerPriorityDistance>(hunter);
-				auto = Radar<AutomaticTargetSelector>(hunter);
+				facing = Scene.Radar<TriggerPriority>(hunter, 100);
+				nearest = Scene.Radar<TriggerPriorityDistance>(hunter, 100);
+				auto = Scene.Radar<AutomaticTargetSelector>(hunter, 100);
 				auto.target = Make.Add<TargetMachine>(hunter);
 				near = Scene.Ship("near", new Vector3(0, 0, 10), 3);
 				Scene.Ship("far", new Vector3(0, 0, 25), 3);
@@ -193,14 +193,6 @@ namespace Game.Tests
 				mine = myCollider;
 				obstacle = obstcleCollider;
 			}
-		}
-
-		static T Radar<T>(GameObject owner) where T : TriggerPriority
-		{
-			GameObject go = Make.Obj(typeof(T).Name, owner.transform);
-			go.layer = Layers.Trigger;
-			Make.Collider(go, new Vector3(100, 100, 100), true);
-			return Make.Add<T>(go);
 		}
 
 		static ColliderGameBase Crate(string name, Vector3 pos)

@@ -54,6 +54,15 @@ namespace Game.Tests
 			return gb;
 		}
 
+		/// <summary>A trigger box of that size under its owner, on the triggers' layer.</summary>
+		public static T Radar<T>(GameObject owner, float size) where T : Trigger
+		{
+			GameObject go = Play.Make.Obj("radar", owner.transform);
+			go.layer = Play.Layers.Trigger;
+			Play.Make.Collider(go, Vector3.one * size, true);
+			return Play.Make.Add<T>(go);
+		}
+
 		/// <summary>A cube of that size on the obstacles' layer.</summary>
 		public static GameObject Wall(Vector3 pos, float size)
 		{

@@ -131,11 +131,7 @@ namespace Game.Tests
 			log = Scene.Build(() =>
 			{
 				hunter = Scene.Ship("hunter", Vector3.zero);
-				GameObject r = new GameObject("radar");
-				r.transform.parent = hunter.transform;
-				r.layer = 12;
-				Play.Make.Collider(r, new Vector3(60, 60, 60), true);
-				radar = Play.Make.Add<Trigger>(r);
+				radar = Scene.Radar<Trigger>(hunter.gameObject, 60);
 				radar.teamID_toTrace = 3;
 				gun = Play.Make.Add<ShootToTargetSlot>(new GameObject("gun"));
 				AutomaticTargetSelectorM sel = Play.Make.Add<AutomaticTargetSelectorM>(hunter.gameObject);
