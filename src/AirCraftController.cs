@@ -82,18 +82,18 @@ public class AirCraftController : MonoBehaviour {
         anchorBody.position = rigidbody.position;
         anchorBody.rotation = rigidbody.rotation;
         //Input, configures the setup rotation and move the anchor's body.
-        float h = Input.GetAxis("Vertical");
-        float v = Input.GetAxis("Horizontal");
-        float x = 0;
+        float vertical = Input.GetAxis("Vertical");
+        float horizontal = Input.GetAxis("Horizontal");
+        float speedInc = 0;
 
         if (Input.GetKey(KeyCode.LeftShift))
-            x = 1;
+            speedInc = 1;
         //backward
         if (Input.GetKey(KeyCode.LeftControl))
-            x = -1;
+            speedInc = -1;
 
-        // "v" holds the Horizontal axis and drives yaw; "h" holds Vertical and drives pitch.
-        angularMovement(v, h);
-        frontalMovement(x);
+        // The Horizontal axis drives yaw, the Vertical axis pitch.
+        angularMovement(horizontal, vertical);
+        frontalMovement(speedInc);
     }
 }

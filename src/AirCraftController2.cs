@@ -89,8 +89,8 @@ public class AirCraftController2 : MonoBehaviour,KeyboardControlled {
             // becomes a screen point whose ray sets the heading.
             mp = mp * 4 + new Vector3(cam.pixelWidth, cam.pixelHeight) * 0.5f;
             Ray r = cam.ScreenPointToRay(mp);
-            Vector3 pp = r.GetPoint(10);
-            Vector3 dir = pp - cam.transform.position;
+            Vector3 point = r.GetPoint(10);
+            Vector3 dir = point - cam.transform.position;
             angularSpeedx = angularSpeedy = 0;
             targetDir = dir;
         }
@@ -129,12 +129,12 @@ public class AirCraftController2 : MonoBehaviour,KeyboardControlled {
     }
 
     public void doMove(float angularSpeedX, float angularSpeedY, float speedIncLocal) {
-        Vector3 pp = Vector3.zero;
-        pp.x = angularSpeedX;
-        pp.y = angularSpeedY;
-        pp.x = Mathf.Clamp(pp.x, -angSpeed, angSpeed);
-        pp.y = Mathf.Clamp(pp.y, -angSpeed, angSpeed);
-        cg.targetAngularVelocity = pp;
+        Vector3 angular = Vector3.zero;
+        angular.x = angularSpeedX;
+        angular.y = angularSpeedY;
+        angular.x = Mathf.Clamp(angular.x, -angSpeed, angSpeed);
+        angular.y = Mathf.Clamp(angular.y, -angSpeed, angSpeed);
+        cg.targetAngularVelocity = angular;
 
         Vector3 speed = rigidbody.velocity;
         
@@ -157,7 +157,7 @@ public class AirCraftController2 : MonoBehaviour,KeyboardControlled {
         if (targetDir.magnitude > 0) { 
             Vector3 ltarget = transform.InverseTransformDirection(targetDir);
             float angle = Vector3.Angle(Vector3.forward, ltarget) * Mathf.Deg2Rad;
-            float f1;
+            float angleRatio;
             if (angle != 0) {
                 // Uses fixedDeltaTime to work out the rate, but deltaTime to scale the step.
                 float aWillRotate = angle / Time.fixedDeltaTime;
@@ -165,14 +165,14 @@ public class AirCraftController2 : MonoBehaviour,KeyboardControlled {
                 aWillRotate *= Time.deltaTime;
                 // Fraction of the remaining turn for this step, at most angSpeed radians per
                 // second; for example 0.5 rad at 2 rad/s over 0.02 s gives 0.04 / 0.5 = 0.08.
-                f1 = aWillRotate / angle;
+                angleRatio = aWillRotate / angle;
             }
             else {
-                f1 = 1;
+                angleRatio = 1;
             }
 
             Quaternion ltargetRotation = Quaternion.LookRotation(targetDir, transform.up);
-            transform.rotation = Quaternion.Slerp(transform.rotation, ltargetRotation, f1);
+            transform.rotation = Quaternion.Slerp(transform.rotation, ltargetRotation, angleRatio);
         }
 
         cg.configuredInWorldSpace = !cg.configuredInWorldSpace;
@@ -185,26 +185,26 @@ public class AirCraftController2 : MonoBehaviour,KeyboardControlled {
             cg.targetVelocity = Vector3.zero;
             return;
         }
-        Quaternion lup=Quaternion.identity;
+        Quaternion targetRotation=Quaternion.identity;
         Transform t = transform;
         Vector3 ltarget = t.InverseTransformDirection(targetDir);
         // A near-zero heading has no direction to turn toward.
         if (targetDir.magnitude < .001f) return;
         float angle = Vector3.Angle(Vector3.forward, ltarget) * Mathf.Deg2Rad;
-        float f1;
+        float angleRatio;
         if (angle != 0) {
             float aWillRotate = angle / Time.deltaTime;
             aWillRotate = Mathf.Clamp(aWillRotate, -angSpeed, angSpeed);
             aWillRotate *= Time.deltaTime;
-            f1 = aWillRotate / angle;
+            angleRatio = aWillRotate / angle;
         }
         else {
-            f1 = 1;
+            angleRatio = 1;
         }
-        lup.SetFromToRotation(Vector3.forward, ltarget);
+        targetRotation.SetFromToRotation(Vector3.forward, ltarget);
         // Partial turn in local space, applied on the right so it rotates about the aircraft's own
         // axes.
-        aircraftUpdateRotation = Quaternion.Slerp(Quaternion.identity, lup, f1);
+        aircraftUpdateRotation = Quaternion.Slerp(Quaternion.identity, targetRotation, angleRatio);
         t.rotation *= aircraftUpdateRotation;
     }
     void OnCollisionEnter(Collision info) {

@@ -125,10 +125,10 @@ public class AirCraftController3 : MonoBehaviour
             // Caps the turn rate, then gives the share of the full turn to apply this step. With
             // angleDiff 0.5, fixedDeltaTime 0.02 and angSpeed 5, the rate 25 clamps to 5, the step
             // is 0.1, and the share is 0.2.
-            float angleDiffDeg = angleDiff / Time.fixedDeltaTime;
-            angleDiffDeg = Mathf.Clamp(angleDiffDeg, -angSpeed, angSpeed);
-            angleDiffDeg *= Time.fixedDeltaTime;
-            maxRotation = angleDiffDeg / angleDiff;
+            float speedRad = angleDiff / Time.fixedDeltaTime;
+            speedRad = Mathf.Clamp(speedRad, -angSpeed, angSpeed);
+            speedRad *= Time.fixedDeltaTime;
+            maxRotation = speedRad / angleDiff;
         }
         else
         {

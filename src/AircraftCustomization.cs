@@ -40,10 +40,10 @@ public class AircraftCustomization : MonoBehaviour
 	{
 		this.customized=true;
 		
-		AirCraftRouteToDest me=this.GetComponentInChildren<AirCraftRouteToDest>();
+		AirCraftRouteToDest routeToDest=this.GetComponentInChildren<AirCraftRouteToDest>();
 		// Forces the route component's Awake first so its random-route reference exists before the
 		// target setter below uses it.
-		me.Awake();
+		routeToDest.Awake();
 		
 		if(keyboard!=null)
 		{
@@ -125,7 +125,7 @@ public class AircraftCustomization : MonoBehaviour
 		if(this.target!=null)
 		{
 			
-			me.target=this.target;
+			routeToDest.target=this.target;
 		}
 		
 	}

@@ -71,11 +71,10 @@ public class AttachCamera : MonoBehaviour {
 		}
 		//chose the point of visibility
 		
-		bool[] noCols=new bool[5];
+		bool[] blocked=new bool[5];
 		for (int i=0; i<5; i++) {
-			// CheckSphere returns true on overlap, so a true value here means that position is
-			// blocked and is skipped below.
-			noCols[i]=Physics.CheckSphere(positions[i], 2.0f, -3072);
+			// CheckSphere returns true on overlap; a blocked position is skipped below.
+			blocked[i]=Physics.CheckSphere(positions[i], 2.0f, -3072);
 		}
 		
 		
@@ -83,7 +82,7 @@ public class AttachCamera : MonoBehaviour {
 		Vector3 goodfinalpos=Vector3.zero;
 		
 		for (int i=0; i<5; i++) {
-			if (noCols[i]) continue;
+			if (blocked[i]) continue;
 				chosen=i;
 				if (rhs[i].distance < 0)  {
 					chosen=i;

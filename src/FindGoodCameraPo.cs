@@ -17,21 +17,21 @@ public class FindGoodCameraPo : MonoBehaviour {
 		// Each relative position is tried in order and the first with a clear line from the camera
 		// wins; when none is clear, the camera stays put.
 		int i=0;//if zero also near object
-		Vector3 sportedTarget=ctransform.position;
+		Vector3 cameraPosition=ctransform.position;
 		
 		RaycastHit whatIHit=new RaycastHit();
 		Ray r=new Ray();
-		r.origin=sportedTarget;
+		r.origin=cameraPosition;
 		
 		//local because do not modify the real position
 
 
-		Vector3 preferred=sportedTarget;
+		Vector3 preferred=cameraPosition;
 
 		for (i=0; i<relativePositions.Length; i++) {
 
 			Vector3 camInWorld=target.TransformPoint(relativePositions[i]);
-			r.direction=camInWorld -sportedTarget;
+			r.direction=camInWorld -cameraPosition;
 			float al = r.direction.magnitude;
 			
 			bool hit=LineUtils.findMinLinearContactGlobalGlobalExcept(ref whatIHit, r, al, 8);
