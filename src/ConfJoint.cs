@@ -13,30 +13,20 @@ public class ConfJoint {
 		JointDrive xDrive=cg.xDrive;
 		JointDrive zDrive=cg.zDrive;
 		
-		JointDriveMode md = mode;
-		zDrive.mode=md;
-		xDrive.mode=md;
-		yDrive.mode=md;
-		float f=spring;
-		zDrive.positionSpring=f;
-		f=spring;
-		xDrive.positionSpring=f;
-		f=spring;
-		yDrive.positionSpring=f;
+		zDrive.mode=mode;
+		xDrive.mode=mode;
+		yDrive.mode=mode;
+		zDrive.positionSpring=spring;
+		xDrive.positionSpring=spring;
+		yDrive.positionSpring=spring;
 		
-		f=dump;
-		zDrive.positionDamper=f;
-		f=dump;
-		xDrive.positionDamper=f;
-		f=dump;
-		yDrive.positionDamper=f;
+		zDrive.positionDamper=dump;
+		xDrive.positionDamper=dump;
+		yDrive.positionDamper=dump;
 		
-		f=maxForce;
-		zDrive.maximumForce=f;
-		f=maxForce;
-		xDrive.maximumForce=f;
-		f=maxForce;
-		yDrive.maximumForce=f;
+		zDrive.maximumForce=maxForce;
+		xDrive.maximumForce=maxForce;
+		yDrive.maximumForce=maxForce;
 		
 		cg.yDrive=yDrive;
 		cg.xDrive=xDrive;
@@ -62,25 +52,18 @@ public class ConfJoint {
 		
 		JointDrive xDrive=cg.angularXDrive;
 		JointDrive yzDrive=cg.angularYZDrive;
-		JointDriveMode md = mode;
-		yzDrive.mode=md;
-		xDrive.mode=md;
-		float f=spring;
-		yzDrive.positionSpring=f;
-		f=spring;
-		xDrive.positionSpring=f;
+		yzDrive.mode=mode;
+		xDrive.mode=mode;
+		yzDrive.positionSpring=spring;
+		xDrive.positionSpring=spring;
 		
-		f=dump;
-		yzDrive.positionDamper=f;
-		f=dump;
-		xDrive.positionDamper=f;
+		yzDrive.positionDamper=dump;
+		xDrive.positionDamper=dump;
 		
 		
 		
-		f=force;
-		yzDrive.maximumForce=f;
-		f=force;
-		xDrive.maximumForce=f;
+		yzDrive.maximumForce=force;
+		xDrive.maximumForce=force;
 		
 		cg.angularXDrive=xDrive;
 		cg.angularYZDrive=yzDrive;
@@ -93,16 +76,16 @@ public class ConfJoint {
 	/// </summary>
 	public static JointDrive jointDriveConf(JointDriveMode mode, float spring, float dump, float maxForce) {
 		
-		JointDrive xDrive=new JointDrive();
+		JointDrive drive=new JointDrive();
 		
-		xDrive.mode=mode;
+		drive.mode=mode;
 		
-		xDrive.positionSpring= spring;
+		drive.positionSpring= spring;
 
-		xDrive.positionDamper=dump;
+		drive.positionDamper=dump;
 
-		xDrive.maximumForce=maxForce;
+		drive.maximumForce=maxForce;
 		
-		return xDrive;
+		return drive;
 	}
 }

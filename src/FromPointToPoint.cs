@@ -21,11 +21,9 @@ public class FromPointToPoint : MonoBehaviour  {
 
 
 
-		ConfigurableJoint cgl=cg;
-			
 			cg.angularZMotion=ConfigurableJointMotion.Locked;
 			cg.angularYMotion=ConfigurableJointMotion.Locked;
-			cgl.angularXMotion=ConfigurableJointMotion.Locked;
+			cg.angularXMotion=ConfigurableJointMotion.Locked;
 			cg.yMotion=ConfigurableJointMotion.Locked;
 			//connected to earth with a rubber..
 			cg.xDrive=ConfJoint.jointDriveConf(JointDriveMode.Velocity,1000, 10.0f, 100);

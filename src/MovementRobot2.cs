@@ -29,8 +29,7 @@ public class MovementRobot2 : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-		float v = speed;
-		movementDirection = transform.TransformDirection(new Vector3(0,0,1)) * v; //from local space to world space
+		movementDirection = transform.TransformDirection(new Vector3(0,0,1)) * speed; //from local space to world space
 		movementDirection.Normalize();
 		
 		if (Input.GetKey(KeyCode.UpArrow))

@@ -147,7 +147,7 @@ public class NetworkKeyboard : MonoBehaviour
 			foreach (KeyValuePair<KeyCode, bool> k in localInput) {
 				keyCodeInt = (int)k.Key;
 				stream.Serialize (ref keyCodeInt);
-				keyValue = (bool)k.Value;
+				keyValue = k.Value;
 				stream.Serialize (ref keyValue);
 			}
 			changedInput.Clear();
