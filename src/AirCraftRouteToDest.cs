@@ -220,11 +220,11 @@ public class AirCraftRouteToDest : AircraftRouteDataBase
 		this.routeToDestActual.s = this.ctransform.position; this.routeToDestActual.e = dest;
 		
 		// check for visibility
-		Collider dgh = VisibilityHelp.isVisibile(this.ctransform.position,dest,gBase,_target,0,~(1<<10 | 1<<12 | 1<<13),false);
+		Collider blocker = VisibilityHelp.isVisibile(this.ctransform.position,dest,gBase,_target,0,ObjGameBase.BulletVisbilityLayerMask,false);
 		
 		bool toMoveThroughLineOfSight=false;
 		
-		if(dgh==null)
+		if(blocker==null)
 		{
 			float angle=Vector3.Angle(ctransform.forward,dest-this.ctransform.position);
 			

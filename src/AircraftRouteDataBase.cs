@@ -212,14 +212,14 @@ public class AircraftRouteDataBase : MonoBehaviour
 	public static bool linearVisbility(Vector3 strat,Vector3 dest, ObjGameBase startObj, ObjGameBase endObj)
 	{
 		// Layers 10, 12 and 13 are ignored by this line-of-sight test.
-		Collider ff = VisibilityHelp.isVisibile(
+		Collider blocker = VisibilityHelp.isVisibile(
 			strat,dest, 
 				startObj,
 				endObj,
-				0,~(1<<10 | 1<<12 | 1<<13),false
+				0,ObjGameBase.BulletVisbilityLayerMask,false
 				);
 		
-		return ff==null;
+		return blocker==null;
 	}
 	
 	// cuts path edges if they fall near or beside or behind 
