@@ -173,17 +173,17 @@ public class AirCraftRoute:MonoBehaviour
 		
 		float dataMagn = localDir.magnitude;
 		
-		float tol;
-		bool result = nextNode0.IntersectRay(ray, out tol);
+		float hitDistance;
+		bool result = nextNode0.IntersectRay(ray, out hitDistance);
 		// A hit beyond the segment length means the crossing is not between the two points, so it
 		// is rejected.
-		if (tol < 0 || tol > dataMagn)//not so much in this direction!!
+		if (hitDistance < 0 || hitDistance > dataMagn)//not so much in this direction!!
 		{
 			return false;
 		}
 		
 		// An infinite distance is treated as no hit even when IntersectRay reported success.
-		if (float.IsInfinity(tol))
+		if (float.IsInfinity(hitDistance))
 			result = false;
 			
 		if (!result)
@@ -200,7 +200,7 @@ public class AirCraftRoute:MonoBehaviour
 		
 		// The crossing point on the box face; the face's axis and coordinate give the radius
 		// measured from the turn center.
-		intPoint = ray.GetPoint(tol);
+		intPoint = ray.GetPoint(hitDistance);
 		
 		float coordValue;
 		int coordIdx;
@@ -235,7 +235,7 @@ public class AirCraftRoute:MonoBehaviour
 	
             float distance, requiredRadius;
             int n = cp.Length;
-            Vector3 dir = Vector3.zero;
+            Vector3 intPoint = Vector3.zero;
 
             distance = 0;
             // Sentinel above the 1000 cut-off, so a failed intersection records no contact.
@@ -274,7 +274,7 @@ public class AirCraftRoute:MonoBehaviour
 
             	// reqRadNext is never computed on this path, so the minimum equals reqRadPrev.
             	reqRadPrev = reqRadNext = 10000;
-                calculateIntersectionAndRadius(ref dir, ref reqRadPrev, 
+                calculateIntersectionAndRadius(ref intPoint, ref reqRadPrev, 
                 cp[i-1], cp[i], enterNextNode0, center, false);
                 
                 requiredRadius = Mathf.Min(reqRadPrev, reqRadNext);
@@ -286,14 +286,14 @@ public class AirCraftRoute:MonoBehaviour
                 // by more than half the tolerance, 1.5 units.
                 if (requiredRadius < 1000 && 
                 	!BoundUtils.containsTollerance
-                	(enterNextNode0, dir, tolleranceLocal*0.5f))
+                	(enterNextNode0, intPoint, tolleranceLocal*0.5f))
                 {
                     distance = i*distanceBetweenPoint;
 					
 					if (toDebugLocal)
 						print(3);
                     
-                    curveContactInfo[n_curveContactInfo].outPoint = dir;
+                    curveContactInfo[n_curveContactInfo].outPoint = intPoint;
                     curveContactInfo[n_curveContactInfo].pointOutsideIdx = i;
                     curveContactInfo[n_curveContactInfo].distance = distance;
                     curveContactInfo[n_curveContactInfo].requiredRadius = requiredRadius;
@@ -325,17 +325,17 @@ public class AirCraftRoute:MonoBehaviour
 	                reqRadPrev = reqRadNext = 10000;
 
 	                
-	                Vector3 dir2=Vector3.zero;
+	                Vector3 intPoint2=Vector3.zero;
 	                if (toDebug)
 	                {
 	                	Utils.drawBound(exitNextNode0, Color.black);
 	                }
-	                calculateIntersectionAndRadius(ref dir, ref reqRadPrev,
+	                calculateIntersectionAndRadius(ref intPoint, ref reqRadPrev,
 	                cp[i-1], cp[i], nextNode0, center, false);
 	                
 	                if (exitDataOk)
 	                {
-	                calculateIntersectionAndRadius(ref dir2, ref reqRadNext,
+	                calculateIntersectionAndRadius(ref intPoint2, ref reqRadNext,
 	                cp[i-1], cp[i], exitNextNode0, center, false);
 	                }
 	                
@@ -343,33 +343,33 @@ public class AirCraftRoute:MonoBehaviour
 	                
 	                if (requiredRadius < 1000)
 	                {
-		                bool containsTolleranceNr1 = false;
+		                bool outsideExitFace = false;
 		                
 		                // Keeps the crossing with the smaller radius and records it only when it
 		                // lies outside the exit face by more than 1.5 units.
 		                if (reqRadPrev < reqRadNext)
 		                {
 		                    if (!BoundUtils.containsTollerance
-		                    (exitNextNode0, dir, tolleranceLocal*0.5f))
+		                    (exitNextNode0, intPoint, tolleranceLocal*0.5f))
 		                    {
-		                    	containsTolleranceNr1 = true;
-		                    	dir2 = dir;
+		                    	outsideExitFace = true;
+		                    	intPoint2 = intPoint;
 		                    }
 		                }
 		                else
 		                {
 		                	if (!BoundUtils.containsTollerance
-		                    (exitNextNode0, dir2, tolleranceLocal*0.5f))
+		                    (exitNextNode0, intPoint2, tolleranceLocal*0.5f))
 		                    {
-		                    	containsTolleranceNr1 = true;
+		                    	outsideExitFace = true;
 		                    }
 		                }
 		                
-		                if (containsTolleranceNr1)
+		                if (outsideExitFace)
 		                {
 		                distance = i*distanceBetweenPoint;
 						
-		                curveContactInfo[n_curveContactInfo].outPoint = dir2;
+		                curveContactInfo[n_curveContactInfo].outPoint = intPoint2;
 		                curveContactInfo[n_curveContactInfo].pointOutsideIdx = i;
 		                curveContactInfo[n_curveContactInfo].distance = distance;
 		                curveContactInfo[n_curveContactInfo].requiredRadius = requiredRadius;
@@ -520,14 +520,14 @@ public class AirCraftRoute:MonoBehaviour
         
         Vector3 a = ctransform.position;
         Vector3 vel = rigidbody.velocity;
-        float tmp = vel.magnitude;
+        float speed = vel.magnitude;
         // Keeps the current speed but points the velocity along the nose, so curves start from the
         // heading and not from drift.
-        vel = ctransform.forward*tmp;
+        vel = ctransform.forward*speed;
 
         // Clamps speed to at least minSpeed, which is 2, so curve sizes and times never work from
         // a zero speed.
-        float oldSpeed = Mathf.Max(tmp, minSpeed);
+        float oldSpeed = Mathf.Max(speed, minSpeed);
 
 		bool calculatePreCurve = true;
 
@@ -799,11 +799,9 @@ public class AirCraftRoute:MonoBehaviour
         
             prev = d1-d0;
             
-            float coeff = prePointEndTurnCoeff;
-            
             // Blends the heading into the d0 to d1 direction by prePointEndTurnCoeff, 0.5 by
             // default.
-            prev = Vector3.Slerp(vel, prev, coeff);
+            prev = Vector3.Slerp(vel, prev, prePointEndTurnCoeff);
            
             prev.Normalize();
             
@@ -833,14 +831,12 @@ public class AirCraftRoute:MonoBehaviour
                 Debug.DrawRay(d0, prev*10, Color.black);
             }
             
-	float newnoPrePointCoeff1 = noPrePointCoeff;
-
             rt0.routeToPoint_rotationAtTheStart
             (a, vel,
              d0, 
              d1-d0, 
 	                 aircraftController.angSpeed,
-	                                           oldSpeed*newnoPrePointCoeff1,
+	                                           oldSpeed*noPrePointCoeff,
 	                                           toCalcPreCurve);
 
             
@@ -1343,7 +1339,7 @@ public class AirCraftRoute:MonoBehaviour
             }
 
         // Below minSpeed the craft always accelerates, overriding every slow-down decision above.
-        if (tmp < minSpeed)
+        if (speed < minSpeed)
 	        speedIncrement = 1;
         	
 
@@ -1387,13 +1383,13 @@ public class AirCraftRoute:MonoBehaviour
 
 		Vector3 a = ctransform.position;
 		Vector3 vel = rigidbody.velocity;
-		float tmp = vel.magnitude;
+		float speed = vel.magnitude;
 
 		rt0_orig.routeToPoint_rotationAtTheStart
 		(a, vel,
 		 dest, 
 		 dest-a, 
-			 aircraftController.angSpeed, tmp, false);
+			 aircraftController.angSpeed, speed, false);
 
 		float speedIncrement = 1;
 
