@@ -120,13 +120,13 @@ public class LineUtils{
 	}
 	
 	// находит минимальное столкновение луча и объектов с заданным маской
-	public static bool findMinLinearContactGlobalGlobalExcept(ref RaycastHit hit, Ray ray, float maxDistance, int flag, Transform except1 = null, Transform except2 = null){
+	public static bool findMinLinearContactGlobalGlobalExcept(ref RaycastHit hit, Ray ray, float maxDistance, int layerMask, Transform except1 = null, Transform except2 = null){
 		// Marks hit as unset before the search; the value stays when nothing qualifies.
 		hit.distance = -10;
 		
 		// Casts a fixed 1000 units; maxDistance only filters the results, so it has no effect
 		// above 1000.
-		RaycastHit[] hits =  Physics.RaycastAll(ray, 1000f, flag);
+		RaycastHit[] hits =  Physics.RaycastAll(ray, 1000f, layerMask);
 		
 		
 		int i;
@@ -153,10 +153,10 @@ public class LineUtils{
 		return false;
 	}
 	
-	public static bool findMinLinearContactGlobalGlobal(ref RaycastHit hit, Ray ray, int flag){
+	public static bool findMinLinearContactGlobalGlobal(ref RaycastHit hit, Ray ray, int layerMask){
 		hit.distance = -10;
 		
-		RaycastHit[] hits =  Physics.RaycastAll(ray, 1000f, flag);
+		RaycastHit[] hits =  Physics.RaycastAll(ray, 1000f, layerMask);
 		
 		
 		int i;
@@ -181,11 +181,11 @@ public class LineUtils{
 		return false;
 	}
 	
-	public static bool findMinLinearContactGlobalGlobal (ref RaycastHit hit, Vector3 p1, Vector3 dir, int flag){
+	public static bool findMinLinearContactGlobalGlobal (ref RaycastHit hit, Vector3 p1, Vector3 dir, int layerMask){
 		hit.distance = -10;
 		
 		// Length of dir is the cast distance, so dir is an offset, not a unit direction.
-		RaycastHit[] hits =  Physics.RaycastAll(p1, dir, dir.magnitude, flag);
+		RaycastHit[] hits =  Physics.RaycastAll(p1, dir, dir.magnitude, layerMask);
 		
 		int i;
 		int minI = -1;
@@ -209,8 +209,8 @@ public class LineUtils{
 	
 	
 	// то же но преобразованы координаты из глобальной в локальную как transform t
-	public static bool findMinLinearContactGlobalLocal(ref RaycastHit hit, Transform t, Vector3 p1, Vector3 dir, int flag){
-		if(findMinLinearContactGlobalGlobal(ref hit, p1, dir, flag)){
+	public static bool findMinLinearContactGlobalLocal(ref RaycastHit hit, Transform t, Vector3 p1, Vector3 dir, int layerMask){
+		if(findMinLinearContactGlobalGlobal(ref hit, p1, dir, layerMask)){
 			// Only point and normal are converted to t's local space; distance stays in world
 			// units.
 			hit.point = t.InverseTransformPoint(hit.point);
@@ -222,11 +222,11 @@ public class LineUtils{
 	}
 	
 	// локальные координаты уже 
-	public static bool findMinLinearContactLocalLocal(ref RaycastHit hit, Transform t, Vector3 p1, Vector3 dir, int flag){
+	public static bool findMinLinearContactLocalLocal(ref RaycastHit hit, Transform t, Vector3 p1, Vector3 dir, int layerMask){
 		p1 = t.TransformPoint(p1);
 		dir = t.TransformDirection(dir);
 		
-		return findMinLinearContactGlobalLocal(ref hit, t, p1, dir, flag);
+		return findMinLinearContactGlobalLocal(ref hit, t, p1, dir, layerMask);
 	}
 	
 	// sideCollisionMin - относительное смещение линии, которая проверяется на контакт с окружающим
@@ -249,9 +249,9 @@ public class LineUtils{
 	/// center and intersects the ray with it. Hits further than rayDir's length are rejected, so
 	/// rayDir sets the reach.
 	/// </summary>
-	public static bool simplePlaneIntersection(out Vector3 i, out float distance, Vector3 rayStart, Vector3 rayDir, Vector3 center, int mainDirection) {
+	public static bool simplePlaneIntersection(out Vector3 intersection, out float distance, Vector3 rayStart, Vector3 rayDir, Vector3 center, int mainDirection) {
 		
-		i = new Vector3(0, 0, 0);
+		intersection = new Vector3(0, 0, 0);
 		Ray ray = new Ray(rayStart, rayDir);
 		
 		
@@ -286,15 +286,15 @@ public class LineUtils{
 			return false;
 		}
 		
-		i = ray.GetPoint(distance);
+		intersection = ray.GetPoint(distance);
 		
 		if(Utils.toDebug){
 			BoundUtils.printMM(bounds);
 			
-			Debug.Log(i);
+			Debug.Log(intersection);
 			Debug.Log(distance);
 			
-			Utils.drawCross(i, 4, Color.black);
+			Utils.drawCross(intersection, 4, Color.black);
 		}
 		
 		

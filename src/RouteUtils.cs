@@ -331,25 +331,25 @@ public class RouteUtils {
 	
 	
 		// The direct shot to dest2 is taken only when dest2 is not behind dir and the ray hits
-		// nothing or hits the destination itself. b2 stays true when dest2 is behind.
+		// nothing or hits the destination itself. blocked stays true when dest2 is behind.
 		Vector3 dd = dest2-start;
 		float dot = Vector3.Dot(dir,dd);
-		bool b = dot < 0;
-		bool b2 = true;
+		bool destBehind = dot < 0;
+		bool blocked = true;
 		
-		if( !b){
+		if( !destBehind){
 			float dist = dd.magnitude;
 			
 			RaycastHit hit;
-			if(b2 = (Physics.Raycast(start,dd,out hit, dist,rcrd.mask))){
+			if(blocked = (Physics.Raycast(start,dd,out hit, dist,rcrd.mask))){
                 if( hit.collider.transform == rcrd.destinationTransform){
-                    b2=false;
+                    blocked=false;
                 }
 			}
 		}
 		int ret;
 		
-		if( !b && !b2){
+		if( !destBehind && !blocked){
 		
             Debug.Log(1);
 			rt2 = new RouteTurnData();
