@@ -155,8 +155,7 @@ public partial class BoundUtils  {
 	}
 	
 	public static bool containsTollerance(Bounds a, Vector3 b) {
-		float t = BoundUtils.tollerance;
-		return containsTollerance(a, b, t);
+		return containsTollerance(a, b, BoundUtils.tollerance);
 	}
 	
 	public static bool containsTollerance(Bounds a, Vector3 b, float toll) {
@@ -805,31 +804,31 @@ public partial class BoundUtils  {
 	}
 	
 	public static void getBoundCoordinatesForPoint (out float value, out int coordIdx, Bounds b, Vector3 p) {
-		Vector3 sizeMax = b.max;
-		Vector3 sizeMin = b.min;
-		Vector3 diffA = sizeMax - p;
-		Vector3 diffB = sizeMin - p;
+		Vector3 max = b.max;
+		Vector3 min = b.min;
+		Vector3 diffA = max - p;
+		Vector3 diffB = min - p;
 		Vector3 diffAbs = Utils.Abs (diffA);
 		Vector3 diffBbs = Utils.Abs (diffB);
 		value = 1000;
 		coordIdx = 0;
 		if (diffAbs.x < BoundUtils.tollerance) {
-			value = sizeMax.x;
+			value = max.x;
 			coordIdx = 0;
 		} else if (diffBbs.x < BoundUtils.tollerance) {	
-			value = sizeMin.x;
+			value = min.x;
 			coordIdx = 0;
 		} else if (diffAbs.y < BoundUtils.tollerance) {
-			value = sizeMax.y;
+			value = max.y;
 			coordIdx = 1;
 		} else if (diffBbs.y < BoundUtils.tollerance) {	
-			value = sizeMin.y;
+			value = min.y;
 			coordIdx = 1;
 		} else if (diffAbs.z < BoundUtils.tollerance) {	
-			value = sizeMax.z;
+			value = max.z;
 			coordIdx = 2;
 		} else if (diffBbs.z < BoundUtils.tollerance) {
-			value = sizeMin.z;
+			value = min.z;
 			coordIdx = 2;
 		}
 		

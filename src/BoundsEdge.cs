@@ -76,9 +76,7 @@ public class BoundsEdge : ScriptableObject
 	{
 		Vector3 fin = BoundUtils.closestPointOnBound(intersection,dest);
 		
-		Vector3 diff = fin;
-		
-		float d = Vector3.Distance(dest,diff); 
+		float d = Vector3.Distance(dest,fin); 
 		
 		return d;
 	}

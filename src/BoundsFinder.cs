@@ -182,25 +182,25 @@ public class BoundsFinder
 		environment = env;
 		BoundsList localCopyList = new BoundsList(busyBounds);
 		
-		BoundCandidatesList bbb = new BoundCandidatesList();
+		BoundCandidatesList candidates = new BoundCandidatesList();
 		for(int j = 0; j < localCopyList.Count; j++)
 		{
-			fillBoundCandidatesListFromBound(localCopyList[j],toExpand, bbb , j);
+			fillBoundCandidatesListFromBound(localCopyList[j],toExpand, candidates , j);
 		}
 		
-		foreach(BoundCandidate ell in bbb)
+		foreach(BoundCandidate cand in candidates)
 		{
-			ell.calculateCoeff();
+			cand.calculateCoeff();
 		}
 		
-		bbb.Sort();
+		candidates.Sort();
 		
 		while(true)
 		{
 			bool needExp = false;
 			Bounds lastBound = new Bounds();
 			
-			foreach(BoundCandidate cand in bbb)
+			foreach(BoundCandidate cand in candidates)
 			{
 				if(cand.invalid == true)
 					continue;
@@ -240,7 +240,7 @@ public class BoundsFinder
 			}
 			else
 			{
-				foreach(BoundCandidate cand in bbb)
+				foreach(BoundCandidate cand in candidates)
 				{					
 					
 					if(cand.invalid == true)
@@ -265,7 +265,7 @@ public class BoundsFinder
 					}
 				}
 				
-				bbb.Sort();
+				candidates.Sort();
 			}
 			
 		}

@@ -671,7 +671,7 @@ public class BoundsGraph : MonoBehaviour
 	/// identity, position holds the last try's point, and no error is reported. Each pick faces the
 	/// centre of a random face of its node.
 	/// </summary>
-	public void getPositionAndDirectionForEmptyNode(int layer, float radius, out Vector3 position, out Quaternion rotation){
+	public void getPositionAndDirectionForEmptyNode(int layerMask, float radius, out Vector3 position, out Quaternion rotation){
 		position = Vector3.zero;
 		rotation = Quaternion.identity;
 		// Try 10 chances to find something, if we dont' we tried a lot of times with false
@@ -683,7 +683,7 @@ public class BoundsGraph : MonoBehaviour
 			// walls.
 			b.size -= new Vector3(radius, radius, radius);
 			bool found;
-			BoundUtils.freeRandomPositionInsideBound(out position, out found, b, radius, layer);
+			BoundUtils.freeRandomPositionInsideBound(out position, out found, b, radius, layerMask);
 			if (!found)
 				continue;
 
@@ -805,10 +805,10 @@ public class BoundsGraph : MonoBehaviour
 				if ((index >= 2) && (dest.getIndexEdgeFast(nodeExplored[index-1]) != -1))
 					continue;
 				if ((index == 0) && (dir != Vector3.zero)){
-					Vector3 ddd;
+					Vector3 facePoint;
 					bool ins;
-					BoundUtils.nearestPointOn2DBound(out ddd, out ins, p, dir, node.e[fromIndex].intersection);
-					angle = Vector3.Angle(dir, ddd - p);
+					BoundUtils.nearestPointOn2DBound(out facePoint, out ins, p, dir, node.e[fromIndex].intersection);
+					angle = Vector3.Angle(dir, facePoint - p);
 					// On the first step, only faces within 70 degrees of the initial heading are
 					// allowed.
 					if (Mathf.Abs(angle) > 70)
@@ -882,34 +882,34 @@ public class BoundsGraph : MonoBehaviour
 		Vector3 dir = start - dest;
 		Vector3 posExit;
 		int i;
-		BoundsNode excludeNode = node;
+		BoundsNode currentNode = node;
 		for(i = 0; i < 20; i++){
 			bool exit;
-			BoundUtils.nearestPointOnBound(out posExit, out exit, dest, dir, excludeNode.b);
-			int p2;
-			p2 = -1;
+			BoundUtils.nearestPointOnBound(out posExit, out exit, dest, dir, currentNode.b);
+			int edgeIndex;
+			edgeIndex = -1;
 			float bestDistance = 100000000000;
 			
 			// Try to find the node wich cotaint the pos point without movement
 			// If is not found select the nearest edge
 			int n;
-			for(n = 0; n < excludeNode.e.Length; n++){
-				if (BoundUtils.containsTollerance(excludeNode.e[n].intersection, posExit)){
-					p2 = n;
+			for(n = 0; n < currentNode.e.Length; n++){
+				if (BoundUtils.containsTollerance(currentNode.e[n].intersection, posExit)){
+					edgeIndex = n;
 					break;
 				}
-				Vector3 closestEdge = BoundUtils.closestPointOnBound(excludeNode.e[n].intersection, posExit);
+				Vector3 closestEdge = BoundUtils.closestPointOnBound(currentNode.e[n].intersection, posExit);
 				float distance = Vector3.Distance(posExit, closestEdge);
 				if (distance < bestDistance){
 					bestDistance = distance;
-					p2 = n;
+					edgeIndex = n;
 				}
 			}
-			route.pathPoints[route.nPathElements] = BoundUtils.closestPointOnBound(excludeNode.e[p2].intersection, posExit);
-			route.path[route.nPathElements] = excludeNode.e[p2];
-			excludeNode = excludeNode.e[p2].dest;
+			route.pathPoints[route.nPathElements] = BoundUtils.closestPointOnBound(currentNode.e[edgeIndex].intersection, posExit);
+			route.path[route.nPathElements] = currentNode.e[edgeIndex];
+			currentNode = currentNode.e[edgeIndex].dest;
 			route.nPathElements++;
-			if (excludeNode == nodeDest)
+			if (currentNode == nodeDest)
 				break;
 		}
 		if (i == 20){
@@ -1075,12 +1075,12 @@ public class BoundsGraph : MonoBehaviour
 		/// </summary>
 		public int find(FindRoute route){
 			int i = 0;
-			int _nb = route.bg.nodes.Length;
-			visitedNoeds = new int[_nb];
-			edgeRankOrderedData = new int[_nb][];
-			path = new BoundsEdge[_nb];
+			int nodeCount = route.bg.nodes.Length;
+			visitedNoeds = new int[nodeCount];
+			edgeRankOrderedData = new int[nodeCount][];
+			path = new BoundsEdge[nodeCount];
 			
-			for(i = 0; i < _nb; i++){
+			for(i = 0; i < nodeCount; i++){
 				visitedNoeds[i] = 1<<20;
 			}
 			
@@ -1367,10 +1367,10 @@ public class BoundsGraph : MonoBehaviour
 			if (nPathElements >= 2)
 				BoundUtils.nearestPointOnBound(out pathPoints[0], out exit, s, pathPoints[1] - s, path[0].start.b, path[0].intersection);
 			if (nPathElements >= 1){
-				Vector3 a_ = e;
+				Vector3 aimPoint = e;
 				if (nPathElements >= 2)
-					a_ = pathPoints[1];
-				BoundUtils.nearestPointOn2DBound(out pathPoints[0], out exit, s, a_ - s, path[0].intersection);
+					aimPoint = pathPoints[1];
+				BoundUtils.nearestPointOn2DBound(out pathPoints[0], out exit, s, aimPoint - s, path[0].intersection);
 			}
 			for(int i = 0; i < nPathElements-2; i++){
 				BoundUtils.nearestPointOn2DBound(out pathPoints[i+1], out exit, pathPoints[i], pathPoints[i+2] - pathPoints[i], path[i+1].intersection);
@@ -1493,11 +1493,10 @@ public class BoundsGraph : MonoBehaviour
 		}
 
 		public void printRoute(){
-			FindRoute f = this;
-			for(int i = 0; i < f.nPathElements; i++){
-				Debug.Log(f.path[i].start.idString);
+			for(int i = 0; i < nPathElements; i++){
+				Debug.Log(path[i].start.idString);
 			}
-			Debug.Log(f.path[f.nPathElements-1].dest.idString);
+			Debug.Log(path[nPathElements-1].dest.idString);
 			
 		}
 	

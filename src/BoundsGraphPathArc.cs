@@ -163,11 +163,9 @@ public class BoundsGraphPathArc : MonoBehaviour {
 						}
 						
 						//verify
-						int k=kHalf;
+						DirInfo h1v =this.conn[(kHalf<<bits)+v];
 						
-						DirInfo h1v =this.conn[(k<<bits)+v];
-						
-						DirInfo h1w =this.conn[(k<<bits)+w];
+						DirInfo h1w =this.conn[(kHalf<<bits)+w];
 						
 						BoundsNode bnkAL = this.bg.nodes[kHalf];
 						if (this.bg.nodes.Length < h1w.node) {

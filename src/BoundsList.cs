@@ -52,9 +52,8 @@ public partial class BoundsList : List<Bounds>
     public long calcultaVolume()
     {
         long v = 0;
-        foreach (Bounds template in this)
+        foreach (Bounds t in this)
         {
-            Bounds t =   template;
             var size = t.size;
             // Each side is floored before multiplying. A size of (2.7, 1.2, 3.9) adds 2*1*3 = 6,
             // and any side under 1 adds nothing.
@@ -93,7 +92,7 @@ public partial class BoundsList : List<Bounds>
         while (true)
         {
             int i = 0;
-            bool toExit = false;
+            bool expanded = false;
             var length = expandFlags.Length;
             for (i = 0; i < length; i++)
             {
@@ -109,7 +108,7 @@ public partial class BoundsList : List<Bounds>
                 // maxSize and it overlaps no stored bound.
                 if (env.Contains(newBound.min) && env.Contains(newBound.max) && Utils.checkDimLessEqualThan(newBound.size, maxSize) && intersectStrict(newBound) == -1)
                 {
-                    toExit = true;
+                    expanded = true;
                     expansionDone[i] = true;
                     r = newBound;
                     continue;
@@ -121,7 +120,7 @@ public partial class BoundsList : List<Bounds>
                 newBound = BoundUtils.expandAlongVector(r, v);
                 if (env.Contains(newBound.min) && env.Contains(newBound.max) && Utils.checkDimLessEqualThan(newBound.size, maxSize) && intersectStrict(newBound) == -1)
                 {
-                    toExit = true;
+                    expanded = true;
                     expansionDone[i] = true;
                     r = newBound;
                     continue;
@@ -136,7 +135,7 @@ public partial class BoundsList : List<Bounds>
                 firstCycle = false;
             }
             // The loop ends after a full pass in which no direction could grow.
-            if (!toExit) break; // end !
+            if (!expanded) break; // end !
 
         }
 

@@ -81,12 +81,12 @@ public class DeactivationUtils : MonoBehaviour
 
         foreach (KeyValuePair<Behaviour, bool> p in activeMonoBehaviour)
         {
-            var t1 = p.Key;
-            if (t1 == this) continue;
-            t1.enabled = p.Value;
-            if (t1 is DeactivationUtilsInterface)
+            var behaviour = p.Key;
+            if (behaviour == this) continue;
+            behaviour.enabled = p.Value;
+            if (behaviour is DeactivationUtilsInterface)
             {
-                interfaceToNotify.Push(t1 as DeactivationUtilsInterface);
+                interfaceToNotify.Push(behaviour as DeactivationUtilsInterface);
             }
         }
 

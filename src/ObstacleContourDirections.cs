@@ -49,7 +49,7 @@ public class ObstacleContourDirections : MonoBehaviour {
 	}
 	//it picks the contact point of the obstacle were the target position lies
 	//elaborates a direction around that and returns that in targetPosition
-	public static bool calculateDirectionAroundBox(Vector3 position, ref Vector3 targetPosition, out Transform hitTransform, out Rigidbody  hitRigidBody, Bounds bound, int ObstaclesLayerMask) {
+	public static bool calculateDirectionAroundBox(Vector3 position, ref Vector3 targetPosition, out Transform hitTransform, out Rigidbody  hitRigidBody, Bounds bound, int obstaclesLayer) {
 		
 		hitTransform=null;
 		hitRigidBody=null;
@@ -64,9 +64,8 @@ public class ObstacleContourDirections : MonoBehaviour {
 				
 		Ray  ray=new Ray(position, dir);
 		
-		// ObstaclesLayerMask is a layer number that is shifted into a mask here, not a ready-made
-		// mask.
-		bool isHit=LineUtils.findMinLinearContactGlobalGlobal(ref r, ray, 1 << (ObstaclesLayerMask));
+		// obstaclesLayer is a layer number, shifted into a mask here.
+		bool isHit=LineUtils.findMinLinearContactGlobalGlobal(ref r, ray, 1 << (obstaclesLayer));
 	
 		
 		if (!isHit) return false;
@@ -110,8 +109,8 @@ public class ObstacleContourDirections : MonoBehaviour {
 		
 		// Corner points sit at 0.8 of the box size on one axis and 0.6 on the other; on a 10 by 10
 		// box a point at (-6, 0, 8) lies outside the half-size of 5.
-		float xxx=0.8f;
-		float zzz=0.6f;
+		float alongFace=0.8f;
+		float outFromFace=0.6f;
 		
 		// The hit's quadrant and its dominant axis pick the face that was struck; the target's
 		// side of that face then picks which corner to steer round.
@@ -119,29 +118,29 @@ public class ObstacleContourDirections : MonoBehaviour {
 			if (hitInLocal.x <= 0) {
 				if (hitInLocal.x < hitInLocal.z) {
 					if (hitTarget.z > -hitInLocal.z) {
-						targetPosition=h.TransformPoint(new Vector3(-zzz*bx , 0, xxx * bz)+o);
+						targetPosition=h.TransformPoint(new Vector3(-outFromFace*bx , 0, alongFace * bz)+o);
 					} else {
-						targetPosition=h.TransformPoint(new Vector3(-zzz*bx , 0, -xxx*bz)+o);
+						targetPosition=h.TransformPoint(new Vector3(-outFromFace*bx , 0, -alongFace*bz)+o);
 					}
 				} else {
 					if (hitTarget.x < -hitInLocal.x) {
-						targetPosition=h.TransformPoint(new Vector3(-xxx*bx , 0, -zzz*bz)+o);
+						targetPosition=h.TransformPoint(new Vector3(-alongFace*bx , 0, -outFromFace*bz)+o);
 					} else {
-						targetPosition=h.TransformPoint(new Vector3(xxx*bx , 0, -zzz*bz)+o);
+						targetPosition=h.TransformPoint(new Vector3(alongFace*bx , 0, -outFromFace*bz)+o);
 					}
 				}
 			} else {
 				if (hitInLocal.x > -hitInLocal.z) {
 					if (hitTarget.z < -hitInLocal.z) {
-						targetPosition=h.TransformPoint(new Vector3(zzz*bx , 0, -xxx*bz)+o);
+						targetPosition=h.TransformPoint(new Vector3(outFromFace*bx , 0, -alongFace*bz)+o);
 					} else {
-						targetPosition=h.TransformPoint(new Vector3(zzz*bx , 0, xxx*bz)+o);
+						targetPosition=h.TransformPoint(new Vector3(outFromFace*bx , 0, alongFace*bz)+o);
 					}
 				} else {
 					if (hitTarget.x < -hitInLocal.x) {
-						targetPosition=h.TransformPoint(new Vector3(-xxx*bx , 0, -zzz*bz)+o);
+						targetPosition=h.TransformPoint(new Vector3(-alongFace*bx , 0, -outFromFace*bz)+o);
 					} else {
-						targetPosition=h.TransformPoint(new Vector3(xxx*bx , 0, -zzz*bz)+o);
+						targetPosition=h.TransformPoint(new Vector3(alongFace*bx , 0, -outFromFace*bz)+o);
 					}
 				}
 			}
@@ -149,30 +148,30 @@ public class ObstacleContourDirections : MonoBehaviour {
 			if (hitInLocal.x <= 0) {
 				if (-hitInLocal.x > hitInLocal.z) {
 					if (hitTarget.z > -hitInLocal.z) {
-						targetPosition=h.TransformPoint(new Vector3(-zzz*bx , 0, xxx*bz)+o);
+						targetPosition=h.TransformPoint(new Vector3(-outFromFace*bx , 0, alongFace*bz)+o);
 					} else {
-						targetPosition=h.TransformPoint(new Vector3(-zzz*bx , 0, -xxx*bz)+o);
+						targetPosition=h.TransformPoint(new Vector3(-outFromFace*bx , 0, -alongFace*bz)+o);
 					}
 				} else {
 					if (-hitTarget.x > hitInLocal.x) {
-						targetPosition=h.TransformPoint(new Vector3(-xxx*bx , 0, zzz*bz)+o);
+						targetPosition=h.TransformPoint(new Vector3(-alongFace*bx , 0, outFromFace*bz)+o);
 						
 					} else {
-						targetPosition=h.TransformPoint(new Vector3(xxx*bx , 0, zzz*bz)+o);
+						targetPosition=h.TransformPoint(new Vector3(alongFace*bx , 0, outFromFace*bz)+o);
 					}
 				}
 			} else {
 				if (hitInLocal.x > hitInLocal.z) {
 					if (-hitTarget.z > hitInLocal.z) {
-						targetPosition=h.TransformPoint(new Vector3(zzz*bx , 0, -xxx*bz)+o);
+						targetPosition=h.TransformPoint(new Vector3(outFromFace*bx , 0, -alongFace*bz)+o);
 					} else {
-						targetPosition=h.TransformPoint(new Vector3(zzz*bx , 0, xxx*bz)+o);
+						targetPosition=h.TransformPoint(new Vector3(outFromFace*bx , 0, alongFace*bz)+o);
 					}
 				} else {
 					if (-hitTarget.x > hitInLocal.x) {
-						targetPosition=h.TransformPoint(new Vector3(-xxx*bx , 0, zzz*bz)+o);
+						targetPosition=h.TransformPoint(new Vector3(-alongFace*bx , 0, outFromFace*bz)+o);
 					} else {
-						targetPosition=h.TransformPoint(new Vector3(xxx*bx , 0, zzz*bz)+o);
+						targetPosition=h.TransformPoint(new Vector3(alongFace*bx , 0, outFromFace*bz)+o);
 					}
 				}
 			}

@@ -35,20 +35,20 @@ public class RandomLevel : MonoBehaviour {
         Bounds bnd = BoundUtils.MM(min.position, max.position);
         BoundsList cubes = BoundUtils.createRandomBounds(bnd, minObsSize, maxObsSize, busySpaceToReach, bigCubes, stepPosition, stepSize, maxIsleSize);
         GameObject bounds = GameObject.Find("/" + transform.name + "/Bounds");
-        Transform parent2 = bounds.transform;
+        Transform boundsParent = bounds.transform;
 
         // Each wall sits at the middle of one face of the box, for example X-min at (min.x,
         // center.y, center.z).
-        parent2.Find("boundXMin_").position = new Vector3(bnd.min.x, bnd.center.y, bnd.center.z);
-        parent2.Find("boundXMax_").position = new Vector3(bnd.max.x, bnd.center.y, bnd.center.z);
+        boundsParent.Find("boundXMin_").position = new Vector3(bnd.min.x, bnd.center.y, bnd.center.z);
+        boundsParent.Find("boundXMax_").position = new Vector3(bnd.max.x, bnd.center.y, bnd.center.z);
 
 
-        parent2.Find("boundYMin_").position = new Vector3(bnd.center.x, bnd.min.y, bnd.center.z);
-        parent2.Find("boundYMax_").position = new Vector3(bnd.center.x, bnd.max.y, bnd.center.z);
+        boundsParent.Find("boundYMin_").position = new Vector3(bnd.center.x, bnd.min.y, bnd.center.z);
+        boundsParent.Find("boundYMax_").position = new Vector3(bnd.center.x, bnd.max.y, bnd.center.z);
 
 
-        parent2.Find("boundZMin_").position = new Vector3(bnd.center.x, bnd.center.y, bnd.min.z);
-        parent2.Find("boundZMax_").position = new Vector3(bnd.center.x, bnd.center.y, bnd.max.z);
+        boundsParent.Find("boundZMin_").position = new Vector3(bnd.center.x, bnd.center.y, bnd.min.z);
+        boundsParent.Find("boundZMax_").position = new Vector3(bnd.center.x, bnd.center.y, bnd.max.z);
 
 
         GameObject obsg = GameObject.Find("/" + transform.name + "/Obs");
