@@ -61,8 +61,8 @@ public class ColliderGameBase : MonoBehaviour {
 	}
 	public void OnCollisionEnter2(CollisionTiny cInfo) {
 		// Trigger colliders never take part in damage resolution.
-		Collider our=cInfo.collider; if (our==null) return;
-		if (our.isTrigger) return;
+		Collider otherCollider=cInfo.collider; if (otherCollider==null) return;
+		if (otherCollider.isTrigger) return;
 		// A hit on unregistered geometry counts as an obstacle, and only bullets and missiles
 		// react to it.
 		if (cInfo.otherColliderGameBase==null) {

@@ -42,8 +42,6 @@ public class MagneticPartEffect : MonoBehaviour {
 			particleEmitter.emit = false;
 		}
 
-		float v = velocityInc;
-		
 		Vector3 p = transform.position;
 		
 		if ( transform.parent != null) {
@@ -65,7 +63,7 @@ public class MagneticPartEffect : MonoBehaviour {
 			}
 			// Example: velocityInc 10, 2 s after Awake: speed 20 toward the center, 10 for a
 			// particle that was still.
-			particles[t].velocity *= v * (tm2-tm);
+			particles[t].velocity *= velocityInc * (tm2-tm);
 			
 			if ( b.Contains(particles[t].position)) {
 				

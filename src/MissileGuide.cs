@@ -54,17 +54,17 @@ public class MissileGuide : AircraftRouteDataBase,TargetMachineI
 	bool ruouteFree(Vector3 d,ObjGameBase target)
 	{
 		
-		Collider ff;
+		Collider blocker;
 		
-		ff=VisibilityHelp.isVisibile(
+		blocker=VisibilityHelp.isVisibile(
 			this.ctransform.position,target.ctransform.position, 
 				gBase,
 				target,
-				0,~(1<<10 | 1<<12 | 1<<13),false
+				0,ObjGameBase.BulletVisbilityLayerMask,false
 				);
 			
 		
-		return ff==null;
+		return blocker==null;
 	}
 	
 	// find a track over the atlas and move towards the target that is represented by 
@@ -127,11 +127,11 @@ public class MissileGuide : AircraftRouteDataBase,TargetMachineI
 		}
 		
 		
-		int ui=0;
+		int pointsSkipped=0;
 		
 		// remove edges
 		if(indexInRoutePath<this.routeToDestActual.nPathElements)
-			ui=removeEdgesFromRouteToTarget(this.indexInRoutePath,this.routeToDestActual,
+			pointsSkipped=removeEdgesFromRouteToTarget(this.indexInRoutePath,this.routeToDestActual,
 				this.gBase,
 				this.target);
 		else {
@@ -147,12 +147,12 @@ public class MissileGuide : AircraftRouteDataBase,TargetMachineI
 			}
 		}
 		
-		if(ui>0)
+		if(pointsSkipped>0)
 		{
 			print("removing");
 		}
 		
-		indexInRoutePath+=ui;
+		indexInRoutePath+=pointsSkipped;
 		// recover target
 		if(indexInRoutePath<this.routeToDestActual.nPathElements)
 		{

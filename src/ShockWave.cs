@@ -60,14 +60,14 @@ public class ShockWave : Trigger
 	/// </summary>
 	public float scaleForDimesion(float destDim)
 	{
-		float da =  this.c.ccollider.bounds.size.z;
+		float depth =  this.c.ccollider.bounds.size.z;
 		float oldScale = this.ctransform.localScale.z;
 		
 		// avoid division for 0
-		if(da == 0) da = 0.01f;
+		if(depth == 0) depth = 0.01f;
 		
 		// formula di riproporzionamento dell'esplosione
-		float newScale = oldScale * this.maxExpantion / da;
+		float newScale = oldScale * this.maxExpantion / depth;
 		return(newScale);
 	}
 
@@ -110,16 +110,16 @@ public class ShockWave : Trigger
 				this.currentExpantion = this.maxExpantion;
 			
 			// expand explosion
-			float da =  this.c.ccollider.bounds.size.z;
+			float depth =  this.c.ccollider.bounds.size.z;
 			
-			if(da == 0) return;
+			if(depth == 0) return;
 			// Growth stops once the x scale exceeds 100.
 			if(this.ctransform.localScale.x > 100)
 				return;
 			
 			float oldScale = this.ctransform.localScale.z;
 			
-			float newScale = oldScale * this.currentExpantion / da;
+			float newScale = oldScale * this.currentExpantion / depth;
 			
 			this.ctransform.localScale = Vector3.one * newScale;
 		}
@@ -142,16 +142,16 @@ public class ShockWave : Trigger
 
 		//	polulation of the objects or instancers entered
 
-		foreach(KeyValuePair<ColliderGameBase, Collider> contactPoint in this.tracedObj)
+		foreach(KeyValuePair<ColliderGameBase, Collider> tracked in this.tracedObj)
 		{
-			if(contactPoint.Key == null)
+			if(tracked.Key == null)
 				continue;
 
 			// null ==	dovrebbe esser quello che mi attraversa ancora						
-			if(contactPoint.Value == null)
+			if(tracked.Value == null)
 				continue;
 
-			ObjGameBase ob = contactPoint.Key.gBase;
+			ObjGameBase ob = tracked.Key.gBase;
 			if(ob == null)
 			{
 				continue;
@@ -164,20 +164,20 @@ public class ShockWave : Trigger
 			}
 
 			// apply
-			Rigidbody car = contactPoint.Value.attachedRigidbody;
-			if(car != null)
+			Rigidbody body = tracked.Value.attachedRigidbody;
+			if(body != null)
 			{
 				Vector3 forceDirection = ob.ctransform.position - myPos;
 				forceDirection = forceDirection.normalized * this.forceToApplyToBodies;
 				
-				if(car != null)
+				if(body != null)
 				{
 					// VelocityChange ignores mass, so every body gets the same speed change.
-					car.AddForce(forceDirection, ForceMode.VelocityChange);
+					body.AddForce(forceDirection, ForceMode.VelocityChange);
 				}
 			}
 
-			contactPoint.Key.gBase.collisionWithExplosion(contactPoint.Key, this.c);
+			tracked.Key.gBase.collisionWithExplosion(tracked.Key, this.c);
 		}
 	}
 }

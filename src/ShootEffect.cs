@@ -64,13 +64,13 @@ public class ShootEffect : SwitchMachine
 	}
 	
 	
-	private void setEmitter (ParticleEmitter [] emitters, bool v)
+	private void setEmitter (ParticleEmitter [] emitters, bool emit)
 	{
 		for (int t = 0; t < emitters.Length; t++)
 		{
 			if ( emitters[t] == null)
 				continue;
-			emitters[t].emit = v;
+			emitters[t].emit = emit;
 		}
 
 	}
