@@ -46,8 +46,8 @@ public class AutomaticTargetSelectorM : MonoBehaviour {
 					}
 					ColliderGameBase col=targets[j].Key;
 					if(col!=null){
-						KeyValuePair<ColliderGameBase,float> gg=new KeyValuePair<ColliderGameBase, float>(col,TriggerPriority.calculateTargetValue(col,guidedMachineTransform));
-						targets[j]=gg;
+						KeyValuePair<ColliderGameBase,float> newVal=new KeyValuePair<ColliderGameBase, float>(col,TriggerPriority.calculateTargetValue(col,guidedMachineTransform));
+						targets[j]=newVal;
 					}
 					yield return 0;
 				}
@@ -63,10 +63,10 @@ public class AutomaticTargetSelectorM : MonoBehaviour {
 				continue;
 			}
 			TargetList targets= tl[i];
-			KeyValuePair<ColliderGameBase,float> hp;
+			KeyValuePair<ColliderGameBase,float> newVal;
 			float val = TriggerPriority.calculateTargetValue(o, guidedMachines[i].transform);
-			hp = new KeyValuePair<ColliderGameBase,float>(o,val);
-			targets.Add(hp);
+			newVal = new KeyValuePair<ColliderGameBase,float>(o,val);
+			targets.Add(newVal);
 		}
 	}
 	

@@ -50,16 +50,16 @@ public class ShootToTarget : TargetMachine
 		
 		Vector3 tp = transform.position;
 		Vector3 v = e.ccollider.bounds.center;				
-		Vector3 cc =   v - tp;
+		Vector3 toTarget =   v - tp;
 		// across the target
 		
-		float angleWithTarget = Vector3.Angle(transform.forward,cc);
+		float angleWithTarget = Vector3.Angle(transform.forward,toTarget);
 		// Vector3.Angle is in degrees; the default 0.1 needs near exact alignment.
 		if ( angleWithTarget > angleTollerance) {
 			return false;
 		}
 			// controllo se distanza buona
-			if ( cc.magnitude > maxDistance) {
+			if ( toTarget.magnitude > maxDistance) {
 				return false;
 			}
 				// controlli se visibile!
@@ -67,7 +67,7 @@ public class ShootToTarget : TargetMachine
 			{
 			// Layers 10, 12 and 13 are left out of the ray; a shot is allowed only when nothing is
 			// hit.
-			Collider cwho = VisibilityHelp.Raycast_ObjGameBase(tp,v,owner,target,~((1<<10)|(1<<12)|(1<<13)),false);
+			Collider cwho = VisibilityHelp.Raycast_ObjGameBase(tp,v,owner,target,ObjGameBase.BulletVisbilityLayerMask,false);
 			
 			if ( cwho == null) {
 				

@@ -55,7 +55,6 @@ public class ShootToTargetSlot: WeaponTargetMachine_base {
 	public void checkShoot(out bool toShot,out bool forceHit) {
 		toShot=false;
 		forceHit=false;
-		int i=-13313;
 		if (target==null) return;
 			Vector3 dist=refObjToCheckVisibility.position - target.ctransform.position;
 			float distance=dist.magnitude;
@@ -70,8 +69,7 @@ public class ShootToTargetSlot: WeaponTargetMachine_base {
 				{
 					if (!VisibilityHelp.angleOk(refObjToCheckVisibility,pointToShot,angleTollerance,toDebug)) 		return ;
 				} else {
-					float angleTollerance_=this.angleTollerance;
-					if (!VisibilityHelp.angleOk(refObjToCheckVisibility,pointToShot,angleTollerance_))  return;
+					if (!VisibilityHelp.angleOk(refObjToCheckVisibility,pointToShot,angleTollerance))  return;
 					// Close targets are hit directly because a projectile spawned this near may
 					// not register a physical collision.
 					forceHit=true;
@@ -80,7 +78,7 @@ public class ShootToTargetSlot: WeaponTargetMachine_base {
 
 			Collider c; ObjGameBase o;
 			if (checkVisibility) {
-				if (!VisibilityHelp.Raycast_ObjGameBase(out c,out o,target.ctransform.position,refObjToCheckVisibility.position,owner,target,i,toDebug)) 	 return;
+				if (!VisibilityHelp.Raycast_ObjGameBase(out c,out o,target.ctransform.position,refObjToCheckVisibility.position,owner,target,ObjGameBase.BulletVisbilityLayerMask,toDebug)) 	 return;
 			}
 
 		toShot=true;
@@ -90,20 +88,17 @@ public class ShootToTargetSlot: WeaponTargetMachine_base {
 	/// fires.
 	/// </summary>
 	IEnumerator shotControl() {
-		MonoBehaviour hmb=this;
 		while (true) {
-			if (toDebug) print(hmb.enabled);
+			if (toDebug) print(enabled);
 			yield return 0;
 			if (!enabled) continue;
 			bool toShot;bool forceHit;
 			checkShoot(out toShot,out forceHit);
 			if (!toShot) continue;
 
-			float hf=Random.value;
-
 			// Random.value lies in [0,1], so the burst is 1..maxNumberOfShots shots. For example,
 			// 0.5*3 gives 1, plus 1 makes 2. A value of exactly 1 would give maxNumberOfShots+1.
-			int numberOfShots=(int)(hf*(float)maxNumberOfShots)+1;
+			int numberOfShots=(int)(Random.value*(float)maxNumberOfShots)+1;
 
 			if (movementController!=null) {
 			movementController.controlMovement(MovementControllerOperation.stopMoving);

@@ -31,7 +31,6 @@ public class TargetSelector : TargetMachine {
 	/// </summary>
 	public ColliderGameBase selectTarget(int calledTimes){
 		if(source is TriggerPriority){
-			TriggerPriority source=this.source as TriggerPriority;
 			foreach(KeyValuePair<ColliderGameBase,float> t in source.sortedTargets){
 				if(t.Key==null){
 					continue;
@@ -102,7 +101,7 @@ public class TargetSelector : TargetMachine {
 			return;
 		}
 		target=cgbTarget.gBase;
-		Collider c=VisibilityHelp.isVisibile(ctransform.position,cgbTarget.ctransform.position,owner,cgbTarget.gBase,0f,-13313,false);
+		Collider c=VisibilityHelp.isVisibile(ctransform.position,cgbTarget.ctransform.position,owner,cgbTarget.gBase,0f,ObjGameBase.BulletVisbilityLayerMask,false);
 		// A hit means something blocks the line of sight; any other collider, or one not in the
 		// cache, breaks the lock.
 		if(c){
@@ -118,8 +117,8 @@ public class TargetSelector : TargetMachine {
 			// With an angle limit, the target has to stay within the cone for timeForLock seconds
 			// before it locks; leaving the cone restarts the timer.
 			if(maxAngleForTarget>0){
-				float fDist= Vector3.Angle(ctransform.forward,cgbTarget.ctransform.position-ctransform.position);
-				if(fDist>maxAngleForTarget){
+				float angleToTarget= Vector3.Angle(ctransform.forward,cgbTarget.ctransform.position-ctransform.position);
+				if(angleToTarget>maxAngleForTarget){
 					timeWhenTargetIsLock=Time.time+timeForLock;
 					isTargetLocked=false;
 				}

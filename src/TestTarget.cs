@@ -23,7 +23,7 @@ public class TestTarget : MonoBehaviour {
 		
 		// θ is the angle at the target, between its motion and the line back to the shooter.
 		var targetMoveAngleH=  Vector3.Angle(targetVelocityH, -displacementH);
-		var c=Mathf.Cos (0.0174532925f*targetMoveAngleH);
+		var c=Mathf.Cos (Mathf.Deg2Rad*targetMoveAngleH);
 		float a=displacementH.magnitude;
 		float b=targetVelocityH.magnitude;
 		float v=shooterVelocity;

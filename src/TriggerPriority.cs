@@ -54,8 +54,8 @@ public class TriggerPriority : Trigger {
 				if(lastIdx<sortedTargets.Count){
 					ColliderGameBase col=sortedTargets[lastIdx].Key;
 					if(col!=null){
-						KeyValuePair<ColliderGameBase,float> gg=new KeyValuePair<ColliderGameBase, float>(col,sortedTargets.sortFunction(col,mainTransform));//calculate priority
-						sortedTargets[lastIdx]=gg;
+						KeyValuePair<ColliderGameBase,float> newVal=new KeyValuePair<ColliderGameBase, float>(col,sortedTargets.sortFunction(col,mainTransform));//calculate priority
+						sortedTargets[lastIdx]=newVal;
 					}
 					lastIdx++;
 				}
@@ -100,12 +100,12 @@ public class TriggerPriority : Trigger {
 		}
         tracedObj[cgb] = other;
 		// A subclass whose Start sets no sort function (AutomaticTargetSelector) keeps the facing value.
-		KeyValuePair<ColliderGameBase,float> gg=new KeyValuePair<ColliderGameBase, float>(cgb,sortedTargets.sortFunction!=null ? sortedTargets.sortFunction(cgb,mainTransform) : calculateTargetValue(cgb,mainTransform));
+		KeyValuePair<ColliderGameBase,float> newVal=new KeyValuePair<ColliderGameBase, float>(cgb,sortedTargets.sortFunction!=null ? sortedTargets.sortFunction(cgb,mainTransform) : calculateTargetValue(cgb,mainTransform));
 		
 		// Listeners run before the new entry is added to sortedTargets.
 		newEntered(cgb,this);
 		
-		sortedTargets.Add(gg);
+		sortedTargets.Add(newVal);
 	}
     public new void OnTriggerExit(Collider other) {	
 		ColliderGameBase cgb = checkToTrace(other);

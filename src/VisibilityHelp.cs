@@ -4,7 +4,7 @@ public class VisibilityHelp {
     /// Sweeps a horizontal capsule of width 2 * halfDim along the line of sight, ignoring the
     /// looker and the target by collider and by owning ObjGameBase.
     /// </summary>
-    public static bool isVisibileLarge(ObjGameBase startObj, ObjGameBase endObj, Vector3 positionForTest, Vector3 dest, float radius, float halfDim, int layer,out Collider hitCollider, out ObjGameBase hitGBase, bool toDebug) {
+    public static bool isVisibileLarge(ObjGameBase startObj, ObjGameBase endObj, Vector3 positionForTest, Vector3 dest, float radius, float halfDim, int layerMask,out Collider hitCollider, out ObjGameBase hitGBase, bool toDebug) {
         bool res = true;
         hitCollider = null;
         hitGBase = null;
@@ -13,7 +13,7 @@ public class VisibilityHelp {
         // Perpendicular to the view direction in the horizontal plane, so the capsule spreads
         // sideways; a vertical dir gives a zero vector and a capsule of length 0.
         Vector3 eyeVectorNormal = Vector3.Cross(Vector3.up, dir).normalized;        
-        RaycastHit[] hits = Physics.CapsuleCastAll(positionForTest + halfDim * eyeVectorNormal, positionForTest - halfDim * eyeVectorNormal, radius, dir, dir.magnitude, layer);
+        RaycastHit[] hits = Physics.CapsuleCastAll(positionForTest + halfDim * eyeVectorNormal, positionForTest - halfDim * eyeVectorNormal, radius, dir, dir.magnitude, layerMask);
         var data = new RaycastHit();
         foreach (var hit in hits) {
             // startObj and endObj are dereferenced here, so both must be non-null.
@@ -54,7 +54,7 @@ public class VisibilityHelp {
         return res;
     }
    
-    public static bool isVisibile_old(Vector3 dest, Transform htransform, float zDisplacementStart, float zDisplacementEnd, float radius, int layer, bool toDebug) {
+    public static bool isVisibile_old(Vector3 dest, Transform htransform, float zDisplacementStart, float zDisplacementEnd, float radius, int layerMask, bool toDebug) {
         Vector3 start;
         start = htransform.position + zDisplacementStart * htransform.forward;
         Vector3 dir = dest - start;
@@ -64,10 +64,10 @@ public class VisibilityHelp {
         bool isHit;
         RaycastHit data;
         if (radius > 0) {
-            isHit = Physics.SphereCast(start, radius, dir, out data, dir.magnitude, layer);
+            isHit = Physics.SphereCast(start, radius, dir, out data, dir.magnitude, layerMask);
         }
         else {
-            isHit = Physics.Raycast(start, dir, out data, dir.magnitude, layer);
+            isHit = Physics.Raycast(start, dir, out data, dir.magnitude, layerMask);
         }
         if (toDebug) {
             if (isHit) {
@@ -84,7 +84,7 @@ public class VisibilityHelp {
     /// <summary>
     /// A blocker owned by target does not count.
     /// </summary>
-    public static bool isVisibileSimple(Vector3 dest, Transform htransform, ObjGameBase target, float radius, int layer, bool toDebug) {
+    public static bool isVisibileSimple(Vector3 dest, Transform htransform, ObjGameBase target, float radius, int layerMask, bool toDebug) {
         Vector3 start;
         start = htransform.position;
         Vector3 dir = dest - start;
@@ -95,7 +95,7 @@ public class VisibilityHelp {
         dir = dest - start - displacement;
         bool isHit;
         RaycastHit data;        
-        isHit = Physics.SphereCast(start, radius, dir, out data, dir.magnitude, layer);        
+        isHit = Physics.SphereCast(start, radius, dir, out data, dir.magnitude, layerMask);        
         if (isHit) {
             ColliderGameBase cg;
             if (ColliderGameBase.cache.TryGetValue(data.collider, out cg) && cg.gBase==target) {
@@ -118,16 +118,16 @@ public class VisibilityHelp {
     /// <summary>
     /// returns a valid collider if not visible, null otherwise
     /// </summary>
-    public static Collider isVisibile(Vector3 positionForTest, Vector3 dest, ObjGameBase startObj, ObjGameBase endObj, float radius = 0, int layer = ObjGameBase.BulletVisbilityLayerMask, bool toDebug = false) {
+    public static Collider isVisibile(Vector3 positionForTest, Vector3 dest, ObjGameBase startObj, ObjGameBase endObj, float radius = 0, int layerMask = ObjGameBase.BulletVisbilityLayerMask, bool toDebug = false) {
         Vector3 dir = dest - positionForTest;
         RaycastHit[] hits;
         if (radius > 0) {
             // CastAll results come in no set order, so the collider returned is any blocker, not
             // the nearest.
-            hits = Physics.SphereCastAll(positionForTest, radius, dir, dir.magnitude, layer);
+            hits = Physics.SphereCastAll(positionForTest, radius, dir, dir.magnitude, layerMask);
         }
         else {
-            hits = Physics.RaycastAll(positionForTest, dir, dir.magnitude, layer);
+            hits = Physics.RaycastAll(positionForTest, dir, dir.magnitude, layerMask);
         }
         Collider startCol=null;
         Collider endCol=null;
@@ -214,10 +214,10 @@ public class VisibilityHelp {
         return true;
     }
     public static Collider Raycast_ObjGameBase(Vector3 start, Vector3 end, ObjGameBase startObj, ObjGameBase endObj, int layerMask, bool toDebug) {
-        Collider a;
-        ObjGameBase b;
-        VisibilityHelp.Raycast_ObjGameBase(out a, out b, start, end, startObj, endObj, layerMask, toDebug);
-        return a;
+        Collider hitCollider;
+        ObjGameBase hitGBase;
+        VisibilityHelp.Raycast_ObjGameBase(out hitCollider, out hitGBase, start, end, startObj, endObj, layerMask, toDebug);
+        return hitCollider;
     }
 
     /// <summary>
