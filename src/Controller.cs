@@ -909,7 +909,7 @@ public partial class Controller : MonoBehaviour {
 		checkOption();
 		// This is the place of aircraft 0 in the ranking, shown to the player as that place plus
 		// 1.
-		int nodePositionIndex= System.Array.IndexOf(aircraftPositions,0);
+		int mainAircraftPlace= System.Array.IndexOf(aircraftPositions,0);
 		
 		Vector3 targetPos=Camera.main.camera.transform.position+ Camera.main.transform.forward*25+
 				Camera.main.transform.up*-8+
@@ -920,7 +920,7 @@ public partial class Controller : MonoBehaviour {
 		routeIndicator2_background.transform.rotation= Camera.main.transform.rotation;
 		
 		
-		info.text="Position: "+(nodePositionIndex+1)+"\n";
+		info.text="Position: "+(mainAircraftPlace+1)+"\n";
 		info.text+="Penality: "+System.Math.Round(penaltyTime[currentPlayerIndex],2);;
 		
 		// The previous gate pair is greyed before incomingDoorIdx moves, so only the current pair

@@ -52,10 +52,10 @@ public class Controller_string : Controller
         Vector3 start = new Vector3(114.9f, 5f, 23.3f);
         Vector3 startD = new Vector3(-21.9f, 0, 2);
         Vector3 dest = new Vector3(60, 5f, 52);
-        float b2 = 0.5f;
+        float rotationSpeedPerSec = 0.5f;
         float speed = 22.00001f;
         // Starting heading startD is (-21.9, 0, 2), so the route stays level at y = 5 toward dest.
-        r.routeToPoint_rotationAtTheStart(start, startD, dest, Vector3.zero, b2, speed);
+        r.routeToPoint_rotationAtTheStart(start, startD, dest, Vector3.zero, rotationSpeedPerSec, speed);
 
     }
     // Update is called once per frame

@@ -29,10 +29,10 @@ public class CountDown : MonoBehaviour {
 			BaseController.c.status = GameStatusEnum.gamePlaying;
 		}
 		else {
-			// While t is negative OnGUI draws nothing, which covers the one-second delay.
-			t = -1;
+			// While nextImageTime is negative OnGUI draws nothing, which covers the one-second delay.
+			nextImageTime = -1;
 			yield return new WaitForSeconds(1);
-			t = Time.time + 1;
+			nextImageTime = Time.time + 1;
 			BaseController.c.status = GameStatusEnum.gameStarting;
 			if(audioSource.enabled) {
 					audioSource.clip = countDouwnClip;
@@ -41,13 +41,13 @@ public class CountDown : MonoBehaviour {
 		}
 	}
 
-	float t = -1;
+	float nextImageTime = -1;
 	void OnGUI() {
 		if(BaseController.c.status < GameStatusEnum.gameStarting)
 			return;
 		if(waitForRPC)
 			return;
-		if(t < 0)
+		if(nextImageTime < 0)
 			return;
 		
 		if(finished) {
@@ -69,7 +69,7 @@ public class CountDown : MonoBehaviour {
 		
 		// The image grows as delta falls from 1 to 0. Cubing makes it snap late: with 0.5 s left
 		// it is drawn at 0.875 of full size, and full size is eight times the texture.
-		float delta = t - Time.time;
+		float delta = nextImageTime - Time.time;
 		if(delta < 0)
 			delta = 0;
 		
@@ -86,9 +86,9 @@ public class CountDown : MonoBehaviour {
 		Rect r = new Rect(X, Y, w, h);
 		GUI.DrawTexture(r, images[i]);
 		
-		if(Time.time > t) {
+		if(Time.time > nextImageTime) {
 			i++;
-			t = Time.time + 1;
+			nextImageTime = Time.time + 1;
 			
 			if(audioSource != null) {
 				// Stepping past the last image clears the clip. The last image gets

@@ -56,9 +56,9 @@ public class NetworkController : MonoBehaviour
 			networkView.RPC("bindKeyboardToPlayer", RPCMode.AllBuffered, n.networkView.viewID, Network.player, NetworkBase.instance.playerName);
 		}
 		if (NetworkBase.instance.connectionType == NetworkBase.ConnectionType.StandAlone) {	
-			Transform t1 = Instantiate(playerKeyboard, Vector3.zero, Quaternion.identity) as Transform;
-			NetworkKeyboard n1 = t1.GetComponent<NetworkKeyboard>();
-			bindKeyboardToPlayer(n1.networkView.viewID, Network.player, NetworkBase.instance.playerName);
+			Transform t = Instantiate(playerKeyboard, Vector3.zero, Quaternion.identity) as Transform;
+			NetworkKeyboard n = t.GetComponent<NetworkKeyboard>();
+			bindKeyboardToPlayer(n.networkView.viewID, Network.player, NetworkBase.instance.playerName);
 		}
 		networkView.observed = this;
 	}
@@ -344,7 +344,7 @@ public class NetworkController : MonoBehaviour
 		if (NetworkBase.isClient())
 			return;
 		if (NetworkBase.isServer())
-			networkView.RPC("setTimeScale", RPCMode.AllBuffered, (float)scale);
+			networkView.RPC("setTimeScale", RPCMode.AllBuffered, scale);
 		else if (NetworkBase.isStandAlone())
 			setTimeScale(scale);
 	}
@@ -366,7 +366,7 @@ public class NetworkController : MonoBehaviour
 			print(GUIAElement.temp_pressedButton);
 			return;
 		}
-		networkView.RPC("setPressedButton", RPCMode.AllBuffered, (string)buttonName);
+		networkView.RPC("setPressedButton", RPCMode.AllBuffered, buttonName);
 		GUIAElement.temp_pressedButton = string.Empty;
 	}
 

@@ -44,7 +44,7 @@ public class ShootAreaController : MonoBehaviour
             Vector3 pos = new Vector3();
             // The player goes to an empty graph node using the same arguments that enemy and
             // pickup spawns use.
-            BoundsGraph.c.getPositionAndDirectionForEmptyNode(2560, 4, out pos, out rot);
+            BoundsGraph.c.getPositionAndDirectionForEmptyNode(ObjGameBase.BaseObjectLayerMask, 4, out pos, out rot);
             playerBase.transform.position = pos;
             playerBase.transform.rotation = rot;
         }
@@ -73,7 +73,7 @@ public class ShootAreaController : MonoBehaviour
             MagneticPartEffect mEffect = null;
             ObjectToCreateType o = data.toCreate.obj;
             Transform t = null;
-            Transform res = null;
+            Transform pickupPrefab = null;
             Quaternion q = new Quaternion(); Vector3 p = new Vector3();
             bool isAircraft = false;
             bool isAmmo = false;
@@ -84,7 +84,7 @@ public class ShootAreaController : MonoBehaviour
                 )
             {
                 isAircraft = true;
-                BoundsGraph.c.getPositionAndDirectionForEmptyNode(2560, 4, out p, out q);
+                BoundsGraph.c.getPositionAndDirectionForEmptyNode(ObjGameBase.BaseObjectLayerMask, 4, out p, out q);
                 // A magnetic effect is shown at the spawn point first. The real object appears 0.5
                 // s before the effect expires.
                 t = (Transform)Instantiate(GameFacility.c.magneticParticleEffect);
@@ -95,15 +95,15 @@ public class ShootAreaController : MonoBehaviour
                      o == ObjectToCreateType.EnergyRecharge || o == ObjectToCreateType.AmmoForHeavyGun ||
                    o == ObjectToCreateType.AmmoForLaser)
             {
-                BoundsGraph.c.getPositionAndDirectionForEmptyNode(2560, 4, out p, out q);
+                BoundsGraph.c.getPositionAndDirectionForEmptyNode(ObjGameBase.BaseObjectLayerMask, 4, out p, out q);
                 t = (Transform)Instantiate(GameFacility.c.magneticParticleEffect);
                 t.position = p;
                 mEffect = t.GetComponentInChildren<MagneticPartEffect>();
-                if (o == ObjectToCreateType.AmmoForRockets) { res = GameFacility.c.missileAmmo; }
-                if (o == ObjectToCreateType.AmmoForHSpeedBullets) { res = GameFacility.c.hSpeedAmmo; }
-                if (o == ObjectToCreateType.EnergyRecharge) { res = GameFacility.c.eneryRecharge; }
-                if (o == ObjectToCreateType.AmmoForHeavyGun) { res = GameFacility.c.heavyGunAmmo; }
-                if (o == ObjectToCreateType.AmmoForLaser) { res = GameFacility.c.laserAmmo; }
+                if (o == ObjectToCreateType.AmmoForRockets) { pickupPrefab = GameFacility.c.missileAmmo; }
+                if (o == ObjectToCreateType.AmmoForHSpeedBullets) { pickupPrefab = GameFacility.c.hSpeedAmmo; }
+                if (o == ObjectToCreateType.EnergyRecharge) { pickupPrefab = GameFacility.c.eneryRecharge; }
+                if (o == ObjectToCreateType.AmmoForHeavyGun) { pickupPrefab = GameFacility.c.heavyGunAmmo; }
+                if (o == ObjectToCreateType.AmmoForLaser) { pickupPrefab = GameFacility.c.laserAmmo; }
                 isAmmo = true;
 
             }
@@ -155,7 +155,7 @@ public class ShootAreaController : MonoBehaviour
             }
             else if (isAmmo)
             {
-                t = (Transform)Instantiate(res);
+                t = (Transform)Instantiate(pickupPrefab);
                 t.rotation = q;
                 t.position = p;
             }

@@ -99,13 +99,13 @@ public class StartStopTime {
 	/// timeScale.
 	/// </summary>
 	public static float time2() {
-		long cLong = DateTime.Now.Ticks;
+		long ticks = DateTime.Now.Ticks;
 		
 		if(hTime2 < 0)
-			hTime2 = cLong;
+			hTime2 = ticks;
 		
-		cLong -= hTime2;
-		double d = cLong / (1.0E+7);
+		ticks -= hTime2;
+		double d = ticks / (1.0E+7);
 		
 		return (float)d;
 	}

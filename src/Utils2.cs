@@ -74,14 +74,14 @@ public class Utils2<T> where T : Component {
                 if (comp.transform.name != name) {
                     continue;
                 }
-                res[c++] = (T)(object)comp;
+                res[c++] = (T)comp;
             }
         }
         else {
             res = new T[objs.Length];
             for (int i = 0; i < objs.Length; i++) {
                 comp = objs[i] as Component;
-                res[i] = (T)(object)comp;
+                res[i] = (T)comp;
             }
         }
         return res;

@@ -89,7 +89,7 @@ namespace Game.Tests
 			graph.env = hall;
 			Vector3 p;
 			Quaternion q;
-			graph.getPositionAndDirectionForEmptyNode(2560, 4, out p, out q);
+			graph.getPositionAndDirectionForEmptyNode(ObjGameBase.BaseObjectLayerMask, 4, out p, out q);
 			Assert.True(hall.Contains(p));
 			Assert.Equal(Quaternion.identity, q);
 
