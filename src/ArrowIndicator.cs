@@ -19,11 +19,11 @@ public class ArrowIndicator : MonoBehaviour {
 	void Update () {
 		// Stays fixed at relativePos in camera space.
 		ctransform.position=cameraTransform.TransformPoint(relativePos);
-		Quaternion xr=Quaternion.FromToRotation(ctransform.forward,targetPosition-ctransform.position);
-		xr*=ctransform.rotation;
+		Quaternion targetRotation=Quaternion.FromToRotation(ctransform.forward,targetPosition-ctransform.position);
+		targetRotation*=ctransform.rotation;
 		// Turns 10% of the way toward the target each frame, so the turn speed depends on the
 		// frame rate.
-		ctransform.rotation=Quaternion.Slerp(ctransform.rotation,xr,0.1f);
+		ctransform.rotation=Quaternion.Slerp(ctransform.rotation,targetRotation,0.1f);
 		
 	}
 }

@@ -93,7 +93,7 @@ public class GUIAElement : MonoBehaviour {
 		}
 		
 		c.text = text;
-		Vector2 v2 = buttonLabelStyle.CalcSize(c);
+		Vector2 textSize = buttonLabelStyle.CalcSize(c);
 		
 		int len = text.Length;
 		if(len == 0)
@@ -101,8 +101,8 @@ public class GUIAElement : MonoBehaviour {
 		
 		// Adds one average character width: 100 px for 4 characters becomes 125. Empty text counts
 		// as one character.
-		r.width = v2.x / len * (len + 1);
-		r.height = v2.y;
+		r.width = textSize.x / len * (len + 1);
+		r.height = textSize.y;
 		
 		if(useYX) {
 			r.x = position.x;

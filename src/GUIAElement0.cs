@@ -24,14 +24,14 @@ public class GUIAElement0 : MonoBehaviour {
 		
 		GUIStyle buttonLabelStyle = skin.label;
 		buttonLabelStyle.alignment = alignment;
-		Color c = buttonLabelStyle.normal.textColor;
+		Color c_old = buttonLabelStyle.normal.textColor;
 		buttonLabelStyle.normal.textColor = color;
 
-		GUIContent c2 = new GUIContent();
-		c2.text = text;
+		GUIContent content = new GUIContent();
+		content.text = text;
 		Rect r = new Rect(x,y,width,height);
-		GUI.Label(r, c2, buttonLabelStyle);
+		GUI.Label(r, content, buttonLabelStyle);
 		
-		buttonLabelStyle.normal.textColor = c;
+		buttonLabelStyle.normal.textColor = c_old;
 	}
 }

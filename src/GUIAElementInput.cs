@@ -46,14 +46,14 @@ public class GUIAElementInput : GUIAElement {
 		}
 		
 		c.text = text;
-		Vector2 v2 = buttonLabelStyle.CalcSize(c);
+		Vector2 textSize = buttonLabelStyle.CalcSize(c);
 		
 		int len = text.Length;
 		if(len == 0)
 			len = 1;
 		
-		r.width = v2.x / len * (len + 1);
-		r.height = v2.y;
+		r.width = textSize.x / len * (len + 1);
+		r.height = textSize.y;
 		
 		if(useYX) {
 			r.x = position.x;

@@ -31,10 +31,10 @@ public class GUIAImage : MonoBehaviour {
 			return;
 		}
 		
-		GUIStyle icon = skin.label;
-		Texture2D oldIcon = icon.normal.background;
+		GUIStyle labelStyle = skin.label;
+		Texture2D background_old = labelStyle.normal.background;
 		if(background != null) {
-			icon.normal.background = background;
+			labelStyle.normal.background = background;
 		}
 		
 		
@@ -46,10 +46,10 @@ public class GUIAImage : MonoBehaviour {
 			r.yMax = Screen.height;
 		}
 		
-		GUI.Label(r, c, icon);
+		GUI.Label(r, c, labelStyle);
 		
 		if(background != null) {
-			icon.normal.background = oldIcon;
+			labelStyle.normal.background = background_old;
 		}
 	}
 }

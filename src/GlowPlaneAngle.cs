@@ -4,7 +4,7 @@ public class GlowPlaneAngle : MonoBehaviour {
 	public Transform cameraTransform;
 	public Color glowColor = Color.grey;
 	
-	private float dot = 0.5f;
+	private float glow = 0.5f;
 
 	// Use this for initialization
 	void Start () {
@@ -18,11 +18,11 @@ public class GlowPlaneAngle : MonoBehaviour {
 	void Update () {
 		// Facing straight at the plane gives 1.5*(1-0.25)=1.125; at or below a dot of 0.25 the
 		// glow is zero.
-		dot = 1.5f * Mathf.Clamp01(Vector3.Dot(cameraTransform.forward, -transform.up)-0.25f);
+		glow = 1.5f * Mathf.Clamp01(Vector3.Dot(cameraTransform.forward, -transform.up)-0.25f);
 	}
 	
 	void OnWillRenderObject()
 	{
-		renderer.sharedMaterial.SetColor("_TintColor", glowColor * dot);
+		renderer.sharedMaterial.SetColor("_TintColor", glowColor * glow);
 	}
 }

@@ -255,7 +255,7 @@ public class ObjBoundSceenInfo2d : TargetMachine
 			if (checkVisibility != VisibilityChecksShow.VisCheckShowAlways)
 			{
 				// Layer mask 1 << 8 limits the check to layer 8.
-				bool visibility = VisibilityHelp.isVisibile_old(position, transformForAngle, 1, 1, 0, 1 << 8, false);
+				bool visibility = VisibilityHelp.isVisibile_old(position, transformForAngle, 1, 1, 0, ObjGameBase.MainObstaclesOnlyLayerMask, false);
 				
 				// In bounds mode only the show-when-visible rule is applied; show-when-hidden
 				// still shows here.
@@ -329,7 +329,7 @@ public class ObjBoundSceenInfo2d : TargetMachine
 			
 			if (checkVisibility != VisibilityChecksShow.VisCheckShowAlways)
 			{
-				bool visibility = VisibilityHelp.isVisibile_old(position, transformForAngle, 1, 1, 0, 1 << 8, false);
+				bool visibility = VisibilityHelp.isVisibile_old(position, transformForAngle, 1, 1, 0, ObjGameBase.MainObstaclesOnlyLayerMask, false);
 				
 				if (!visibility && checkVisibility == VisibilityChecksShow.VisCheckShowWhenVisible)
 				{

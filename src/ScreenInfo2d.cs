@@ -10,7 +10,7 @@ public class ScreenInfo2d : MonoBehaviour
 	public Transform info;
 	
 	
-	static public TransfromList l = new TransfromList();
+	static public TransfromList pool = new TransfromList();
 	static public int usedTransform = 0;
 	
 	static public bool updated;
@@ -34,7 +34,7 @@ public class ScreenInfo2d : MonoBehaviour
 			updated = false;
 			usedTransform = 0;
 			
-			foreach(Transform t in ScreenInfo2d.l)
+			foreach(Transform t in ScreenInfo2d.pool)
 			{
 				ScreenInfo2d c = (ScreenInfo2d)t.GetComponent(typeof(ScreenInfo2d));
 				// used is cleared rather than the entry hidden, so a message stays for one extra
@@ -78,9 +78,9 @@ public class ScreenInfo2d : MonoBehaviour
 		Transform t;
 		
 		// Reuses pooled entries in order before creating new ones.
-		if (usedTransform < l.Count)
+		if (usedTransform < pool.Count)
 		{
-			t = ScreenInfo2d.l[usedTransform];
+			t = ScreenInfo2d.pool[usedTransform];
 			usedTransform ++;
 			
 		}
@@ -89,7 +89,7 @@ public class ScreenInfo2d : MonoBehaviour
 			// A newly created entry is counted as used too, so the next call in the same frame
 			// does not hand it out again.
 			t = (Transform) Instantiate(instance.info, p, Quaternion.identity);	
-			ScreenInfo2d.l.Add(t);
+			ScreenInfo2d.pool.Add(t);
 			usedTransform ++;
 		}
 		

@@ -9,7 +9,7 @@ public class ScreenInfo3d : MonoBehaviour
 	public Transform info;
 	
 	
-	static public TransfromList l = new TransfromList();
+	static public TransfromList pool = new TransfromList();
 	static public int usedTransform = 0;
 	
 	static public bool updated;
@@ -35,7 +35,7 @@ public class ScreenInfo3d : MonoBehaviour
 			updated = false;
 			usedTransform = 0;
 			
-			foreach(Transform t in ScreenInfo3d.l)
+			foreach(Transform t in ScreenInfo3d.pool)
 			{
 				ScreenInfo3d c = (ScreenInfo3d)t.GetComponent(typeof(ScreenInfo3d));
 				if (c.used)
@@ -74,9 +74,9 @@ public class ScreenInfo3d : MonoBehaviour
 		Transform t;
 		
 		// Reuse goes in list order from usedTransform, which each sweep resets to 0.
-		if (usedTransform < l.Count)
+		if (usedTransform < pool.Count)
 		{
-			t = ScreenInfo3d.l[usedTransform];
+			t = ScreenInfo3d.pool[usedTransform];
 			usedTransform ++;
 			
 		}
@@ -85,7 +85,7 @@ public class ScreenInfo3d : MonoBehaviour
 			// A created entry advances usedTransform as well, so a later call in the same frame
 			// does not reuse an entry already handed out.
 			t = (Transform) Instantiate(instance.info, p, Quaternion.identity);	
-			ScreenInfo3d.l.Add(t);
+			ScreenInfo3d.pool.Add(t);
 			usedTransform ++;
 		}
 		

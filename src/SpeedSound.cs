@@ -19,9 +19,9 @@ public class SpeedSound : MonoBehaviour {
 		if(!BaseController.c.soundActive)return;
 		// Speed as a fraction of maxSpeed, clamped to 0..1, so pitch runs from 0.5 at rest to 3 at
 		// or above maxSpeed.
-		float a = Mathf.Abs(crigidbody.velocity.magnitude / maxSpeed);
-		a = Mathf.Clamp(a, 0, 1);
+		float speedFraction = Mathf.Abs(crigidbody.velocity.magnitude / maxSpeed);
+		speedFraction = Mathf.Clamp(speedFraction, 0, 1);
 		
-		audio.pitch = 0.5f + a * 2.5f;
+		audio.pitch = 0.5f + speedFraction * 2.5f;
 	}
 }

@@ -123,9 +123,9 @@ public class TargetIndicator : MonoBehaviour
 	public static Vector3 indicateDirection(Vector3 origin, Vector3 mainDir, Vector3 position, float maxDegree, float outPointDistanceFromOrigin, Texture indicator, bool doClipping)
 	{
 		Vector3 ip; //indicator position on screen
-		float ic; //angle between mainDir and the indicator position
+		float angle; //angle between mainDir and the indicator position
 		
-		indicateDirection_GetPosition(out ip, out ic, origin, mainDir, position, maxDegree, outPointDistanceFromOrigin, doClipping);
+		indicateDirection_GetPosition(out ip, out angle, origin, mainDir, position, maxDegree, outPointDistanceFromOrigin, doClipping);
 		
 		drawIndicator(ip, indicator);
 		
@@ -143,26 +143,26 @@ public class TargetIndicator : MonoBehaviour
 			destination = target.position;
 			
 		Vector3 ip; //indicator position on screen
-		float ic; //angle between mainDir and the indicator position
+		float angle; //angle between mainDir and the indicator position
 		
 		// The point sits 10 units in front of mainTransform.
-		indicateDirection_GetPosition(out ip, out ic, mainTransform.position, mainTransform.forward, destination, maxDegree, 10, doClipping);
+		indicateDirection_GetPosition(out ip, out angle, mainTransform.position, mainTransform.forward, destination, maxDegree, 10, doClipping);
 		
 		Vector3 movementDirection = ip - oldPosition;
 		movementDirection.x = Mathf.Clamp(movementDirection.x, -movementSpeed, movementSpeed);
 		movementDirection.y = Mathf.Clamp(movementDirection.y, -movementSpeed, movementSpeed);
 		oldPosition += movementDirection;
 		
-		bool t = true;
+		bool show = true;
 		if (doClipping)
 		{
-			// ic comes from ToAngleAxis and is in 0..360, so the indicator hides whenever the
+			// angle comes from ToAngleAxis and is in 0..360, so the indicator hides whenever the
 			// target lies more than maxDegree off forward.
-			if (maxDegree < Mathf.Abs(ic))
-				t = false;
+			if (maxDegree < Mathf.Abs(angle))
+				show = false;
 		}
 		
-		if (t)
+		if (show)
 		{
 			Vector3 p = drawIndicator(oldPosition, indicator);
 			if (objectInfo != null && infoOnIndicator != null)

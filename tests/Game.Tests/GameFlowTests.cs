@@ -91,9 +91,9 @@ namespace Game.Tests
 				new GameObject("info2d").AddComponent<ScreenInfo2d>().info = entry2d;
 				new GameObject("info3d").AddComponent<ScreenInfo3d>().info = entry3d;
 			});
-			ScreenInfo2d.l.Clear();
+			ScreenInfo2d.pool.Clear();
 			ScreenInfo2d.usedTransform = 0;
-			ScreenInfo3d.l.Clear();
+			ScreenInfo3d.pool.Clear();
 			ScreenInfo3d.usedTransform = 0;
 			Frames(1);
 
@@ -101,8 +101,8 @@ namespace Game.Tests
 			ScreenInfo2d.showMessage(Vector3.one, "second");
 			ScreenInfo3d.showMessage(Vector3.zero, "first");
 			ScreenInfo3d.showMessage(Vector3.one, "second");
-			Assert.Equal(new[] { "first", "second" }, ScreenInfo2d.l.Select(t => t.name));
-			Assert.Equal(new[] { "first", "second" }, ScreenInfo3d.l.Select(t => t.name));
+			Assert.Equal(new[] { "first", "second" }, ScreenInfo2d.pool.Select(t => t.name));
+			Assert.Equal(new[] { "first", "second" }, ScreenInfo3d.pool.Select(t => t.name));
 		}
 
 		/// <summary>The message box mutes every other sound while it types and brings them back when it closes.</summary>
